@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class EnemyFighterScript : FighterScript
+{
+
+    public EnemyFighterScript()
+    {
+
+    }
+} 

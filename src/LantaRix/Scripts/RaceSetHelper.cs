@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class RaceSetHelper : MonoBehaviour 
+{
+	public GameController.Faction faction;
+}

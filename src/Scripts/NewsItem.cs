@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class NewsItem : MonoBehaviour
+{
+    public string linkAddress;
+
+	public void OnClickLinkButton()
+    {
+        Application.OpenURL(linkAddress);
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using LanriTo.SurveyService;
+
+public class SurveyItem : MonoBehaviour {
+    public Survey survey;
+    
+    public void OnClickTakeSurvey() {
+        CloudManager.instance.BuildSurvey(survey);
+        CloudManager.instance.currentSelectedSurveyUIItem = gameObject;
+    }
+}
