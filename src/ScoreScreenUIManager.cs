@@ -149,7 +149,7 @@ public class ScoreScreenUIManager : MonoBehaviour
 
         float difficultyBonusScore = 1f;
 
-        if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Recruit)
+        if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Easy)
         {
             difficultyBonusScore = 1f;
         }
@@ -205,7 +205,7 @@ public class ScoreScreenUIManager : MonoBehaviour
                 MusicManager.instance.idleAudioSource.clip = MusicManager.instance.victoryClip;
                 MusicManager.instance.idleAudioSource.Play();
 
-                if (LevelData.instance.playerSituation == LevelData.PlayerSituation.OneWinFromVictory && LevelData.instance.gameMode == LevelData.GameMode.Campaign)
+                if (LevelData.instance.playerSituation == LevelData.PlayerSituation.OneWinFromVictory && LevelData.instance.gameCategory == LevelData.GameCategory.Campaign1)
                 {
                     CampaignVictory();
                 }
@@ -265,7 +265,7 @@ public class ScoreScreenUIManager : MonoBehaviour
     {
         if (LevelData.instance != null)
         {
-            if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Recruit)
+            if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Easy)
             {
                 SendAchievementUnlocked("win_campaign_easy", 100);
             }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LanriTo.SurveyService;
+using static LanriTo.SurveyService;
 
 public class SurveyItem : MonoBehaviour {
     public Survey survey;

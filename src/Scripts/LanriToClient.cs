@@ -231,10 +231,10 @@ namespace LanriTo {
 		public void close() {
 			if (!running)
 				return;
-			running = false;
 			
 			var packet = MatchCommand.leave(room, playerNick);
 			sendBytes(packet);
+			running = false;
 
 			// we have to give the packet time to arrive
 			Thread.Sleep(100);
@@ -373,7 +373,7 @@ namespace LanriTo {
 
 		private void read(IAsyncResult r) {
 			var ep = new IPEndPoint(IPAddress.Any, 0);
-			var bytes = udp.EndReceive(r, ref ep);
+			byte[] bytes; try { bytes = udp.EndReceive(r, ref ep); } catch (Exception) { doRead(); return; } // closed, or a datagram refused
 			var cd = ClientData.fromBytes(bytes);
 			if (cd != null)
 				process(cd);

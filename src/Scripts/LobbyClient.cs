@@ -1,5 +1,5 @@
 using UnityEngine;
-using LanriTo.Backend;
+using static LanriTo.Backend;
 using System.Collections.Generic;
 using System;
 using System.Net.Sockets;

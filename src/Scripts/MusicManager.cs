@@ -150,7 +150,7 @@ public class MusicManager : MonoBehaviour
     {
         if(LevelData.instance != null)
         {
-            if(LevelData.instance.gameCategory == GameController.GameCategories.DarkMatter)
+            if(LevelData.instance.gameCategory == LevelData.GameCategory.Campaign1)
             {
                 if (LevelData.instance.factionToPlay == GameController.Faction.Schillae)
                 {

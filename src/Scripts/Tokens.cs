@@ -123,7 +123,7 @@ namespace LanriTo {
 		    string url = "";
 		    
 		    if (Backend.debug) {
-		    	url = "http://localhost:8888/rest/auth/newToken";
+		    	url = Backend.debugUrl + "/rest/auth/newToken";
 		    }
 		    else {
 		    	url = "https://backend.example/rest/auth/newToken";		    	

@@ -784,7 +784,7 @@ public class UIVisibilityManager : MonoBehaviour {
         currentDesign.GetComponent<DesignedUnitHelper>().unitID = unitClone.gameObject.GetInstanceID();
 
         //Save the design as player designed attacking design or player designed defensive design
-        if (unitClone.transform.Find("ShipSprite").GetComponent<ShipUnit>().designSaveList == ShipUnit.DesignSaveList.Offensive) {
+        if (unitClone.transform.Find("ShipSprite").GetComponent<ShipUnit>().designSaveList == ShipUnit.DesignSaveList.Reinforcement) {
             SetParentForNewUnitDesign(currentDesign, reinforcementMenu.GetComponent<ReinforcementMenuScript>().
                 reinforcemenDesignUnitList.transform);
             saveDesignUnitAnimationIcon.SetActive(true);
@@ -2365,7 +2365,7 @@ public class UIVisibilityManager : MonoBehaviour {
         }
 
         GetAndShowSellValue();
-        if (globalTurretSetting.turretEnumName != UpgradableItem.TurretEnumName.Battlestation) {
+        if (globalTurretSetting.turretEnumName != UpgradableItem.TurretName.Battlestation) {
             GlobalTurretUpgrades.instance.SaveGlobalSettingsToList(globalTurretSetting, GameController.Faction.Player);
             GlobalTurretUpgrades.instance.LoadGlobalSettingsForAllPlayerShipUnitsFromList(selectedItem.GetComponent<UpgradableItem>());
         }
@@ -2738,7 +2738,7 @@ public class UIVisibilityManager : MonoBehaviour {
             clone.GetComponent<Hangar>().faction = GameController.Faction.Player;
             clone.GetComponent<Hangar>().isBuiltByPlayer = true;
         }
-        if (clone.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretEnumName.Battlestation) {
+        if (clone.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretName.Battlestation) {
             GlobalTurretUpgrades.instance.LoadGlobalSettingsFromList(clone.GetComponent<UpgradableItem>(),
                 GameController.Faction.Player);
         }

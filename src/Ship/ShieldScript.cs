@@ -156,7 +156,7 @@ public class ShieldScript : MonoBehaviour
 
 			LaserHitPointScript targetHitPointTag = weapon.GetComponent<LaserHitPointScript>();
 			
-			if(laserScript.turretType == Turret.TurretType.Default)
+			if(laserScript.turretType == Turret.TurretType.Damage)
 			{
 				if(targetHitPointTag.targetUnit != null && targetHitPointTag.targetUnit != transform.parent.parent.gameObject)
 				{

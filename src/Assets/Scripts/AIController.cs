@@ -166,7 +166,7 @@ public class AIController : MonoBehaviour {
 		DisableAllAI ();
 
 
-		if (LevelData.instance.gameMode == LevelData.GameMode.Classic && LevelData.instance.gameCategory == LevelData.GameCategory.Campaign) {
+		if (LevelData.instance.gameMode == LevelData.GameMode.BaseVSBase && LevelData.instance.gameCategory == LevelData.GameCategory.Campaign1) {
 			//set ai unit limits
 			if (LevelData.instance.currentSectorSiblingID == 0) {
 				aiShipUnitLimit = LevelData.instance.shipUnitsMaxMapSector1;
@@ -212,7 +212,7 @@ public class AIController : MonoBehaviour {
 
 
 			//------------}1 v 1------------
-		} else if (LevelData.instance.gameMode == LevelData.GameMode.WaveDefense && LevelData.instance.gameCategory == LevelData.GameCategory.Campaign) {
+		} else if (LevelData.instance.gameMode == LevelData.GameMode.WaveDefense && LevelData.instance.gameCategory == LevelData.GameCategory.Campaign1) {
 			EnemyWaveAIController enemyWaveAIController = waveAIController.GetComponent<EnemyWaveAIController> ();
 			enemyWaveAIController.faction = LevelData.instance.factionToPlay;
 			enemyWaveAIController.waveAmount = LevelData.instance.enemyAttackWaveAmount;
@@ -222,13 +222,13 @@ public class AIController : MonoBehaviour {
 		}
 
 		//------------SKIRMISH------------
-		if (LevelData.instance.gameMode == LevelData.GameMode.Classic && LevelData.instance.gameCategory == LevelData.GameCategory.Skirmish) {
+		if (LevelData.instance.gameMode == LevelData.GameMode.BaseVSBase && LevelData.instance.gameCategory == LevelData.GameCategory.Skirmish) {
 			SetSkirmishStartSettings ();
 
 			team1Member1 = battlestation;
 
 			//ally faction
-			if (LevelData.instance.playerAllyFaction != GameController.Faction.None && LevelData.instance.playerAllyFaction != GameController.Faction.Guardian) {
+			if (LevelData.instance.playerAllyFaction != GameController.Faction.Neutral && LevelData.instance.playerAllyFaction != GameController.Faction.Guardian) {
 				if (LevelData.instance.playerAllyFaction == GameController.Faction.Schillae) {
 					schillaeAIController.gameObject.SetActive (true);
 					team1Member2 = schillaeAIController.gameObject;
@@ -248,7 +248,7 @@ public class AIController : MonoBehaviour {
 			}
 
 			//enemy factions
-			if (LevelData.instance.enemy1Faction != GameController.Faction.None && LevelData.instance.playerAllyFaction != GameController.Faction.Guardian) {
+			if (LevelData.instance.enemy1Faction != GameController.Faction.Neutral && LevelData.instance.playerAllyFaction != GameController.Faction.Guardian) {
 				if (LevelData.instance.enemy1Faction == GameController.Faction.Schillae) {
 					schillaeAIController.gameObject.SetActive (true);
 					team2Member1 = schillaeAIController.gameObject;
@@ -336,7 +336,7 @@ public class AIController : MonoBehaviour {
 						team2Member2 = wandererAIController.gameObject;
 					}
 				}
-			} else if (LevelData.instance.enemy2Faction != GameController.Faction.None) {
+			} else if (LevelData.instance.enemy2Faction != GameController.Faction.Neutral) {
 				if (LevelData.instance.enemy2Faction == GameController.Faction.Schillae) {
 					schillaeAIController.gameObject.SetActive (true);
 					team2Member2 = schillaeAIController.gameObject;

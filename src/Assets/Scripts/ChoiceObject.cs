@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using LanriTo.SurveyService;
+using static LanriTo.SurveyService;
 using UnityEngine.UI;
 
 public class ChoiceObject : MonoBehaviour {

@@ -60,7 +60,7 @@ public class RevealItemScript : MonoBehaviour {
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.MissileBomber){
-					if(ResearchController.instance.homingMod < ResearchController.HomingMod.MissileBomber){
+					if(ResearchController.instance.homingMod < ResearchController.HomingMod.MissileBombers){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.PhotonTurret){
@@ -68,19 +68,19 @@ public class RevealItemScript : MonoBehaviour {
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.PhotonBomber){
-					if(ResearchController.instance.homingMod < ResearchController.HomingMod.PhotonBomber){
+					if(ResearchController.instance.homingMod < ResearchController.HomingMod.PhotonBombers){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.PDGatling){
-					if(ResearchController.instance.rapidFireMod < ResearchController.RapidFireMod.GatlingPD){
+					if(ResearchController.instance.rapidFireMod < ResearchController.RapidFireMod.PGGatling){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.PDEnergyGatling){
-					if(ResearchController.instance.rapidFireMod < ResearchController.RapidFireMod.EnergyGatlingPD){
+					if(ResearchController.instance.rapidFireMod < ResearchController.RapidFireMod.PDEnergyGatling){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.GatlingDrone){
-					if(ResearchController.instance.rapidFireMod < ResearchController.RapidFireMod.GatlingDrone){
+					if(ResearchController.instance.rapidFireMod < ResearchController.RapidFireMod.GatlingDrones){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.EnergyGatlingTurret){
@@ -88,15 +88,15 @@ public class RevealItemScript : MonoBehaviour {
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.EngineDisableTurret){
-					if(ResearchController.instance.areaOfEffectMod < ResearchController.AreaOfEffectMod.EngineDisableTurret){
+					if(ResearchController.instance.areaOfEffectMod < ResearchController.AreaOfEffectMod.DisableEngines){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.TurretDisableTurret){
-					if(ResearchController.instance.areaOfEffectMod < ResearchController.AreaOfEffectMod.TurretDisableTurret){
+					if(ResearchController.instance.areaOfEffectMod < ResearchController.AreaOfEffectMod.DisableTurrets){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.PlasmaEclipseTurret){
-					if(ResearchController.instance.areaOfEffectMod < ResearchController.AreaOfEffectMod.PlasmaEclipseTurret){
+					if(ResearchController.instance.areaOfEffectMod < ResearchController.AreaOfEffectMod.PlasmaEclipse){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.NukeTurret){
@@ -116,7 +116,7 @@ public class RevealItemScript : MonoBehaviour {
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.MegaLaser){
-					if(ResearchController.instance.advancedTurrets < ResearchController.AdvancedTurrets.MegaLaserTurret){
+					if(ResearchController.instance.advancedTurrets < ResearchController.AdvancedTurrets.MegaLaser){
 						unitList[i].gameObject.SetActive(false);
 					}
 				}else if(unitList[i].GetComponent<RevealItem>().showOnConditionMet == ShowOnConditionMet.CloudSaveReward){

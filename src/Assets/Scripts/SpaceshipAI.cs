@@ -484,7 +484,7 @@ public class SpaceshipAI : MonoBehaviour
 
     void CheckIfTurningTooSlow()
     {
-        if ( formation != null && formation.state == Formation.State.FormationAttack )
+        if ( formation != null && formation.state == Formation.State.Formed )
             return;
         if (brakeToTurnDistanceSquared > 0)                                 //If brakeToTurnDistanceSquared of the AI is > 0 (so that the another developer can use a negative number to ignore this feature)
             if (distanceToTarget < brakeToTurnDistanceSquared)                //If we're actually this close to the target

@@ -663,7 +663,7 @@ public class Turret : UpgradableItem{
         }
 
         // Don't play the sound if it's not identified in inspector
-        if (soundObject == SoundPoolManager.SoundObjectEnum.NONE)
+        if (soundObject == SoundPoolManager.SoundObjectEnum.None)
         {
             return;
         }
@@ -676,7 +676,7 @@ public class Turret : UpgradableItem{
             return;
         }
 
-        if (soundObject != SoundPoolManager.SoundObjectEnum.NONE)
+        if (soundObject != SoundPoolManager.SoundObjectEnum.None)
         {
             SoundPoolManager.instance.RequestPlaySound(soundObject);
         }

@@ -26,7 +26,7 @@ public class testSurveys : MonoBehaviour, SurveyService.SurveyCallback {
 		foreach (var q in survey.questions) {
 			Debug.Log("question:" + q.question + 
 				" type:" + q.type);
-			if (q.type == SurveyService.Question.Type.SINGLE_CHOICE) {
+			if (q.type == SurveyService.QuestionType.Choice) {
 				foreach (var c in q.choices) {
 					Debug.Log("choice:"+ c.choiceId + " " + c.text);
 				}
@@ -36,7 +36,7 @@ public class testSurveys : MonoBehaviour, SurveyService.SurveyCallback {
 	
 	private void answerRandomly(SurveyService.Survey survey){
 		foreach (var q in survey.questions) {
-			if (q.type == SurveyService.Question.Type.SINGLE_CHOICE) {
+			if (q.type == SurveyService.QuestionType.Choice) {
 				int i = Random.Range(0, q.choices.Count);
 				survey.answer(q, q.choices[i]);
 			} else {

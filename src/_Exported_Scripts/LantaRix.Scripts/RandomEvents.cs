@@ -214,7 +214,7 @@ public class RandomEvents : MonoBehaviour
         SpawnUnitSpawnSpecifiedLocation(GameController.Faction factionToSpawn, int spawnTierLevelToSpawn,
             Vector3 positionToSpawn)
     {
-        if (factionToSpawn == GameController.Faction.Wildlife)
+        if (factionToSpawn == GameController.Faction.Neutral)
         {
             return;
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Animations;
 
 public class FocusController : MonoBehaviour {
 
@@ -80,7 +79,7 @@ public class FocusController : MonoBehaviour {
 		if (settingsCheck == false) {
 			if (go.transform.GetComponent<Toggle> ().isOn == true) {
 				
-				if (focusHangarsList [go.transform.GetSiblingIndex ()].GetComponent<Hangar> ().hangarType == Hangar.HangarType.Fighter) {
+				if (focusHangarsList [go.transform.GetSiblingIndex ()].GetComponent<Hangar> ().hangarType == Hangar.HangarType.Normal) {
 					
 					SetColorFocused (go);
 					focusHangarsList [go.transform.GetSiblingIndex ()].GetComponent<Hangar> ().hangarFocusTarget = targetUnit;

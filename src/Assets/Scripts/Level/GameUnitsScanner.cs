@@ -367,7 +367,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = enemyForPlayerShips;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = enemyForPlayerFighters;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -382,7 +382,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = enemyForSchillaeShips;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = enemyForSchillaeFighters;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -397,7 +397,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = enemyForTrolgarShips;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = enemyForTrolgarFighters;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -412,7 +412,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = enemyForCelestialShips;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = enemyForCelestialFighters;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -427,7 +427,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = enemyForWandererShips;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = enemyForWandererFighters;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -442,7 +442,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = enemyForUnknownShips;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = enemyForUnknownFighters;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -457,7 +457,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = enemyForGuardianShips;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = enemyForGuardianFighters;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -475,7 +475,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = playerShipsList;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = playerFightersList;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -490,7 +490,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = schillaeShipsList;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = schillaeFightersList;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -506,7 +506,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = trolgarShipsList;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = trolgarFightersList;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -521,7 +521,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = celestialShipsList;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = celestialFightersList;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -536,7 +536,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = wandererShipsList;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = wandererFightersList;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -551,7 +551,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = unknownShipsList;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = unknownFightersList;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {
@@ -566,7 +566,7 @@ public class GameUnitsScanner : MonoBehaviour {
 			if (shipMode == Turret.TargetShipMode.LargeShip) {
 				listToSort = guardianShipsList;
 			}
-			if (shipMode == Turret.TargetShipMode.FighterShip) {
+			if (shipMode == Turret.TargetShipMode.Fighter) {
 				listToSort = guardianFightersList;
 			}
 			if (shipMode == Turret.TargetShipMode.Missile) {

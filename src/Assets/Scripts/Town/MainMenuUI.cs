@@ -215,7 +215,7 @@ public class MainMenuUI : MonoBehaviour {
             LevelData.instance.isLoadingToSectorPlay = true;
             SceneManager.LoadScene("LoadToMain");
         }
-        else if (LevelData.instance.loadToScene == LevelData.LoadToScene.InStarMap) {
+        else if (LevelData.instance.loadToScene == LevelData.LoadToScene.StarMap) {
             //This means the player was on the campaign map when he saved the game
             LevelData.instance.isLoadingStarMap = true; //dont set current turn, will be done in the next scene, after loading the level data
             SceneManager.LoadScene("LoadToStarMap");
@@ -239,7 +239,7 @@ public class MainMenuUI : MonoBehaviour {
             LevelData.instance.isLoadingToSectorPlay = true;
             SceneManager.LoadScene("LoadToMain");
         }
-        else if (LevelData.instance.loadToScene == LevelData.LoadToScene.InStarMap) {
+        else if (LevelData.instance.loadToScene == LevelData.LoadToScene.StarMap) {
             //This means the player was on the campaign map when he saved the game
             LevelData.instance.isLoadingStarMap = true; //dont set current turn, will be done in the next scene, after loading the level data
             SceneManager.LoadScene("LoadToStarMap");

@@ -43,7 +43,7 @@ public class MapRaceCard : MonoBehaviour {
     Sprite SetHumanImage()
     {
         if (LevelData.instance != null) {
-            if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Story) { return MapMenuUIController.instance.humanDifficultyEasy; }
+            if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Easy) { return MapMenuUIController.instance.humanDifficultyEasy; }
             else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Normal) { return MapMenuUIController.instance.humanDifficultyNormal; }
             else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Hard) { return MapMenuUIController.instance.humanDifficultyHard; }
             else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Legend) { return MapMenuUIController.instance.humanDifficultyLegend; }

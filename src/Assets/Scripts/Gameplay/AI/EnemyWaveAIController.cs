@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using ArabicSupport;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -252,7 +251,7 @@ public class EnemyWaveAIController : EnemyAIController
             {
                 continue;
             }
-            if (factionShipsList[i].GetComponent<ShipAI>().shipState == ShipAI.ShipState.InitialState)
+            if (factionShipsList[i].GetComponent<ShipAI>().shipState == ShipAI.ShipState.Available)
             {
                 availableUnits.Add(factionShipsList[i]);
             }

@@ -324,7 +324,7 @@ public class LevelMaster : MonoBehaviour {
 				go.transform.Find("UnitSprite").Find("UnitArea").GetComponent<DrawSprites>().objectToDrawFrom = loadedUnit;
 				go.GetComponent<DesignedUnitHelper>().unitID = loadedUnit.gameObject.GetInstanceID();
 
-				if(loadedUnit.transform.Find("ShipSprite").GetComponent<ShipUnit>().designSaveList == ShipUnit.DesignSaveList.SaveNumber0) {
+				if(loadedUnit.transform.Find("ShipSprite").GetComponent<ShipUnit>().designSaveList == ShipUnit.DesignSaveList.Reinforcement) {
 					 UIVisibilityManager.instance.SetParentForNewUnitDesign(go, UIVisibilityManager.instance.reinforcementMenu.GetComponent<ReinforcementMenuScript>().reinforcemenDesignUnitList.transform);
 				} else {
 					UIVisibilityManager.instance.SetParentForNewUnitDesign(go, UIVisibilityManager.instance.reinforcementMenu.GetComponent<ReinforcementMenuScript>().defensiveSavedUnitList.transform);

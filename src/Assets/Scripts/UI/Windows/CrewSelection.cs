@@ -240,7 +240,7 @@ public class CrewSelection : MonoBehaviour {
             }
 
 
-            if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Relaxed) {
+            if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Easy) {
                 amountAvailableUnits = 75;
             } else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Normal) {
                 amountAvailableUnits = 70;

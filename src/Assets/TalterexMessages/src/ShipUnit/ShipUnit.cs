@@ -343,7 +343,7 @@ public class ShipUnit : MonoBehaviour
                 Laser laser = hitObject.transform.parent.GetComponent<Laser>();
                 LaserHitPointScript laserPoint = hitObject.GetComponent<LaserHitPointScript>();
 
-                if (laser.turretType == Turret.TurretType.Attack)
+                if (laser.turretType == Turret.TurretType.Damage)
                 {
                     if (laserPoint.targetUnit != null && laserPoint.targetUnit != transform.parent.gameObject)
                     {
@@ -880,7 +880,7 @@ public class ShipUnit : MonoBehaviour
             {
                 if (turretSlots[i].transform.GetChild(0).GetComponent<Laser>() != null)
                 {
-                    if (turretSlots[i].transform.GetChild(0).GetComponent<Laser>().turretType != Turret.TurretType.Attack)
+                    if (turretSlots[i].transform.GetChild(0).GetComponent<Laser>().turretType != Turret.TurretType.Damage)
                     {
                         continue;
                     }
@@ -899,7 +899,7 @@ public class ShipUnit : MonoBehaviour
             {
                 if (pdTurretSlots[i].transform.GetChild(0).GetComponent<Laser>() != null)
                 {
-                    if (pdTurretSlots[i].transform.GetChild(0).GetComponent<Laser>().turretType != Turret.TurretType.Attack)
+                    if (pdTurretSlots[i].transform.GetChild(0).GetComponent<Laser>().turretType != Turret.TurretType.Damage)
                     {
                         continue;
                     }
@@ -1244,7 +1244,7 @@ public class ShipUnit : MonoBehaviour
                 LevelData.instance.shipsDestroyed++;
             }
 
-            if (LevelData.instance.gameMode == LevelData.GameMode.Mission)
+            if (LevelData.instance.gameMode == LevelData.GameMode.BaseVSBase)
             {
                 if (transform.parent.GetComponent<EnemyAIController>() != null)
                 {
@@ -1341,7 +1341,7 @@ public class ShipUnit : MonoBehaviour
             }
         }
 
-        if (spawnedTurret.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretEnumName.Unnamed)
+        if (spawnedTurret.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretName.Unnamed)
         {
             if (GlobalTurretUpgrades.instance != null)
             {
@@ -1361,7 +1361,7 @@ public class ShipUnit : MonoBehaviour
             spawnedHangar.transform.Find("HangarSprite").gameObject.SetActive(false);
         }
 
-        if (spawnedHangar.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretEnumName.Unnamed)
+        if (spawnedHangar.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretName.Unnamed)
         {
             if (GlobalTurretUpgrades.instance != null)
             {
@@ -1391,7 +1391,7 @@ public class ShipUnit : MonoBehaviour
             spawnedPointDefense.GetComponent<Laser>().parentShipSprite = this.gameObject;
         }
 
-        if (spawnedPointDefense.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretEnumName.Unnamed)
+        if (spawnedPointDefense.GetComponent<UpgradableItem>().turretEnumName != UpgradableItem.TurretName.Unnamed)
         {
             if (GlobalTurretUpgrades.instance != null)
             {

@@ -1,6 +1,5 @@
 using UnityEngine;
-using UnityEngine.Networking;
-using LanriTo.Backend;
+using static LanriTo.Backend;
 using System;
 using System.IO;
 using System.Collections;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LanriTo.Backend;
+using static LanriTo.Backend;
 using System;
 
 namespace LanriTo

@@ -51,7 +51,7 @@ namespace LanriTo
             using (BinaryWriter m = new BinaryWriter(stream))
             {
                 int l = bytes.Length + sizeof(byte);
-                byte[] len = Utils.toBigEndian(l);
+                int len = Utils.toBigEndian(l);
                 m.Write(len);
                 m.Write(code);
                 m.Write(bytes);

@@ -58,7 +58,7 @@ namespace LanriTo
         }
         private void doRead(IAsyncResult r)
         {
-            int readBytes = tcp.GetStream().EndRead(r);
+            int readBytes; try { readBytes = tcp.GetStream().EndRead(r); } catch (Exception) { return; } // the connection was closed
             Command c = Command.fromBytes(readBuffer, readBytes);
             if (c != null)
             {

@@ -276,7 +276,7 @@ public class MapMenuUIController : MonoBehaviour {
                     {
                         geezerSectorVictoryText.SetActive(true);
                     }
-                    else if (LevelData.instance.factionThatWon == GameController.Faction.NoFaction)
+                    else if (LevelData.instance.factionThatWon == GameController.Faction.Neutral)
                     {
                         geezerDefaultHelpText.SetActive(true);
                     }

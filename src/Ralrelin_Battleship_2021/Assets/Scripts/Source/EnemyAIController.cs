@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using LorraNex;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using ArabicSupport;
 
 
 public class EnemyAIController : MonoBehaviour {
@@ -213,7 +212,7 @@ public class EnemyAIController : MonoBehaviour {
 
 			int build = Random.Range (0, 5);
 
-			if (targetCapturePointInfo.ownedByFaction == GameController.Faction.None && targetCapturePointInfo.otherFactionShipsNear.Count == 0) 
+			if (targetCapturePointInfo.ownedByFaction == GameController.Faction.Neutral && targetCapturePointInfo.otherFactionShipsNear.Count == 0) 
 			{
 				if (build >= 1) 
 				{
@@ -356,7 +355,7 @@ public class EnemyAIController : MonoBehaviour {
 					{
 						if(capturePointInfoObjects[i].otherCapturePointsNearby[k] == capturePointInfoObjects[l].capturePoint)
 						{
-							if(capturePointInfoObjects[l].ownedByFaction != faction && capturePointInfoObjects[l].ownedByFaction != GameController.Faction.None)
+							if(capturePointInfoObjects[l].ownedByFaction != faction && capturePointInfoObjects[l].ownedByFaction != GameController.Faction.Neutral)
 							{
 								ownedCapturePointsNearEnemyCapturePoint.Add(capturePointInfoObjects[i].capturePoint);
 							}
@@ -444,7 +443,7 @@ public class EnemyAIController : MonoBehaviour {
 				}
 			}
 
-			if (emptyBuildPositionOnCapturePoint != null && buildTurretOfCapturePoint.buildPhase == BuildTurretScript.BuildPhase.NotBuilding) 
+			if (emptyBuildPositionOnCapturePoint != null && buildTurretOfCapturePoint.buildPhase == BuildTurretScript.BuildPhase.Idle) 
 			{
 				buildTurretOfCapturePoint.AddUnitToBuildAtCapturePoint (unit, emptyBuildPositionOnCapturePoint);
 				defCash -= def1Cost;
@@ -634,7 +633,7 @@ public class EnemyAIController : MonoBehaviour {
 	{
 		float setFactorDependingOnDifficulty = 0f;
 		if (LevelData.instance != null) {
-			if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.VeryEasy) {
+			if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Easy) {
 				setFactorDependingOnDifficulty = 0.3f;
 			}
 			else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Normal) {
@@ -894,7 +893,7 @@ public class EnemyAIController : MonoBehaviour {
 			else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Normal) {
 				difficultyModifier = (int)(totalAmountCapturePointsControlled / 1.2f); 
 			}
-			else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.VeryEasy) {
+			else if (LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Easy) {
 				difficultyModifier = (int)(totalAmountCapturePointsControlled / 1.2f);
 			}
 		}
@@ -912,7 +911,7 @@ public class EnemyAIController : MonoBehaviour {
 		}
 
 		//on the easiest difficulty the random attack never reaches the highest tier
-		if (LevelData.instance != null && attackForceTierOfRandomAttack == 5 && LevelData.instance.mainDifficulty == LevelData.MainDifficulty.VeryEasy){
+		if (LevelData.instance != null && attackForceTierOfRandomAttack == 5 && LevelData.instance.mainDifficulty == LevelData.MainDifficulty.Easy){
 			attackForceTierOfRandomAttack = 4;
 		}  
 

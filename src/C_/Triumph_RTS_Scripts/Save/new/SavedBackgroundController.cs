@@ -1,0 +1,7 @@
+[System.Serializable]
+public class SavedBackgroundController
+{
+	public int currentBGIndex;
+
+	public SavedBackgroundController() {}
+}

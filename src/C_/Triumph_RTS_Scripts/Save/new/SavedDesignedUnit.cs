@@ -1,0 +1,8 @@
+[System.Serializable]
+public class SavedDesignedUnit
+{
+	public int unitID;
+	public int childIndex;
+
+	public SavedDesignedUnit() {}
+}
