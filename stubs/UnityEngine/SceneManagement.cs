@@ -123,9 +123,6 @@ namespace UnityEngine.SceneManagement
             s_Active = default(Scene);
             s_Pending = null;
             s_PendingOp = null;
-            sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }

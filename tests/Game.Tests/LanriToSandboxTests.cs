@@ -36,7 +36,7 @@ namespace Game.Tests
                 };
                 bool Logged(string e) { lock (logs) return logs.Any(l => l.Contains(e)); }
                 LanriToTests.RunUntil(() => expected.All(Logged), 20);
-                Assert.Empty(expected.Where(e => !Logged(e)));
+                Assert.DoesNotContain(expected, e => !Logged(e));
             }
             finally
             {

@@ -1,0 +1,48 @@
+// The start: plays the Unity player's part for this game on the stand-in engine, and no more.
+// Usage: Host [--data DIR] [--seconds N] [Component.Method | Component.Method(ObjectName) | +Component ...]
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string data = null;
+        float seconds = 2f;
+        List<string> calls = new List<string>();
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--data") data = args[++i];
+            else if (args[i] == "--seconds") seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+            else calls.Add(args[i]);
+        }
+
+        int exceptions = 0;
+        Application.logMessageReceived += (condition, stackTrace, type) => { if (type == LogType.Exception) exceptions++; };
+        SceneManager.activeSceneChanged += (previous, next) => Console.WriteLine("[Scene] " + next.name);
+
+        HostGame.Boot(data);
+        foreach (string call in calls)
+        {
+            Console.WriteLine("[Call] " + call);
+            HostGame.Call(call);
+            HostGame.Settle();
+        }
+        float nextStatus = Time.time + 10f;
+        for (float t = 0f; t < seconds && !Application.quitRequested; t += PlayerLoop.DefaultFrame)
+        {
+            PlayerLoop.Step();
+            if (Time.time >= nextStatus)
+            {
+                Console.WriteLine("[Status] " + HostGame.Status());
+                nextStatus += 10f;
+            }
+        }
+        HostGame.Quit();
+        Console.WriteLine("[End] scene " + SceneManager.GetActiveScene().name + ", " + exceptions + " exception(s)");
+        return exceptions == 0 ? 0 : 1;
+    }
+}

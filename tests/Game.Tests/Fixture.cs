@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// Boots the game through the host, as the start does, and counts the exceptions the game logs.
+public static class Fixture
+{
+    static int exceptions;
+
+    static Fixture()
+    {
+        Debug.printToConsole = false;
+        Application.logMessageReceived += (condition, stackTrace, type) => { if (type == LogType.Exception) exceptions++; };
+    }
+
+    public static string NewDataDir()
+    {
+        return Directory.CreateTempSubdirectory("game-tests").FullName;
+    }
+
+    // Returns the exceptions logged while booting.
+    public static int Boot(string dataDir = null)
+    {
+        exceptions = 0;
+        HostGame.Boot(dataDir ?? NewDataDir());
+        return exceptions;
+    }
+
+    public static int Exceptions { get { return exceptions; } }
+}
