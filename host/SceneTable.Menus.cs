@@ -39,8 +39,4 @@ public static partial class SceneTable
     static void BuildSkirmish() { MusicManagerObject(); }
 
     static void BuildStoryScreen() { MusicManagerObject(); }
-
-    static void BuildStarMap() { MusicManagerObject(); }
-
-    static void BuildScoreScreen() { MusicManagerObject(); }
 }
