@@ -1,7 +1,6 @@
 // Stand-in for the game's backend servers: the program that runs them on this machine's loopback until stopped.
 // dotnet run --project stubs/BackendServer [-- --http 8888 --lobby 0 --relay 0]   (0 = any free port)
 using System;
-using System.Threading;
 
 namespace BackendServer
 {
@@ -21,10 +20,7 @@ namespace BackendServer
             Seed(server);
             server.Start();
             Console.WriteLine("backend stand-in: REST " + server.HttpUrl + ", lobby tcp " + server.LobbyPort + ", relay udp " + server.RelayPort);
-            var stop = new ManualResetEventSlim();
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
-            stop.Wait();
+            server.Stopping.WaitHandle.WaitOne();
         }
 
         // What the apps' admins would have entered on the real backend, for the apps the sandbox components use.

@@ -40,6 +40,9 @@ namespace BackendServer
                 ? s.Features.Get<IServerAddressesFeature>().Addresses.First() : null;
         }
 
+        // Set when the web host stops: on Ctrl+C or SIGTERM, or by Stop.
+        public System.Threading.CancellationToken Stopping => web.Lifetime.ApplicationStopping;
+
         public void Stop()
         {
             web?.StopAsync().GetAwaiter().GetResult();

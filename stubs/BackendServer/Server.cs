@@ -26,6 +26,7 @@ namespace BackendServer
         public string HttpUrl => rest.Url;
         public int LobbyPort => lobby.Port;
         public int RelayPort => relay.Port;
+        public System.Threading.CancellationToken Stopping => rest.Stopping;
 
         public Server Start()
         {

@@ -7,9 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
-// CloudAccount names this namespace; a namespace exists for other assemblies only through a type in it.
-namespace UnityEngine.Networking { internal static class Namespace { } }
-
 namespace UnityEngine
 {
     public class WWWForm
