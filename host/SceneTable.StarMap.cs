@@ -1,9 +1,80 @@
 // The campaign scenes: the star map and the score screen.
+using I2.Loc;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class SceneTable
 {
-    static void BuildStarMap() { MusicManagerObject(); }
+    // The star map's rows: a race card and the race's sectors (Row/Sectors/Sector: the sibling index is the difficulty).
+    static readonly GameController.Faction[] starMapRaces = { GameController.Faction.Player, GameController.Faction.Schillae,
+        GameController.Faction.Trolgar, GameController.Faction.Celestial, GameController.Faction.Wanderer, GameController.Faction.Unknown };
 
-    static void BuildScoreScreen() { MusicManagerObject(); }
+    static void BuildStarMap()
+    {
+        MusicManagerObject();
+        Obj("MouseCursorHelper", null, typeof(MouseCursorHelper));
+        Obj("GeneralMenuInputController", null, typeof(GeneralMenuInputController));
+
+        GameObject canvas = Canvas("MapCanvas");
+        MapMenuUIController menu = UI("MapMenuUIController", canvas.transform).AddComponent<MapMenuUIController>();
+        menu.informationCharacter = UI("InformationCharacter", canvas.transform, typeof(Image));
+        menu.loadDarkeningPanel = UI("LoadDarkeningPanel", canvas.transform, typeof(Image));
+        menu.humanMainPicture = Obj("HumanMainPicture", null, typeof(SpriteRenderer));
+        menu.raceInformationWeaponryText = UI("WeaponryText", canvas.transform, typeof(Text), typeof(Localize)).GetComponent<Text>();
+        menu.raceInformationShortBioText = UI("ShortBioText", canvas.transform, typeof(Text), typeof(Localize)).GetComponent<Text>();
+        menu.raceInformationLongBioText = UI("LongBioText", canvas.transform, typeof(Text), typeof(Localize)).GetComponent<Text>();
+        Fill(menu, "selectedSector");
+
+        GameObject cam = Obj("Main Camera", null, typeof(Camera), typeof(MapPCInputController), typeof(MapTouchInputController));
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        cam.GetComponent<MapPCInputController>().panSpeed = 0.5f;
+        cam.GetComponent<MapTouchInputController>().panSpeed = 0.02f;
+        Obj("StarmapBGCamera", null, typeof(Camera), typeof(StarmapBGCamera)).transform.position = new Vector3(0f, 0f, -20f);
+
+        GameObject map = Obj("Map");
+        for (int row = 0; row < starMapRaces.Length; row++)
+        {
+            GameController.Faction race = starMapRaces[row];
+            float y = 10f - 4f * row;
+            GameObject raceRow = Obj(race.ToString(), map.transform);
+            GameObject card = Obj("RaceCard", raceRow.transform, typeof(BoxCollider2D));
+            card.transform.position = new Vector3(-14f, y, 0f);
+            card.GetComponent<BoxCollider2D>().size = new Vector2(3f, 3f);
+            Obj("Frame", card.transform, typeof(SpriteRenderer));
+            MapRaceCard raceCard = card.AddComponent<MapRaceCard>();
+            raceCard.faction = race;
+            raceCard.weaponry = race + "Weaponry";
+            raceCard.shortBio = race + "ShortBio";
+            raceCard.longBio = race + "LongBio";
+
+            GameObject sectors = Obj("Sectors", raceRow.transform);
+            int count = race == GameController.Faction.Player ? 2 : race == GameController.Faction.Unknown ? 1 : 3;
+            for (int i = 0; i < count; i++)
+            {
+                GameObject sector = Obj(race + "Sector" + (i + 1), sectors.transform, typeof(BoxCollider2D));
+                sector.transform.position = new Vector3(-9f + 3.5f * i, y, 0f);
+                sector.GetComponent<BoxCollider2D>().size = new Vector2(2.5f, 2.5f);
+                Obj("Top", sector.transform, typeof(SpriteRenderer));
+                Obj("Bottom", sector.transform, typeof(SpriteRenderer));
+                GameObject tiles = Obj("HexTiles", sector.transform);
+                for (int t = 0; t < 7; t++) Obj("HexTile" + t, tiles.transform, typeof(SpriteRenderer));
+                MapSector mapSector = sector.AddComponent<MapSector>();
+                mapSector.sectorID = sector.name;
+                mapSector.mapType = (LevelData.MapType)((row + i) % 6);
+                mapSector.ownedBy = race;
+                mapSector.facingFaction = race;
+                mapSector.isSelectable = race != GameController.Faction.Player;
+            }
+        }
+        map.AddComponent<MapController>();
+    }
+
+    static void BuildScoreScreen()
+    {
+        MusicManagerObject();
+        Obj("GeneralMenuInputController", null, typeof(GeneralMenuInputController));
+        GameObject canvas = Canvas("ScoreScreenCanvas");
+        Fill(UI("ScoreScreenUIManager", canvas.transform).AddComponent<ScoreScreenUIManager>());
+    }
 }

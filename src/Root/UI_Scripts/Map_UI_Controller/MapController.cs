@@ -5,7 +5,7 @@ using UnityEngine;
 public class MapController : MonoBehaviour
 {
     public static MapController instance;
-    public List<MapSector> allMapSectors;
+    public List<MapSector> allMapSectors = new List<MapSector>();
 
     void Awake()
     {
@@ -18,16 +18,18 @@ public class MapController : MonoBehaviour
 
     void Start()
     {
+        //every battle started from the star map is a campaign battle
         LevelData.instance.gameCategory = LevelData.GameCategory.Campaign1;
 
         bool raceWasEradicated = false;
-        if (LevelData.instance.savedMapSectorInfoList.Count > 0)
+        //a new campaign starts from turn 0 with the map as it is (MainMenuUI.OnClickCampaign1Button), later turns restore the sectors saved by LevelData
+        if (LevelData.instance.currentTurn > 0)
         {
             LevelData.instance.LoadMapInformationFromInfoList();
-            MapSector playedSector = allMapSectors.Find(sector => sector.sectorID == LevelData.instance.currentSectorID);
-            if (!LevelData.instance.setOutcomeIterated && playedSector != null)
+            if (!LevelData.instance.setOutcomeIterated)
             {
-                GameController.Faction previousOwner = playedSector.ownedBy;
+                MapSector playedSector = allMapSectors.Find(sector => sector.sectorID == LevelData.instance.currentSectorID);
+                GameController.Faction previousOwner = playedSector != null ? playedSector.ownedBy : GameController.Faction.Neutral;
                 LevelData.instance.SetSectorMapSettingsBasedOnOutcome();
                 raceWasEradicated = previousOwner != GameController.Faction.Player && previousOwner != GameController.Faction.Neutral
                     && !allMapSectors.Exists(sector => sector.ownedBy == previousOwner);

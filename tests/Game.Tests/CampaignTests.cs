@@ -1,0 +1,99 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// J6, J7, J9: pick a sector on the star map, play it, win or lose, the score screen, and the star map after it.
+public class CampaignTests
+{
+    static void StarMap()
+    {
+        Fixture.Boot();
+        SceneManager.LoadScene("StarMap");
+        HostGame.Settle();
+    }
+
+    static void StepUntil(string scene)
+    {
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != scene; i++) PlayerLoop.Step();
+    }
+
+    // Clicks the sector as the player does: MapPCInputController selects the sector under the mouse.
+    static void Click(string sector)
+    {
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(GameObject.Find(sector).transform.position));
+        Input.PressKey(KeyCode.Mouse0);
+        PlayerLoop.Step();
+        Input.ReleaseKey(KeyCode.Mouse0);
+        PlayerLoop.Step();
+    }
+
+    static MapSector Sector(string sector) { return GameObject.Find(sector).GetComponent<MapSector>(); }
+
+    [Fact]
+    public void SelectingAnEnemySectorShowsItAndStartLevelLoadsItsBattle()
+    {
+        StarMap();
+        Click("TrolgarSector2");
+
+        Assert.Equal("TROLGAR", MapMenuUIController.instance.ownedByTextEdit.text);
+        Assert.Equal("2", MapMenuUIController.instance.difficultyTextEdit.text);
+        MapMenuUIController.instance.OnClickStartLevelButton();
+        StepUntil("LoadToMain");
+        Assert.Equal("LoadToMain", SceneManager.GetActiveScene().name);
+        Assert.Equal("TrolgarSector2", LevelData.instance.currentSectorID);
+        Assert.Equal(GameController.Faction.Trolgar, LevelData.instance.factionToPlay);
+        Assert.Equal(0, Fixture.Exceptions);
+    }
+
+    // Plays the sector into its battle, records the winner as the battle's end does, and returns to the star map.
+    static void Play(string sector, GameController.Faction winner)
+    {
+        Click(sector);
+        MapMenuUIController.instance.OnClickStartLevelButton();
+        StepUntil("Main");
+        LevelData.instance.factionThatWon = winner;
+        SceneManager.LoadScene("LoadToStarMap");
+        StepUntil("StarMap");
+        HostGame.Settle();
+    }
+
+    [Fact]
+    public void AfterAWinTheSectorIsThePlayersAndAfterALossTheEnemysOnTheNextStarMap()
+    {
+        StarMap();
+        Play("SchillaeSector1", GameController.Faction.Player);
+        Assert.Equal(GameController.Faction.Player, Sector("SchillaeSector1").ownedBy);
+
+        Play("CelestialSector1", GameController.Faction.Celestial);
+        Assert.Equal(GameController.Faction.Celestial, Sector("CelestialSector1").ownedBy);
+        Assert.Equal(GameController.Faction.Player, Sector("SchillaeSector1").ownedBy);
+    }
+
+    [Fact]
+    public void AWonSectorLoadsTheScoreScreenWhichShowsTheTotalAndAddsItAsXP()
+    {
+        Fixture.Boot();
+        LevelData.instance.capturedPoints = 3;
+        LevelData.instance.mainDifficulty = LevelData.MainDifficulty.Hard;
+        int xp = GameStats.instance.currentXP;
+        // the battle's bases: only the player's is left
+        using (Prefab.Build())
+        {
+            AIController.instance = new GameObject("AIController").AddComponent<AIController>();
+            GameObject battlestation = new GameObject("Battlestation");
+            new GameObject("ShipSprite").AddComponent<ShipUnit>().transform.SetParent(battlestation.transform);
+            battlestation.GetComponentInChildren<ShipUnit>().faction = GameController.Faction.Player;
+            AIController.instance.factionBases.Add(battlestation);
+        }
+
+        LevelData.instance.CheckSectorWinCondition();
+        StepUntil("LoadToScoreScreen");
+        StepUntil("ScoreScreen");
+        PlayerLoop.Step();
+
+        // (3 captured points * 4 + 50 for the win) * 1.25 for Hard
+        Assert.Equal("77", ScoreScreenUIManager.instance.totalTextEdit.text);
+        Assert.Equal(xp + 77, GameStats.instance.currentXP);
+        Assert.Equal(0, Fixture.Exceptions);
+    }
+}
