@@ -37,10 +37,11 @@ public static partial class SceneTable
     // The first scene: what stays loaded for the whole game.
     static void BuildBoot()
     {
-        Obj("LevelData", null, typeof(LevelData));
+        // LevelData's inspector value the battle reads in a skirmish (AIController scales the AI's income by it).
+        Obj("LevelData", null, typeof(LevelData)).GetComponent<LevelData>().sectorDifficultyAmplifier = 1f;
         Obj("SaveMaster", null, typeof(SaveMaster));
         Obj("GameStats", null, typeof(GameStats));
-        Obj("SoundManager", null, typeof(AudioSource), typeof(SoundManager));
+        Fill(Obj("SoundManager", null, typeof(AudioSource), typeof(SoundManager)).GetComponent<SoundManager>(), "audioSource");
         MusicManagerObject();
         Obj("Loader", null, typeof(Loader), typeof(LoadHelper));
     }

@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J10, J11, J13, J15, J16: XP unlocks, meta stats, crew selection, audio, UI scaling, credits and the game speed button. Components that
+// live in scenes of the campaign or the battle are built here from the few objects they read.
+public class MetaTests
+{
+    // The XP unlock window with one bonus (button, "Icon", sibling "PermanenceItem" with its "LockedIcon").
+    static Permanence BuildPermanence(out Button bonus)
+    {
+        GameObject go = SceneTable.UI("Permanence", null);
+        go.SetActive(false);
+        Permanence permanence = SceneTable.Fill(go.AddComponent<Permanence>(), "unitPrefab");
+        foreach (Slider slider in typeof(Permanence).GetFields().Select(f => f.GetValue(permanence)).OfType<Slider>())
+            SceneTable.Text("SliderNumber", slider.transform);
+        permanence.costText.AddComponent<Text>();
+        permanence.infoText.gameObject.AddComponent<I2.Loc.Localize>();
+        SceneTable.UI("Holder", go.transform);
+        GameObject slot = SceneTable.UI("CashBonus1", go.transform);
+        bonus = SceneTable.Button("BonusButton", slot.transform);
+        bonus.gameObject.AddComponent<LocalizeTermHolder>()._Term = "unlockNewItemsHere";
+        SceneTable.UI("Icon", bonus.transform);
+        PermanenceItem item = SceneTable.UI("PermanenceItem", slot.transform).AddComponent<PermanenceItem>();
+        item.unlockableItem = GameStats.UnlockableItem.CashBonus1;
+        item.xpCost = 50;
+        SceneTable.UI("LockedIcon", item.transform);
+        go.SetActive(true);
+        PlayerLoop.Step();
+        return permanence;
+    }
+
+    [Fact]
+    public void UnlockingSpendsTheXPAndSavesTheUnlock()
+    {
+        string data = Fixture.NewDataDir();
+        Fixture.Boot(data);
+        GameStats.instance.currentXP = 30;
+        Permanence permanence = BuildPermanence(out Button bonus);
+        permanence.OnClickBonusButton(bonus);
+        permanence.OnClickUnlockButton();
+        Assert.Equal(30, GameStats.instance.currentXP);
+        Assert.False(GameStats.instance.cashBonus1Unlocked);
+
+        GameStats.instance.currentXP = 100;
+        permanence.OnClickUnlockButton();
+        Assert.Equal(50, GameStats.instance.currentXP);
+        Assert.Equal("50", permanence.xpAmountText.text);
+        Assert.False(permanence.unlockButton.interactable);
+        Assert.False(bonus.transform.parent.Find("PermanenceItem/LockedIcon").gameObject.activeSelf);
+        Assert.Equal(0, Fixture.Exceptions);
+
+        Fixture.Boot(data);
+        Assert.Equal(50, GameStats.instance.currentXP);
+        Assert.True(GameStats.instance.CheckPermanentItemUnlocked(GameStats.UnlockableItem.CashBonus1));
+        BuildPermanence(out bonus);
+        Assert.True(bonus.transform.parent.GetComponentInChildren<PermanenceItem>().isUnlocked);
+    }
+
+    [Fact]
+    public void CloudPopUpShowsOnceAfterEightyMinutesOfPlay()
+    {
+        string data = Fixture.NewDataDir();
+        Fixture.Boot(data);
+        Assert.False(PopUpNotifications.instance.cloudPopUp.activeSelf);
+        GameStats.instance.totalPlayTime = 300 * 16 + 1;
+        GameStats.instance.SaveDataToDisk();
+
+        Fixture.Boot(data);
+        Assert.True(PopUpNotifications.instance.cloudPopUp.activeSelf);
+        PopUpNotifications.instance.OnClickCloudPopUpNo();
+        Assert.False(PopUpNotifications.instance.cloudPopUp.activeSelf);
+        Fixture.Boot(data);
+        Assert.False(PopUpNotifications.instance.cloudPopUp.activeSelf);
+    }
+
+    static void StartSkirmish()
+    {
+        MainMenuUI.instance.OnClickSkirmishButton();
+        HostGame.Settle();
+        SkirmishMenuUI.instance.OnClickLaunchButton();
+        HostGame.Settle();
+    }
+
+    [Fact]
+    public void CrewPlusMinusAndStartWriteThePlayerBonuses()
+    {
+        Fixture.Boot();
+        StartSkirmish();
+        CrewSelection crew = CrewSelection.instance;
+        crew.OnClickPlusButton(crew.scientistIconsArea);
+        crew.OnClickMinusButton(crew.pilotIconsArea);
+        Assert.Equal("11", crew.scientistAmountNumber.text);
+        Assert.Equal("9", crew.pilotAmountNumber.text);
+        Assert.Equal("35", crew.availableAmountNumber.text);
+
+        crew.OnClickStartButton();
+        PlayerStatistics player = GameController.instance.localPlayerData;
+        Assert.Equal(11 * crew.scientistToResearchRatio / 100, player.researchBonus, 4);
+        Assert.Equal(10 * crew.engineerToBuildRatio / 100, player.buildTimeBonus, 4);
+        Assert.Equal((int)(9 * crew.pilotToHangarRatio), player.maxHangars);
+        Assert.Equal((int)(10 * crew.engineerToShipRatio + 10 * crew.marineToShipRatio), player.maxShips);
+        Assert.False(crew.crewSelectionScreen.activeSelf || LevelData.instance.crewMenuOpen);
+    }
+
+    [Fact]
+    public void SoundsIgnoreRepeatsWithinTheirCooldownAndMusicFadesBetweenTracks()
+    {
+        Fixture.Boot();
+        SoundManager sound = SoundManager.instance;
+        sound.PlaySound(SoundManager.SoundClip.Buy);
+        PlayerLoop.Step(0.1f);
+        sound.PlaySound(SoundManager.SoundClip.ErrorSound1);
+        Assert.Equal(sound.buySound, sound.audioSource.clip);
+        PlayerLoop.Step(0.05f);
+        sound.PlaySound(SoundManager.SoundClip.ErrorSound1);
+        Assert.Equal(sound.errorSound, sound.audioSource.clip);
+
+        SoundPoolManager pool = BuildSoundPool();
+        Func<int> lasers = () => SoundPoolManager.laserSOPool.Count(s => s.audioSource.isPlaying);
+        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
+        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
+        Assert.Equal(1, lasers());
+        PlayerLoop.Step(0.25f);
+        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
+        Assert.Equal(2, lasers());
+
+        MusicManager music = MusicManager.instance;
+        music.isBattle = true;
+        music.SwitchToBattleTrack();
+        PlayerLoop.Run(3f);
+        Assert.Equal(0f, music.idleAudioSource.volume);
+        Assert.Equal(0.5f, music.battleAudioSource.volume, 2);
+        music.CheckAndSetMusicState();
+        PlayerLoop.Run(3f);
+        Assert.Equal(0.5f, music.idleAudioSource.volume, 2);
+        Assert.Equal(0f, music.battleAudioSource.volume);
+    }
+
+    // A sound pool whose prefabs are one-second clips; two of each kind are spawned into "InitialPooledObjects".
+    static SoundPoolManager BuildSoundPool()
+    {
+        GameObject go = new GameObject("SoundPoolManager");
+        go.SetActive(false);
+        SoundPoolManager pool = go.AddComponent<SoundPoolManager>();
+        new GameObject("InitialPooledObjects").transform.SetParent(go.transform);
+        pool.numInitialSOToSpawn = 3;
+        pool.numInitialExplosionSOToSpawn = 1;
+        using (Prefab.Build())
+        {
+            GameObject prefab = new GameObject("SoundObject", typeof(AudioSource));
+            prefab.GetComponent<AudioSource>().clip = AudioClip.Create("Clip", 44100, 1, 44100, false);
+            prefab.AddComponent<SoundObjectScript>();
+            foreach (var field in typeof(SoundPoolManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                field.SetValue(pool, prefab);
+        }
+        go.SetActive(true);
+        return pool;
+    }
+
+    [Fact]
+    public void UIScalesToTheScreenCreditsScrollAndTheSpeedButtonCycles()
+    {
+        Fixture.Boot();
+        Transform playButton = MainMenuUI.instance.itemHolder3.transform.Find("PlayButton");
+        Assert.Equal(0.65f, playButton.localScale.x, 3);
+        Screen.SetResolution(1366, 768, true);
+        ResolutionUIScaler.instance.ScaleUI();
+        Screen.SetResolution(1920, 1080, true);
+        Assert.Equal(0.75f, playButton.localScale.x, 3);
+
+        MainMenuUI.instance.OnClickCreditsButton();
+        Transform content = MainMenuUI.instance.creditsWindow.GetComponent<CreditsWindow>().scrollContent.transform;
+        float y = content.position.y;
+        Time.timeScale = 0f;
+        PlayerLoop.Run(1f);
+        Assert.Equal(y + 20f, content.position.y, 2);
+
+        StartSkirmish();
+        GameSpeedButton speed = UIVisibilityManager.instance.gameSpeedButton.GetComponent<GameSpeedButton>();
+        foreach (float scale in new[] { 2f, 4f, 1f })
+        {
+            speed.OnClickToggleSpeed();
+            Assert.Equal(scale, Time.timeScale);
+        }
+        Assert.True(speed.normalSpeedIcon.activeSelf && !speed.fourXSpeedIcon.activeSelf);
+    }
+}
