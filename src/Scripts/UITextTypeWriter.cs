@@ -21,6 +21,12 @@ public class UITextTypeWriter : MonoBehaviour
         PlayObjectText();
     }
 
+    //a writer stopped by hiding its object leaves the whole text, so a new text set while hidden is the one typed next
+    void OnDisable()
+    {
+        StopTextWriter();
+    }
+
     public void PlayObjectText()
     {
         StopTextWriter();

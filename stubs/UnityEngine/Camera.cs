@@ -18,6 +18,9 @@ namespace UnityEngine
             {
                 foreach (Camera c in cameras)
                     if (c != null && c.isActiveAndEnabled && c.gameObject.tag == "MainCamera") return c;
+                // a scene still waking: its cameras are there before their OnEnable
+                foreach (Camera c in FindObjectsOfType<Camera>())
+                    if (c.isActiveAndEnabled && c.gameObject.tag == "MainCamera") return c;
                 return null;
             }
         }

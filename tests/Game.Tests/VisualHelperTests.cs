@@ -1,0 +1,129 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J42: the helpers that draw or move things, each on the few objects it sits on in the game.
+public class VisualHelperTests
+{
+    readonly int exceptions = Fixture.Exceptions;
+
+    public VisualHelperTests()
+    {
+        PlayerLoop.Reset();
+    }
+
+    // An object under parent; its components wake when its (inactive) root is activated, after the test set their fields.
+    static GameObject Obj(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        if (parent == null) go.SetActive(false);
+        else go.transform.SetParent(parent, false);
+        foreach (Type type in components) go.AddComponent(type);
+        return go;
+    }
+
+    static Sprite NewSprite(int width, int height)
+    {
+        return Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+    }
+
+    [Fact]
+    public void CirclePointsLieOnTheRadiusAroundTheObject()
+    {
+        GameObject center = Obj("TeleportHub", null);
+        center.transform.position = new Vector3(3f, -2f, 0f);
+        GameObject circle = Obj("Circle", center.transform, typeof(LineRenderer), typeof(CircleRenderer));
+        CircleRenderer circleRenderer = circle.GetComponent<CircleRenderer>();
+        circleRenderer.objectToDrawAround = center;
+        center.SetActive(true);
+
+        circleRenderer.radius = 1.5f;
+        circleRenderer.CreatePoints();
+
+        LineRenderer line = circle.GetComponent<LineRenderer>();
+        Assert.Equal(33, line.positionCount);
+        for (int i = 0; i < line.positionCount; i++)
+        {
+            Assert.Equal(1.5f, Vector3.Distance(line.GetPosition(i), center.transform.position), 3);
+        }
+        Assert.Equal(exceptions, Fixture.Exceptions);
+    }
+
+    [Fact]
+    public void DrawSpritesCopiesTheUnitsSpritesIntoThePanelScaledToFit()
+    {
+        GameObject unit = Obj("Unit", null);
+        GameObject hull = Obj("ShipSprite", unit.transform, typeof(SpriteRenderer), typeof(BoxCollider2D));
+        hull.GetComponent<SpriteRenderer>().sprite = NewSprite(200, 100);
+        hull.GetComponent<BoxCollider2D>().size = new Vector2(2f, 1f);
+        GameObject wing = Obj("ShipSpriteWing", hull.transform, typeof(SpriteRenderer));
+        wing.GetComponent<SpriteRenderer>().sprite = NewSprite(50, 40);
+        wing.GetComponent<SpriteRenderer>().flipX = true;
+        wing.transform.localPosition = new Vector3(0.5f, 0.25f, 0f);
+        Obj("Engine", hull.transform, typeof(SpriteRenderer));
+        unit.SetActive(true);
+
+        GameObject area = Obj("UnitArea", null, typeof(RectTransform), typeof(DrawSprites));
+        area.GetComponent<RectTransform>().sizeDelta = new Vector2(260f, 260f);
+        GameObject panel = Obj("Panel", area.transform, typeof(RectTransform));
+        DrawSprites drawSprites = area.GetComponent<DrawSprites>();
+        drawSprites.ParentPanel = panel;
+        area.SetActive(true);
+
+        drawSprites.DrawObject(unit);
+
+        Assert.Equal(1, panel.transform.childCount);
+        Transform hullImage = panel.transform.GetChild(0);
+        Assert.Same(hull.GetComponent<SpriteRenderer>().sprite, hullImage.GetComponent<Image>().sprite);
+        Assert.Equal(new Vector2(200f, 100f), hullImage.GetComponent<RectTransform>().sizeDelta);
+        Assert.Equal(1, hullImage.childCount);
+        RectTransform wingImage = hullImage.GetChild(0).GetComponent<RectTransform>();
+        Assert.Same(wing.GetComponent<SpriteRenderer>().sprite, wingImage.GetComponent<Image>().sprite);
+        Assert.Equal(new Vector2(50f, 25f), wingImage.anchoredPosition);
+        Assert.Equal(-1f, wingImage.localScale.x);
+        Assert.Equal(1f, area.transform.localScale.x, 3);
+        Assert.Equal(exceptions, Fixture.Exceptions);
+    }
+
+    [Fact]
+    public void EngineExhaustLifetimeFollowsTheShipsSpeed()
+    {
+        GameObject unit = Obj("Unit", null, typeof(LorraNex.Acceleration));
+        GameObject engine = Obj("Engine", Obj("ShipSprite", unit.transform).transform, typeof(EngineExhaustScript));
+        GameObject particles = Obj("EngineParticles", engine.transform, typeof(ParticleSystem));
+        GameObject extra = Obj("EngineGlow", particles.transform, typeof(ParticleSystem), typeof(ExtraEngineParticleScript));
+        LorraNex.Acceleration acceleration = unit.GetComponent<LorraNex.Acceleration>();
+        unit.SetActive(true);
+
+        PlayerLoop.Run(0.1f);
+        Assert.Equal(0.1f, particles.GetComponent<ParticleSystem>().main.startLifetime.constant);
+        Assert.Equal(0.1f, extra.GetComponent<ParticleSystem>().main.startLifetime.constant);
+
+        acceleration.currentSpeed = 2f;
+        PlayerLoop.Run(0.1f);
+        Assert.Equal(0.3f, particles.GetComponent<ParticleSystem>().main.startLifetime.constant);
+        Assert.Equal(0.3f, extra.GetComponent<ParticleSystem>().main.startLifetime.constant);
+        Assert.Equal(exceptions, Fixture.Exceptions);
+    }
+
+    [Fact]
+    public void StarfieldPlacesItsStarsInsideItsRadius()
+    {
+        GameObject stars = Obj("Starfield", null, typeof(ParticleSystem), typeof(Starfield));
+        stars.GetComponent<Starfield>().maxStars = 300;
+        stars.GetComponent<Starfield>().universeSize = 12;
+        stars.SetActive(true);
+
+        PlayerLoop.Step();
+
+        ParticleSystem.Particle[] points = new ParticleSystem.Particle[400];
+        int count = stars.GetComponent<ParticleSystem>().GetParticles(points);
+        Assert.Equal(300, count);
+        for (int i = 0; i < count; i++)
+        {
+            Assert.True(points[i].position.magnitude <= 12f);
+        }
+        Assert.Equal(exceptions, Fixture.Exceptions);
+    }
+}
