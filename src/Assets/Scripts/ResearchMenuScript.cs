@@ -635,7 +635,7 @@ public class ResearchMenuScript : MonoBehaviour
     {
         for (int i = 0; i < researchTree.transform.childCount; i++)
         {
-            if (researchTrees.transform.GetChild(i).GetChild(0).transform.childCount > 0)
+            if (researchTree.transform.GetChild(i).GetChild(0).transform.childCount > 0)
             {
                 //Ignore the side PermanenceItem that comes with the ResearchTree
                 if (researchTree.transform.GetChild(i).name == "PermanenceItem")
