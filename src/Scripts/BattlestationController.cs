@@ -10,9 +10,8 @@ public class BattlestationController : MonoBehaviour {
     public GameObject pointDefense1, pointDefense2, pointDefense3, pointDefense4, pointDefense5, pointDefense6, pointDefense7, pointDefense8;
     public BuildTurretScript buildTurretScript;
 
-    public float closeProximityRange = 15f;
-    public List<GameObject> capturePointsSorted;
-    public List<GameObject> closeProximitySectors;
+    public List<GameObject> capturePointsSorted = new List<GameObject>();
+    public List<GameObject> closeProximitySectors = new List<GameObject>();
 
     void Awake() {
         hangar1 = transform.Find("Hangar1").gameObject;
@@ -47,6 +46,7 @@ public class BattlestationController : MonoBehaviour {
         UIVisibilityManager.instance.placeItem(slot.transform, item);
     }
 
+    //as EnemyAIController does for the enemy bases: the active capture points sorted by distance to this base
     public void CreateOwnCapturePointList() {
         capturePointsSorted.Clear();
         for (int i = 0; i < CapturePointsController.instance.capturePoints.Count; i++) {
@@ -59,14 +59,15 @@ public class BattlestationController : MonoBehaviour {
         });
     }
 
+    //the capture points within AIController's close proximity range of this base, else the closest one
     public void GetAllCloseProximitySectors() {
         closeProximitySectors.Clear();
         for (int i = 0; i < capturePointsSorted.Count; i++) {
-            if (Vector2.Distance(transform.position, capturePointsSorted[i].transform.position) < closeProximityRange) {
+            if (Vector2.Distance(transform.position, capturePointsSorted[i].transform.position) < AIController.instance.closeProximityRange) {
                 closeProximitySectors.Add(capturePointsSorted[i]);
             }
         }
-        if (closeProximitySectors.Count == 0 && capturePointsSorted.Count > 0) {
+        if (closeProximitySectors.Count == 0) {
             closeProximitySectors.Add(capturePointsSorted[0]);
         }
     }

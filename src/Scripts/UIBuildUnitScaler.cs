@@ -7,8 +7,7 @@ public class UIBuildUnitScaler : MonoBehaviour {
     public static UIBuildUnitScaler instance;
     public static GameObject unitToLoad;
 
-    public RectTransform unitArea;
-    public float pixelsPerUnit = 100f;
+    public RectTransform unitArea; //the DrawSprites area the unit is drawn in
     public List<GameObject> turretSlotButtons;
     public List<GameObject> pdSlotButtons;
     public List<GameObject> hangarSlotButtons;
@@ -24,12 +23,21 @@ public class UIBuildUnitScaler : MonoBehaviour {
         PlaceSlotButtons(hangarSlotButtons, shipAI.hangarSlots);
     }
 
+    //DrawSprites draws the ship sprite and its children at 100 times their local positions, scaled to fit the area: the button goes where its slot is drawn
+    //and shows the icon of the item in the slot, as buying one does (selling takes the icon off the button)
     void PlaceSlotButtons(List<GameObject> buttons, List<GameObject> slots) {
         for (int i = 0; i < buttons.Count; i++) {
+            for (int j = buttons[i].transform.childCount - 1; j >= 0; j--) {
+                DestroyImmediate(buttons[i].transform.GetChild(j).gameObject);
+            }
             buttons[i].SetActive(i < slots.Count);
             if (i < slots.Count) {
-                Vector3 offset = slots[i].transform.position - unitToLoad.transform.position;
-                buttons[i].GetComponent<RectTransform>().anchoredPosition = unitArea.anchoredPosition + new Vector2(offset.x, offset.y) * pixelsPerUnit;
+                Transform slot = slots[i].transform;
+                buttons[i].transform.position = unitArea.TransformPoint((slot.parent.localPosition + slot.localPosition) * 100f);
+                if (slot.childCount > 0) {
+                    GameObject icon = Instantiate(slot.GetChild(0).GetComponent<UpgradableItem>().itemIcon);
+                    icon.transform.SetParent(buttons[i].transform, false);
+                }
             }
         }
     }

@@ -3,7 +3,8 @@ using UnityEngine;
 //Base of the items that can be upgraded and placed in slots (turrets, lasers, hangars); GlobalTurretSettings copies these stats per turret type
 public class UpgradableItem : MonoBehaviour {
 
-    public enum TurretName { None, Unnamed, Battlestation }
+    //the item type whose upgrades GlobalTurretUpgrades shares (None: no shared settings; Unnamed: units spawn it without them; Battlestation: kept its own)
+    public enum TurretName { None, Unnamed, Battlestation, ProjectileTurret, PointDefenseTurret, FighterHangar }
 
     public TurretName turretEnumName;
     public GameObject itemIcon; //icon shown in the slot menus
