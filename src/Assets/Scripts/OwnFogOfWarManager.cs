@@ -14,6 +14,11 @@ public class OwnFogOfWarManager : MonoBehaviour {
 		Instance = this;
 	}
 
+	//the colour may also be set without UpdateFOW (DebugButtons' fog switch): the fog follows it every frame
+	void LateUpdate() {
+		UpdateFOW();
+	}
+
 	public void RegisterRevealer(Revealer revealer) {
 		if (!revealers.Contains (revealer)) {
 			revealers.Add (revealer);

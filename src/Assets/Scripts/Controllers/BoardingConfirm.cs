@@ -15,10 +15,15 @@ public class BoardingConfirm : MonoBehaviour {
 		targetMarinesText.text = targetUnit.transform.Find ("ShipSprite").GetComponent<ShipUnit> ().amountMarines.ToString ();
 	}
 
+	//the unit's marines board the hangar's boarder, which launches against the target (the hangar gives them back when called off)
 	public void OnClickConfirmBoarding() {
 		Hangar hangar = FocusController.instance.focusHangarsList [selectedFocusButton.transform.GetSiblingIndex ()].GetComponent<Hangar> ();
+		ShipUnit parentShip = parentShipSpriteToHangar.GetComponent<ShipUnit> ();
+		hangar.amountMarinesForBoarder = parentShip.amountMarines;
+		parentShip.amountMarines = 0;
+		parentShip.UpdateMarinesBar ();
 		hangar.hangarFocusTarget = targetUnit;
-		hangar.SetFocusSpecificAllExistingFighters ();
+		hangar.launchFighter = true;
 		FocusController.instance.SetColorFocused (selectedFocusButton);
 		CloseConfirm ();
 	}
