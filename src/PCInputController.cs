@@ -499,7 +499,15 @@ public class PCInputController : MonoBehaviour
 
     void MouseRectSelect()
     {
-        if (Input.GetKeyDown(InGameOptionsScript.instance.selectUnit))
+        if (Input.GetKeyDown(InGameOptionsScript.instance.selectUnit) && UIVisibilityManager.instance.chooseAbilityTargetPosition.activeSelf)
+        {
+            SetAbilityTargetPosition();
+        }
+        else if (Input.GetKeyDown(InGameOptionsScript.instance.selectUnit) && UIVisibilityManager.instance.chooseUnitSpawnPosition.activeSelf)
+        {
+            SetSpawnPosition();
+        }
+        else if (Input.GetKeyDown(InGameOptionsScript.instance.selectUnit))
         {
             clickOnGUIElement = false;
             DetectClickOnGUIElement();

@@ -615,16 +615,14 @@ namespace UnityEngine
                     ct.m_LocalPosition = src.m_Transform.position;
                     ct.m_LocalRotation = src.m_Transform.rotation;
                 }
-                copy.m_InScene = true;
-                foreach (GameObject g in Walk(copy, true)) g.m_InScene = true;
+                bool inScene = parent != null ? parent.m_GameObject.m_InScene : !Prefab.s_Building;
+                foreach (GameObject g in Walk(copy, true)) g.m_InScene = inScene;
                 if (parent != null)
                 {
                     ct.m_Parent = parent;
                     parent.m_Children.Add(ct);
-                    copy.m_InScene = parent.m_GameObject.m_InScene;
-                    foreach (GameObject g in Walk(copy, true)) g.m_InScene = copy.m_InScene;
                 }
-                else s_Roots.Add(copy);
+                else if (inScene) s_Roots.Add(copy);
                 if (position.HasValue) ct.position = position.Value;
                 if (rotation.HasValue) ct.rotation = rotation.Value;
                 if (copy.activeInHierarchy) Activate(copy);

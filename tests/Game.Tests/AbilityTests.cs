@@ -46,7 +46,8 @@ public class AbilityTests
         abilities.OnclickAbilitySlot(abilities.abilityBarSlots[0]);
         Assert.Equal(PauseScript.instance.slowMotionTimeScale, Time.timeScale);
         Assert.True(UIVisibilityManager.instance.chooseAbilityTargetPosition.activeSelf);
-        AbilityTurret.instance.targetPosition = target;
+        Click(KeyCode.Mouse0, target);
+        Assert.True((AbilityTurret.instance.targetPosition - target).magnitude < 0.01f);
         abilities.OnClickConfirmAbilityFire();
         float fired = Time.time;
         AreaOfEffect blast = null;

@@ -77,7 +77,11 @@ public class TouchInputController : MonoBehaviour
 		}
 
 		// Code for OnTouchDown goes here
-		if (Input.touchCount == 1 && Input.GetTouch (0).phase == TouchPhase.Began) {
+		if (Input.touchCount == 1 && Input.GetTouch (0).phase == TouchPhase.Began && UIVisibilityManager.instance.chooseAbilityTargetPosition.activeSelf) {
+			SetAbilityTargetPosition ();
+		} else if (Input.touchCount == 1 && Input.GetTouch (0).phase == TouchPhase.Began && UIVisibilityManager.instance.chooseUnitSpawnPosition.activeSelf) {
+			SetSpawnPosition ();
+		} else if (Input.touchCount == 1 && Input.GetTouch (0).phase == TouchPhase.Began) {
 			SelectOrMoveUnit ();
 			pannedAmount = 0f;
 		}
