@@ -80,6 +80,8 @@ public static class HostGame
             + " units: Player=" + scanner.allPlayerShips.Count + " Schillae=" + scanner.allSchillaeShipsList.Count
             + " Trolgar=" + scanner.allTrolgarShipsList.Count + " Celestial=" + scanner.allCelestialShipsList.Count
             + " Wanderer=" + scanner.allWandererShipsList.Count;
+        if (scanner.battlestation != null)
+            status += " buildQueue=" + scanner.battlestation.transform.Find("BuildTurret").GetComponent<BuildTurretScript>().unitsToBuildList.Count;
         if (CapturePointsController.instance != null)
             status += " points: " + string.Join(",", CapturePointsController.instance.capturePoints
                 .Select(p => p.name + "=" + p.GetComponent<CapturePointScript>().ownedByFaction));

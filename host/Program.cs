@@ -1,5 +1,6 @@
 // The start: plays the Unity player's part for this game on the stand-in engine, and no more.
-// Usage: Host [--data DIR] [--seconds N] [Component.Method | Component.Method(ObjectName) | +Component ...]
+// Usage: Host [--data DIR] [--seconds N] [Component.Method | Component.Method(ObjectName) | +Component | --wait N ...]
+// (--wait N: N seconds of play between two calls, then the status)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +18,7 @@ public static class Program
         {
             if (args[i] == "--data") data = args[++i];
             else if (args[i] == "--seconds") seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+            else if (args[i] == "--wait") calls.Add("--wait " + args[++i]);
             else calls.Add(args[i]);
         }
 
@@ -27,6 +29,12 @@ public static class Program
         HostGame.Boot(data);
         foreach (string call in calls)
         {
+            if (call.StartsWith("--wait "))
+            {
+                PlayerLoop.Run(float.Parse(call.Substring(7), CultureInfo.InvariantCulture));
+                Console.WriteLine("[Status] " + HostGame.Status());
+                continue;
+            }
             Console.WriteLine("[Call] " + call);
             HostGame.Call(call);
             HostGame.Settle();

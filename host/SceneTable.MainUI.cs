@@ -200,7 +200,8 @@ public static partial class SceneTable
         {
             ShipAI shipAI = unit.GetComponent<ShipAI>();
             Transform sprite = unit.transform.Find("ShipSprite");
-            if (shipAI == null || sprite == null || sprite.GetComponent<ShipUnit>().faction != GameController.Faction.Player || unit.CompareTag("Battlestation")) continue;
+            if (shipAI == null || sprite == null || sprite.GetComponent<ShipUnit>().faction != GameController.Faction.Player || unit.CompareTag("Battlestation")
+                || sprite.GetComponent<ShipUnit>().cost == 0) continue; // no price, not sold: the hangars' fighters, the reinforcements' frigate
             MainUI.UnitEntry(shipAI.unitType == ShipAI.UnitType.Station ? shop.defensiveUnitList.transform : shop.reinforcemenetUnitList.transform, unit);
         }
         foreach (GameObject list in new[] { shop.reinforcemenetUnitList, shop.defensiveUnitList })
@@ -235,6 +236,17 @@ public static partial class SceneTable
             info.defaultDefensiveUnitArea = firstStation.Find("UnitSprite/UnitArea").gameObject;
             info.defaultDefensiveUnitButton = firstStation.Find("UnitSprite/SubItemButton").GetComponent<Button>();
         }
+        // The unit's picture in up to three image parts: UnitImagePartScaler.OnClickUnit(an entry's ImageParts).
+        GameObject partScaler = UI("UnitImagePartScaler", information.transform);
+        GameObject unitImageParts = UI("UnitImageParts", partScaler.transform);
+        unitImageParts.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 100);
+        for (int i = 1; i <= 3; i++) UI("ImagePart" + i, unitImageParts.transform, typeof(Image)).GetComponent<Image>().sprite = BlankSprite("ImagePart" + i);
+        UnitImagePartScaler imagePartScaler = partScaler.AddComponent<UnitImagePartScaler>();
+        if (firstUnit != null)
+        {
+            imagePartScaler.defaultImageParts = firstUnit.Find("ImageParts").gameObject;
+            imagePartScaler.defaultUnitButton = info.defaultUnitButton;
+        }
         Fill(info, "unitPrefab", "selectedCapturePoint", "selectedCapturePointBuildSlot", "selectedCapturePointBuildTransform", "selectedBuildTurret", "selectedBuildQueueItem");
         info.globalUnitHullMax = 5000; info.globalUnitShieldMax = 5000; info.globalUnitTurretsMax = 8; info.globalUnitHangarsMax = 5;
         info.globalUnitPointDefenseMax = 12; info.globalUnitMarinesMax = 200; info.globalVisionRangeMax = 30; info.globalSpeedMax = 300;
@@ -243,8 +255,12 @@ public static partial class SceneTable
     }
 
     // The research menu: its trees researchTrees/ResearchTreeN/AbilityN/<ResearchObject>/<icon>, inside ResearchItems.
+    // Each tree is one ResearchController research; the last four are locked by their PermanenceItem until unlocked with XP.
     static ResearchMenuScript BuildResearchMenu(Transform root)
     {
+        ResearchObject.Research[] researches = { ResearchObject.Research.EngineMod, ResearchObject.Research.ShieldMod, ResearchObject.Research.HullMod,
+            ResearchObject.Research.ImprovedVision, ResearchObject.Research.ImprovedScrap, ResearchObject.Research.MarineTraining, ResearchObject.Research.HomingMod,
+            ResearchObject.Research.RapidFireMod, ResearchObject.Research.AreaOfEffectMod, ResearchObject.Research.AdvancedTurrets };
         GameObject menu = UI("ResearchMenu", root);
         ResearchMenuScript research = menu.AddComponent<ResearchMenuScript>();
         research.researchItems = MainUI.Panel("ResearchItems", menu.transform, false);
@@ -256,10 +272,17 @@ public static partial class SceneTable
             {
                 GameObject slot = Button("Ability" + ability, researchTree.transform).gameObject;
                 GameObject researchObject = UI("Research" + tree + "_" + ability, slot.transform, typeof(ResearchObject), typeof(LocalizeTermHolder));
+                researchObject.GetComponent<ResearchObject>().research = researches[tree - 1];
                 LocalizeTermHolder terms = researchObject.GetComponent<LocalizeTermHolder>();
                 terms._Title = researchObject.name;
                 terms._Term = researchObject.name;
                 UI("Icon", researchObject.transform, typeof(Image));
+            }
+            if (tree > 6)
+            {
+                GameObject permanenceItem = UI("PermanenceItem", researchTree.transform, typeof(PermanenceItem));
+                permanenceItem.GetComponent<PermanenceItem>().unlockableItem = GameStats.UnlockableItem.ResearchTreeHoming + (tree - 7);
+                UI("LockedIcon", permanenceItem.transform, typeof(Image));
             }
         }
         foreach (var factor in typeof(ResearchMenuScript).GetFields().Where(f => f.Name.EndsWith("TimeFactor"))) factor.SetValue(research, 1f);
@@ -282,7 +305,11 @@ public static partial class SceneTable
         FocusController focus = menu.AddComponent<FocusController>();
         focus.unitButtonCanvas = UI("UnitButtonCanvas", menu.transform);
         GameObject buttons = UI("FocusButtons", UI("EnemyUnitFocus", focus.unitButtonCanvas.transform).transform);
-        foreach (string name in new[] { "MissileFocus", "EnergyFocus", "ProjectileFocus" }) UI(name, buttons.transform, typeof(Image), typeof(Toggle));
+        foreach (string name in new[] { "MissileFocus", "EnergyFocus", "ProjectileFocus" })
+        {
+            Toggle toggle = UI(name, buttons.transform, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+            toggle.onValueChanged.AddListener(on => focus.ClickFocusWithTurret(toggle));
+        }
         focus.hangarFocusMenu = UI("HangarFocusMenu", menu.transform);
         focus.focusItemsHolder = UI("FocusItemsHolder", focus.hangarFocusMenu.transform);
         for (int i = 1; i <= 18; i++) UI("FocusItem" + i, focus.focusItemsHolder.transform, typeof(Image), typeof(Toggle)).SetActive(false);
@@ -296,6 +323,13 @@ public static partial class SceneTable
         GameObject bar = UI("AbilityBar", root);
         AbilitiesController abilities = bar.AddComponent<AbilitiesController>();
         for (int i = 1; i <= 4; i++) Button("AbilitySlot" + i, bar.transform).tag = "AbilityBarSlot";
+        // The first slot holds a nuke: a bolt of the bolt pool that bursts on the enemies where it lands.
+        AbilityObject nuke = UI("NukeAbility", bar.transform.Find("AbilitySlot1"), typeof(Image), typeof(AbilityObject)).GetComponent<AbilityObject>();
+        nuke.abilityProjectileObject = Prefabs.boltPoolManager.GetComponent<BoltPoolManager>().nukeBolt;
+        nuke.range = 12f;
+        nuke.projectileSpeed = 6f;
+        nuke.affectsEnemyUnits = true;
+        nuke.effectRadius = 2.5f;
         abilities.abilityBarArrowIndicators = arrowIndicators;
         AbilityTurret turret = UnityEngine.Object.FindObjectOfType<AbilityTurret>();
         if (turret != null) abilities.specialTurret = turret.gameObject;
@@ -521,12 +555,15 @@ public static partial class SceneTable
             return area;
         }
 
-        // A shop entry of a unit: <entry>/UnitSprite/UnitArea (the unit drawn) and <entry>/UnitSprite/SubItemButton.
+        // A shop entry of a unit: <entry>/UnitSprite/UnitArea (the unit drawn), <entry>/UnitSprite/SubItemButton and <entry>/ImageParts.
         public static GameObject UnitEntry(Transform list, GameObject unit)
         {
             GameObject entry = UI(unit.name, list, typeof(RevealItem));
             UnitArea(entry.transform).GetComponent<DrawSprites>().objectToDrawFrom = unit;
             Button("SubItemButton", entry.transform.Find("UnitSprite"));
+            GameObject imageParts = UI("ImageParts", entry.transform, typeof(UIImageSpriteMarker));
+            imageParts.GetComponent<UIImageSpriteMarker>().unitPrefab = unit;
+            UI("ImagePart1", imageParts.transform, typeof(Image)).GetComponent<Image>().sprite = unit.transform.Find("ShipSprite").GetComponent<SpriteRenderer>().sprite;
             return entry;
         }
 

@@ -37,8 +37,14 @@ public static partial class SceneTable
     // The first scene: what stays loaded for the whole game.
     static void BuildBoot()
     {
-        // LevelData's inspector value the battle reads in a skirmish (AIController scales the AI's income by it).
-        Obj("LevelData", null, typeof(LevelData)).GetComponent<LevelData>().sectorDifficultyAmplifier = 1f;
+        // LevelData's inspector values the battle reads in a skirmish (AIController scales the AI's income by it; an enemy
+        // boarder carries the marines of the difficulty).
+        LevelData levelData = Obj("LevelData", null, typeof(LevelData)).GetComponent<LevelData>();
+        levelData.sectorDifficultyAmplifier = 1f;
+        levelData.enemyBoarderAmountMarinesEasy = 10;
+        levelData.enemyBoarderAmountMarinesNormal = 15;
+        levelData.enemyBoarderAmountMarinesHard = 20;
+        levelData.enemyBoarderAmountMarinesLegend = 25;
         Obj("SaveMaster", null, typeof(SaveMaster));
         Obj("GameStats", null, typeof(GameStats));
         Fill(Obj("SoundManager", null, typeof(AudioSource), typeof(SoundManager)).GetComponent<SoundManager>(), "audioSource");

@@ -27,4 +27,15 @@ public static class Fixture
     }
 
     public static int Exceptions { get { return exceptions; } }
+
+    // A skirmish launched from the menus as a player does it; `settings` clicks the skirmish menu's buttons first.
+    public static void StartSkirmish(Action<SkirmishMenuUI> settings = null)
+    {
+        Boot();
+        MainMenuUI.instance.OnClickSkirmishButton();
+        HostGame.Settle();
+        settings?.Invoke(SkirmishMenuUI.instance);
+        SkirmishMenuUI.instance.OnClickLaunchButton();
+        HostGame.Settle();
+    }
 }

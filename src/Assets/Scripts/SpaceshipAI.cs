@@ -1097,7 +1097,7 @@ public class SpaceshipAI : MonoBehaviour
         //Or we're closer to the calculated angle than we are to the target and we just need to skip any rotation...
         if ( totalToTurn == 0 || Mathf.Abs(totalToTurn) < Mathf.Abs( CalculateTurningAngle( totalToTurn ) ) )
           //Just start flying straight
-          subState = SubStates.FlyingTowardsTarget;
+          subState = movingType == MovingType.WaypointMove || movingType == MovingType.Patrol ? SubStates.FlyTowardsWayPoint : SubStates.FlyingTowardsTarget;
     }
 
     /// A very basic function that just returns if we're done performing a curl (turning to next position)

@@ -136,7 +136,7 @@ public class JumpInScript : MonoBehaviour {
                 yield return null;
             }
 
-            RelayJumpHoleClosed();
+            if (pooled) RelayJumpHoleClosed();
 
             gameObject.SetActive(false);
             //Destroy if not pooled.
