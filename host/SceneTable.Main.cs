@@ -85,6 +85,7 @@ public static partial class SceneTable
             if (found != null) typeof(InputController).GetField(name).SetValue(input, found);
         }
         Fill(input, "selectedEnemyUnit", "battlestation");
+        CameraControls(input.gameObject);
     }
 
     // The camera the battle is seen through, with the input controllers on it.
@@ -94,13 +95,17 @@ public static partial class SceneTable
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0, 0, -10);
         cam.GetComponent<Camera>().orthographicSize = 10f;
-        InputController input = cam.AddComponent<InputController>();
+        return cam.AddComponent<InputController>();
+    }
+
+    // The camera's controls wake last: their Start puts the camera on the battlestation, which AIController's Start places.
+    static void CameraControls(GameObject cam)
+    {
         PCInputController pc = cam.AddComponent<PCInputController>();
         pc.panSpeed = 1f;
         pc.mapSizeX = 60f;
         pc.mapSizeY = 44f;
         cam.AddComponent<TouchInputController>();
-        return input;
     }
 
     // The player's base: a station whose "ShipSprite" holds the BattlestationController and its slots, and its build turret.

@@ -797,7 +797,7 @@ public class UIVisibilityManager : MonoBehaviour {
         //Disable this button so, you cannot accidently click again to generate doubles of the same design.
         saveUnitDesignButton.interactable = false;
 
-        SaveMaster.SaveEvent += shipUnit.SaveFunction;
+        SaveMaster.SaveEvent += unitCloneShipUnit.SaveFunction;
         currentDesign.GetComponent<DesignedUnitHelper>().AddToSaveables();
     }
 
