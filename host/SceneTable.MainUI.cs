@@ -100,7 +100,13 @@ public static partial class SceneTable
 
         ui.tutorialMenu = UI("TutorialMenu", root);
         UI("TextBG", ui.tutorialMenu.transform, typeof(Image));
-        Fill(ui.tutorialMenu.AddComponent<TutorialController>());
+        TutorialController tutorial = Fill(ui.tutorialMenu.AddComponent<TutorialController>());
+        for (int stage = 0; stage < 40; stage++)
+        {
+            GameObject text = UI("TutorialText" + stage, ui.tutorialMenu.transform, typeof(Text), typeof(UITextTypeWriter));
+            text.SetActive(stage == 0);
+            tutorial.textObjects.Add(text);
+        }
         BuildMiniMap(root);
         BuildCapturePointCanvas(root);
         Fill(ui);
