@@ -3,7 +3,7 @@ using UnityEngine;
 //A fighter sent out by a ScoutSpawner that flies for a while and then disappears
 public class ScoutUnit : FighterScript {
 
-    public float aliveTimeLeft;
+    private float aliveTimeLeft;
 
     public void SetSettingsForScout(float aliveTime) {
         aliveTimeLeft = aliveTime;

@@ -23,10 +23,11 @@ namespace LorraNex
             originalMaxSpeed = maxSpeed;
         }
 
-        //fraction of maxSpeed, 0 to 1
+        //fraction of maxSpeed, 0 to 1; a new speed order drops an earlier stop position
         public void SetNewTargetSpeed(float fraction)
         {
             targetSpeed = maxSpeed * Mathf.Clamp01(fraction);
+            hasStopPosition = false;
         }
 
         //brake so that the unit comes to rest stopDistance short of the position
@@ -70,7 +71,10 @@ namespace LorraNex
                 currentSpeed = Mathf.MoveTowards(currentSpeed, 0f, brakingSpeed * Time.deltaTime);
                 if (currentSpeed == 0f)
                 {
+                    //stopped: wait for the next speed order
                     hasStopPosition = false;
+                    isBraking = false;
+                    targetSpeed = 0f;
                 }
             }
             else

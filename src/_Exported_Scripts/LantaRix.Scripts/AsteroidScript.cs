@@ -4,8 +4,8 @@ using UnityEngine;
 public class AsteroidScript : MonoBehaviour
 {
     public float hullDamage = 50f;
-    public float speed = 1f;
-    public float lifeTime = 30f;
+    private float speed = 1f;
+    private float lifeTime = 30f;
 
     private Vector3 direction;
 
