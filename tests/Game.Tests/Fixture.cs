@@ -18,10 +18,11 @@ public static class Fixture
         return Directory.CreateTempSubdirectory("game-tests").FullName;
     }
 
-    // Returns the exceptions logged while booting.
+    // Returns the exceptions logged while booting. The game's draws repeat from run to run.
     public static int Boot(string dataDir = null)
     {
         exceptions = 0;
+        UnityEngine.Random.InitState(1);
         HostGame.Boot(dataDir ?? NewDataDir());
         return exceptions;
     }
