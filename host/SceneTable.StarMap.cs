@@ -64,7 +64,6 @@ public static partial class SceneTable
                 mapSector.mapType = (LevelData.MapType)((row + i) % 6);
                 mapSector.ownedBy = race;
                 mapSector.facingFaction = race;
-                mapSector.isSelectable = race != GameController.Faction.Player;
             }
         }
         map.AddComponent<MapController>();

@@ -34,14 +34,16 @@ public class CampaignTests
     {
         StarMap();
         Click("TrolgarSector2");
+        Assert.Null(MapMenuUIController.instance.selectedSector);
+        Click("SchillaeSector2");
 
-        Assert.Equal("TROLGAR", MapMenuUIController.instance.ownedByTextEdit.text);
+        Assert.Equal("SCHILLAE", MapMenuUIController.instance.ownedByTextEdit.text);
         Assert.Equal("2", MapMenuUIController.instance.difficultyTextEdit.text);
         MapMenuUIController.instance.OnClickStartLevelButton();
         StepUntil("LoadToMain");
         Assert.Equal("LoadToMain", SceneManager.GetActiveScene().name);
-        Assert.Equal("TrolgarSector2", LevelData.instance.currentSectorID);
-        Assert.Equal(GameController.Faction.Trolgar, LevelData.instance.factionToPlay);
+        Assert.Equal("SchillaeSector2", LevelData.instance.currentSectorID);
+        Assert.Equal(GameController.Faction.Schillae, LevelData.instance.factionToPlay);
         Assert.Equal(0, Fixture.Exceptions);
     }
 
@@ -64,9 +66,30 @@ public class CampaignTests
         Play("SchillaeSector1", GameController.Faction.Player);
         Assert.Equal(GameController.Faction.Player, Sector("SchillaeSector1").ownedBy);
 
-        Play("CelestialSector1", GameController.Faction.Celestial);
-        Assert.Equal(GameController.Faction.Celestial, Sector("CelestialSector1").ownedBy);
+        Play("TrolgarSector1", GameController.Faction.Trolgar);
+        Assert.Equal(GameController.Faction.Trolgar, Sector("TrolgarSector1").ownedBy);
         Assert.Equal(GameController.Faction.Player, Sector("SchillaeSector1").ownedBy);
+        Assert.Equal(1, Sector("SchillaeSector1").turnsBeenUnderEnemyAttack);
+    }
+
+    [Fact]
+    public void AfterAWinANeighbourAttacksThePlayerSectorWhichIsDefendedInAWaveBattleAndTheNextAttackerIsAnother()
+    {
+        StarMap();
+        Play("SchillaeSector1", GameController.Faction.Player);
+        // SchillaeSector2 (difficulty 2) attacks its nearest player sector; only it and the bordering sectors can be played
+        Assert.Equal(GameController.Faction.Schillae, Sector("SchillaeSector1").attackedBy);
+        Assert.Equal(2, Sector("SchillaeSector1").amountEnemyWavesIncoming);
+        Assert.False(Sector("PlayerSector1").isSelectable);
+        Assert.False(Sector("CelestialSector1").isSelectable);
+
+        Play("SchillaeSector1", GameController.Faction.Player);
+        Assert.Equal(LevelData.GameMode.WaveDefense, LevelData.instance.gameMode);
+        Assert.Equal(2, LevelData.instance.enemyAttackWaveAmount);
+        Assert.False(Sector("SchillaeSector1").isUnderEnemyAttack);
+        Assert.True(Sector("PlayerSector2").isUnderEnemyAttack);
+        Assert.Equal("SchillaeSector3", LevelData.instance.previouslySectorAttackedByEnemyID);
+        Assert.Equal(0, Fixture.Exceptions);
     }
 
     [Fact]
