@@ -88,8 +88,11 @@ public static class HostGame
         return status;
     }
 
+    // The player leaves: the app goes to the background first, as on a phone, then quits.
     public static void Quit()
     {
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+            go.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
         foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
             go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
     }
