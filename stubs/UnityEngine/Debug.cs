@@ -81,7 +81,8 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static DeviceType deviceType { get; set; } = DeviceType.Desktop;
-        public static string deviceUniqueIdentifier { get { return "standin-" + Environment.MachineName.GetHashCode().ToString("x8"); } }
+        // Stable on a machine, as Unity's is: a hash of the machine's name (string.GetHashCode changes per process).
+        public static string deviceUniqueIdentifier { get { return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant(); } }
         public static string deviceModel { get { return "Stand-in"; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
     }
