@@ -150,12 +150,23 @@ public static partial class SceneTable
         camera.tag = "MainCamera";
     }
 
+    // The language menu: a click on a language button sets its language (I2's SetLanguage), then the menu's highlight.
     static LanguageMenu LanguageMenuObject(Transform parent)
     {
         LanguageMenu language = UI("LanguageMenu", parent).AddComponent<LanguageMenu>();
         language.languageMenuHolder = UI("LanguageMenuHolder", language.transform);
-        foreach (string name in new[] { "english", "russian", "german", "portugese", "italian", "spanish", "french", "chinese" })
-            typeof(LanguageMenu).GetField(name + "Button").SetValue(language, Button(name + "Button", language.languageMenuHolder.transform).gameObject);
+        string[] languages = { "english:English (United States)", "russian:Russian", "german:German", "portugese:Portuguese",
+            "italian:Italian", "spanish:Spanish", "french:French", "chinese:Chinese (Simplified)" };
+        foreach (string pair in languages)
+        {
+            string[] names = pair.Split(':');
+            Button button = Button(names[0] + "Button", language.languageMenuHolder.transform);
+            I2.Loc.SetLanguage setLanguage = button.gameObject.AddComponent<I2.Loc.SetLanguage>();
+            setLanguage._Language = names[1];
+            button.onClick.AddListener(setLanguage.ApplyLanguage);
+            button.onClick.AddListener(language.OnClickLanguageButton);
+            typeof(LanguageMenu).GetField(names[0] + "Button").SetValue(language, button.gameObject);
+        }
         language.languageMenuHolder.SetActive(false);
         language.nonSelectedColor = Color.white;
         language.selectedColor = new Color32(255, 190, 0, 255);

@@ -1,4 +1,4 @@
-// Stand-in for the I2 Localization plug-in: Localize, LocalizationManager and TermsPopup.
+// Stand-in for the I2 Localization plug-in: Localize, LocalizationManager, SetLanguage and TermsPopup.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,31 +9,55 @@ namespace I2.Loc
 {
     public static class LocalizationManager
     {
-        public static string CurrentLanguage { get; set; } = "English (United States)";
+        private static string currentLanguage = "English (United States)";
 
-        // The game's term table (Resources/I2Languages.txt beside the program): "term=translation" lines, English.
-        private static Dictionary<string, string> terms;
+        // Setting the language localizes the live Localize components again.
+        public static string CurrentLanguage
+        {
+            get { return currentLanguage; }
+            set
+            {
+                currentLanguage = value;
+                foreach (Localize localize in UnityEngine.Object.FindObjectsOfType<Localize>()) localize.OnLocalize();
+            }
+        }
+
+        // The game's term table (Resources/I2Languages.txt beside the program), tab-separated: a "Key" line naming the
+        // languages, then a term and its translation in each language.
+        private static Dictionary<string, string[]> terms;
+        private static string[] languages;
 
         public static string GetTermTranslation(string Term)
         {
             if (terms == null)
             {
-                terms = new Dictionary<string, string>();
+                terms = new Dictionary<string, string[]>();
+                languages = new string[0];
                 string path = Path.Combine(AppContext.BaseDirectory, "Resources", "I2Languages.txt");
                 if (File.Exists(path))
                 {
                     foreach (string line in File.ReadAllLines(path))
                     {
-                        int eq = line.IndexOf('=');
-                        if (eq > 0 && !line.StartsWith("#"))
-                        {
-                            terms[line.Substring(0, eq)] = line.Substring(eq + 1);
-                        }
+                        string[] columns = line.Split('\t');
+                        if (columns[0] == "Key") languages = columns;
+                        else if (columns.Length > 1 && !line.StartsWith("#")) terms[columns[0]] = columns;
                     }
                 }
             }
-            string translation;
-            return Term != null && terms.TryGetValue(Term, out translation) ? translation : null;
+            string[] translations;
+            int column = Array.IndexOf(languages, currentLanguage);
+            return Term != null && column > 0 && terms.TryGetValue(Term, out translations) && column < translations.Length ? translations[column] : null;
+        }
+    }
+
+    // On a language button: the click makes its language the current one.
+    public class SetLanguage : MonoBehaviour
+    {
+        public string _Language;
+
+        public void ApplyLanguage()
+        {
+            LocalizationManager.CurrentLanguage = _Language;
         }
     }
 

@@ -189,14 +189,21 @@ public class MenuTests
     }
 
     [Fact]
-    public void LanguageMenuHighlightsTheCurrentLanguage()
+    public void LanguageButtonSwitchesTheLanguageOfTheTextsAndItsHighlight()
     {
         Fixture.Boot();
         MainMenuUI.instance.OnClickLanguageButton();
         LanguageMenu language = LanguageMenu.instance;
         Assert.True(language.languageMenuHolder.activeSelf && MainMenuUI.instance.darkeningPanel.activeSelf);
+        Text slot = MainMenuUI.instance.saveSlot1ButtonForLoading.transform.Find("ExplanationHolder/Text").GetComponent<Text>();
+        Assert.Equal("Empty", slot.text);
+        language.germanButton.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("Leer", slot.text);
+        Assert.Equal((Color)language.selectedColor, language.germanButton.GetComponent<Image>().color);
+        Assert.Equal(language.nonSelectedColor, language.englishButton.GetComponent<Image>().color);
+        language.englishButton.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("Empty", slot.text);
         Assert.Equal((Color)language.selectedColor, language.englishButton.GetComponent<Image>().color);
-        Assert.Equal(language.nonSelectedColor, language.germanButton.GetComponent<Image>().color);
         language.OnClickOkButton();
         Assert.False(language.languageMenuHolder.activeSelf || MainMenuUI.instance.darkeningPanel.activeSelf);
     }
