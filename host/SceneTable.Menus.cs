@@ -47,7 +47,13 @@ public static partial class SceneTable
         UI("LoadGameButton", menu.itemHolder4.transform);
         Hide(menu.itemHolder5, menu.darkeningPanel, menu.quitGameConfirmationWindow, menu.loadingScreen);
         scaler.itemHolders = new List<GameObject> { menu.itemHolder1, menu.itemHolder2, menu.itemHolder3, menu.itemHolder4 };
-        CloudManager cloud = Fill(UI("CloudManager", canvas.transform).AddComponent<CloudManager>(), "currentSelectedSurveyUIItem");
+        // The cloud panel of the app that keeps the cloud accounts and the survey (the backend stand-in seeds its keys).
+        CloudManager cloud = SurveyPrefabs(UI("CloudManager", canvas.transform).AddComponent<CloudManager>());
+        cloud.publicKey = "APP_ID_PLACEHOLDER_3";
+        cloud.secretKey = "SECRET_KEY_PLACEHOLDER_3";
+        Fill(cloud, "currentSelectedSurveyUIItem");
+        cloud.sidePanelDefaultColor = cloud.choiceDefaultColor = menu.defaultButtonColor;
+        cloud.sidePanelSelectedColor = cloud.choiceSelectedColor = menu.buttonSelectedColor;
         Hide(cloud.accountPage, cloud.surveysPage, cloud.messageWindow, cloud.surveyWindow);
         PopUpNotifications popUps = UI("PopUpNotifications", canvas.transform).AddComponent<PopUpNotifications>();
         Hide(Fill(popUps).cloudPopUp);
@@ -141,6 +147,23 @@ public static partial class SceneTable
         Hide(options.optionsMenuHolder, options.pcBindsHolder, options.waitingForKeyScreen, options.screenSettingsMenu,
             options.saveConfirmationWindow, options.quitConfirmationWindow, options.surrenderConfirmationWindow);
         return options;
+    }
+
+    // The cloud panel's survey prefabs, each with the Text the panel writes: a list item (SurveyItem), a question, a
+    // choice holder, a choice (ChoiceObject) and a free-text answer (ChoiceObject with its "InputText").
+    static CloudManager SurveyPrefabs(CloudManager cloud)
+    {
+        using (Prefab.Build())
+        {
+            cloud.surveyItemPrefab = UI("SurveyItem", null, typeof(Image), typeof(Button), typeof(SurveyItem));
+            cloud.questionPrefab = UI("Question", null);
+            cloud.choiceHolderPrefab = UI("ChoiceHolder", null);
+            cloud.choicePrefab = UI("Choice", null, typeof(Image), typeof(Button), typeof(ChoiceObject));
+            foreach (GameObject prefab in new[] { cloud.surveyItemPrefab, cloud.questionPrefab, cloud.choicePrefab }) Text("Text", prefab.transform);
+            cloud.freeTextPrefab = UI("FreeText", null, typeof(ChoiceObject));
+            UI("InputText", cloud.freeTextPrefab.transform, typeof(Image), typeof(InputField));
+        }
+        return cloud;
     }
 
     // The camera of a menu scene: the input controllers sit on it and idle outside the battle.

@@ -1,4 +1,5 @@
-// The LanriTo SDK (jobs J43-J49) against the backend stand-in (stubs/BackendServer), through the game's own classes.
+// The LanriTo SDK (jobs J43, J44, J46, J48, J49; J45 and J47 in LanriToSandboxTests) against the backend stand-in
+// (stubs/BackendServer), through the game's own classes and the host's main menu.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -106,161 +107,72 @@ namespace Game.Tests
             atB.close();
         }
 
-        [Fact]
-        public void J44_SurveyListedTakenInTheCloudPanelAndAnswered()
+        // The main menu's cloud panel as the host builds it, opened from its button, with an email and password typed.
+        static CloudManager CloudPanel(string dataDir, string email, string password)
         {
-            BackendServer.App app = server.AddApp("survey-app", "survey-secret");
-            long sid = app.AddSurvey(50, "Pick one|Red|Blue", "Why?");
-            app.AddAccount("ann@mail.example", "pw");
-            Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-            CloudManager panel = CloudPanel("survey-app", "survey-secret");
-            PlayerLoop.Step();
-
-            panel.SetStartSettings();
-            panel.emailInput.text = "ann@mail.example";
-            panel.passwordInput.text = "pw";
-            panel.OnClickLogin();
-            Assert.True(RunUntil(() => panel.surveyListHolder.childCount == 1), "the open survey is listed");
-
-            panel.surveyListHolder.GetChild(0).GetComponent<SurveyItem>().OnClickTakeSurvey();
-            Transform content = panel.surveyContent;
-            Assert.Equal(new[] { "Pick one", "Red", "Blue", "Why?" }, content.GetComponentsInChildren<Text>().Select(t => t.text));
-            Transform blue = content.GetChild(1).GetChild(1);
-            blue.GetComponent<ChoiceObject>().OnClickChoiceButton();
-            Assert.Equal(panel.choiceSelectedColor, blue.GetComponent<Image>().color);
-            ChoiceObject why = content.GetChild(3).GetComponent<ChoiceObject>();
-            why.transform.Find("InputText").GetComponent<InputField>().text = "more ships";
-            why.OnSetFreeText();
-            panel.OnClickSendSurvey();
-
-            Assert.True(RunUntil(() => panel.creditsText.text == "50"), "answering earns the survey's credits");
-            Assert.Equal(0, panel.surveyListHolder.childCount);
-            var answers = app.Answers.OrderBy(x => x.QuestionId).ToList();
-            Assert.Equal(sid, answers[0].SurveyId);
-            Assert.Equal("Blue", app.Surveys[0].Questions[0].Choices.Single(c => c.Id == answers[0].ChoiceId).Text);
-            Assert.Equal("more ships", answers[1].Text);
-        }
-
-        CloudManager CloudPanel(string key, string secret)
-        {
-            GameObject prefab(string name, params Type[] parts)
-            {
-                using (Prefab.Build())
-                {
-                    var go = new GameObject(name, parts);
-                    new GameObject("Text", typeof(Text)).transform.SetParent(go.transform);
-                    return go;
-                }
-            }
-            CloudManager panel = Add<CloudManager>("CloudPanel");
-            panel.publicKey = key;
-            panel.secretKey = secret;
-            panel.accountPage = new GameObject("AccountPage");
-            panel.surveysPage = new GameObject("SurveysPage");
-            panel.loginWindow = new GameObject("Login");
-            panel.loggedInWindow = new GameObject("LoggedIn");
-            panel.messageWindow = new GameObject("MessageWindow");
-            panel.surveyWindow = new GameObject("SurveyWindow");
-            panel.surveyListHolder = new GameObject("SurveyList").transform;
-            panel.surveyContent = new GameObject("SurveyContent").transform;
-            panel.emailInput = new GameObject("Email").AddComponent<InputField>();
-            panel.passwordInput = new GameObject("Password").AddComponent<InputField>();
-            panel.creditsText = new GameObject("Credits").AddComponent<Text>();
-            panel.messageText = new GameObject("Message").AddComponent<Text>();
-            panel.accountPageButton = new GameObject("AccountButton").AddComponent<Image>();
-            panel.surveysPageButton = new GameObject("SurveysButton").AddComponent<Image>();
-            panel.choiceSelectedColor = new Color(0, 1, 0, 1);
-            panel.surveyItemPrefab = prefab("SurveyItem", typeof(SurveyItem));
-            panel.questionPrefab = prefab("Question");
-            using (Prefab.Build()) panel.choiceHolderPrefab = new GameObject("Choices");
-            panel.choicePrefab = prefab("Choice", typeof(Image), typeof(ChoiceObject));
-            using (Prefab.Build())
-            {
-                panel.freeTextPrefab = new GameObject("FreeText", typeof(ChoiceObject));
-                new GameObject("InputText", typeof(InputField)).transform.SetParent(panel.freeTextPrefab.transform);
-            }
+            Fixture.Boot(dataDir);
+            MainMenuUI.instance.OnClickCloudSaveButton();
+            CloudManager panel = CloudManager.instance;
+            panel.emailInput.text = email;
+            panel.passwordInput.text = password;
             return panel;
         }
 
         [Fact]
-        public void J45_ScoresAddedAreReadBackByRankAndRange()
+        public void J44_SurveyListedAfterRegisteringTakenInTheCloudPanelAndAnswered()
         {
-            Leaderboard board = Add<Leaderboard>();
-            board.setApp("APP_ID_PLACEHOLDER_1", "SECRET_KEY_PLACEHOLDER_1");
-            board.addScore("zed", 10, "j45");
-            board.addScore("åsa€", 300, "j45");
-            board.addScore("zed", 200, "j45");
-            board.addScore("kim", 50, "j45");
-            Leaderboard.Scoring zed = board.get("zed", Leaderboard.Type.Daily, "0", "j45");
-            Leaderboard.Range range = board.range(Leaderboard.Type.Alltime, "-1", 1, 10, "j45");
-            Leaderboard.NameCheck kim = board.playerExists("kim", "j45"), lee = board.playerExists("lee", "j45");
-            Assert.True(RunUntil(() => zed.isDone && range.isDone && kim.isDone && lee.isDone));
+            CloudManager panel = CloudPanel(Fixture.NewDataDir(), "ann@mail.example", "pw");
+            panel.OnClickRegister();
+            Assert.True(RunUntil(() => panel.surveyListHolder.childCount == 1), "the open survey is listed");
 
-            Assert.Equal((2, "zed", 200), (zed.Rank, zed.Name, zed.Score));
-            Assert.Equal(new[] { "2 zed 200", "3 kim 50" }, range.Scores.Select(s => s.Rank + " " + s.Name + " " + s.Score));
-            Assert.True(kim.Exists);
-            Assert.False(lee.Exists);
-        }
+            panel.surveyListHolder.GetChild(0).GetComponent<SurveyItem>().OnClickTakeSurvey();
+            Transform content = panel.surveyContent;
+            Assert.Equal(new[] { "Which faction do you play?", "Schillae", "Guardian", "What should we add next?" }, content.GetComponentsInChildren<Text>().Select(t => t.text));
+            Transform guardian = content.GetChild(1).GetChild(1);
+            guardian.GetComponent<ChoiceObject>().OnClickChoiceButton();
+            Assert.Equal(panel.choiceSelectedColor, guardian.GetComponent<Image>().color);
+            ChoiceObject next = content.GetChild(3).GetComponent<ChoiceObject>();
+            next.transform.Find("InputText").GetComponent<InputField>().text = "more ships";
+            next.OnSetFreeText();
+            panel.OnClickSendSurvey();
 
-        sealed class Cloud : CloudAccount.CloudCallback
-        {
-            public readonly List<string> events = new List<string>();
-            public string nextToken;
-            public void onRegisterReceived(bool success, bool existsAlready, bool networkError, string nextToken) { events.Add("register " + success + " " + existsAlready); if (success) this.nextToken = nextToken; }
-            public void onLoginReceived(bool success, bool usedToken, bool networkError, string nextToken) { events.Add("login " + success + " " + usedToken); }
-            public void onSetSpamReceived(bool success) { events.Add("spam " + success); }
-            public void onForgotPasswordReceived(string response) { events.Add("forgot " + response.Split(',')[0]); }
-            public void onCloudCreditsReceived(bool success, long credits) { events.Add("credits " + credits); }
-            public void onUploadReceived(bool success, int slot) { events.Add("upload " + success + " " + slot); }
-            public void onDownloadReceived(bool success, int slot) { events.Add("download " + success + " " + slot); }
-            public void onListSlotsReceived(bool success, List<CloudAccount.Slot> slots) { events.Add("list " + string.Join(";", slots.Select(s => s.slot + ":" + s.fileName + ":" + s.size))); }
+            Assert.True(RunUntil(() => panel.creditsText.text == "100"), "answering earns the survey's credits");
+            Assert.Equal(0, panel.surveyListHolder.childCount);
+            BackendServer.App app = server["APP_ID_PLACEHOLDER_3"];
+            var answers = app.Answers.Where(x => x.AnsweredBy == "ann@mail.example").OrderBy(x => x.QuestionId).ToList();
+            Assert.Equal("Guardian", app.Surveys[0].Questions[0].Choices.Single(c => c.Id == answers[0].ChoiceId).Text);
+            Assert.Equal("more ships", answers[1].Text);
+            Assert.Equal(0, Fixture.Exceptions);
         }
 
         [Fact]
-        public void J46_CloudAccountRegistersLogsInAndKeepsAFileInSlot1()
+        public void J46_CloudPanelLogsInKeepsTheSavesAndLogsInWithTheSavedTokenNextRun()
         {
-            var cb = new Cloud();
-            CloudAccount cloud = Add<CloudAccount>();
-            cloud.setApp("APP_ID_PLACEHOLDER_3", "SECRET_KEY_PLACEHOLDER_3", cb);
-            string dir = Directory.CreateTempSubdirectory().FullName, save = Path.Combine(dir, "saves.gz"), back = Path.Combine(dir, "back.gz");
-            File.WriteAllBytes(save, Enumerable.Range(0, 3000).Select(i => (byte)(i * 7)).ToArray());
+            CloudManager panel = CloudPanel(Fixture.NewDataDir(), "player@mail.example", "wrong");
+            panel.OnClickLogin();
+            Assert.True(RunUntil(() => panel.messageWindow.activeSelf));
+            Assert.Equal("Wrong email or password", panel.messageText.text);
+            panel.passwordInput.text = "PASSWORD_PLACEHOLDER";
+            panel.OnClickLogin();
+            Assert.True(RunUntil(() => panel.loggedInWindow.activeSelf), "logged in");
+            File.WriteAllText(SaveMaster.savesDirectoryPath + "/slot1/save.binary", "sector 3");
+            panel.OnClickUploadSaves();
+            Assert.True(RunUntil(() => panel.messageText.text == "Saves uploaded"));
 
-            cloud.register("kim@mail.example", "secret");
-            Assert.True(RunUntil(() => cb.events.Count == 1));
-            cloud.register("kim@mail.example", "other");
-            Assert.True(RunUntil(() => cb.events.Count == 2));
-            cloud.loginToken("kim@mail.example", cb.nextToken);
-            Assert.True(RunUntil(() => cb.events.Count == 3));
-            cloud.uploadFile(1, save);
-            Assert.True(RunUntil(() => cb.events.Count == 4));
-            cloud.listSlots();
-            Assert.True(RunUntil(() => cb.events.Count == 5));
-            cloud.downloadFile(1, back);
-            Assert.True(RunUntil(() => cb.events.Count == 6));
+            string fresh = Fixture.NewDataDir();
+            panel = CloudPanel(fresh, "player@mail.example", "PASSWORD_PLACEHOLDER");
+            panel.OnClickLogin();
+            Assert.True(RunUntil(() => panel.loggedInWindow.activeSelf), "logged in on a fresh data folder");
+            panel.OnClickDownloadSaves();
+            Assert.True(RunUntil(() => panel.messageText.text == "Saves downloaded"));
+            Assert.Equal("sector 3", File.ReadAllText(fresh + "/Saves/slot1/save.binary"));
 
-            Assert.Equal(new[] { "register True False", "register False True", "login True True", "upload True 1", "list 1:saves.gz:3000", "download True 1" }, cb.events);
-            Assert.Equal(File.ReadAllBytes(save), File.ReadAllBytes(back));
-        }
-
-        [Fact]
-        public void J47_SettingsNewsAndBugReportsReachTheBackend()
-        {
-            BackendServer.App app = server.AddApp("j47-app", "j47-secret");
-            app.Settings["speed"] = "2,5";
-            app.AddNews("first", "a");
-            app.AddNews("second", "b: c");
-            app.AddNews("third", "c");
-            AppSettings settings = Add<AppSettings>();
-            settings.setApp("j47-app", "j47-secret");
-            AppNewsService news = Add<AppNewsService>();
-            news.setApp("j47-app", "j47-secret");
-            news.getNews(1, 5);
-            Add<Bugmetrics>().send("device-1", "sectorwar", "unity_0.1", "<crash/>");
-            Assert.True(RunUntil(() => settings.isRefreshed && news.isRefreshed && server.BugReports.Any(r => r[0] == "device-1")));
-
-            Assert.Equal("2,5", settings.Values["speed"].value);
-            Assert.Equal(new[] { "second b: c", "first a" }, news.getNewsList.Select(n => n.name + " " + n.text));
-            Assert.Equal(new[] { "device-1", "sectorwar", "unity_0.1", "<crash/>" }, server.BugReports.First(r => r[0] == "device-1"));
+            Fixture.Boot(fresh);
+            MainMenuUI.instance.OnClickCloudSaveButton();
+            panel = CloudManager.instance;
+            Assert.True(RunUntil(() => panel.loggedInWindow.activeSelf), "the next run logs in with the saved token");
+            Assert.Equal("player@mail.example", panel.emailInput.text);
+            Assert.Equal(0, Fixture.Exceptions);
         }
 
         [Fact]
