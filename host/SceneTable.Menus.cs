@@ -47,7 +47,13 @@ public static partial class SceneTable
         UI("LoadGameButton", menu.itemHolder4.transform);
         Hide(menu.itemHolder5, menu.darkeningPanel, menu.quitGameConfirmationWindow, menu.loadingScreen);
         scaler.itemHolders = new List<GameObject> { menu.itemHolder1, menu.itemHolder2, menu.itemHolder3, menu.itemHolder4 };
-        CloudManager cloud = Fill(UI("CloudManager", canvas.transform).AddComponent<CloudManager>(), "currentSelectedSurveyUIItem");
+        // The cloud panel of the app that keeps the cloud accounts and the survey (the backend stand-in seeds its keys).
+        CloudManager cloud = SurveyPrefabs(UI("CloudManager", canvas.transform).AddComponent<CloudManager>());
+        cloud.publicKey = "APP_ID_PLACEHOLDER_3";
+        cloud.secretKey = "SECRET_KEY_PLACEHOLDER_3";
+        Fill(cloud, "currentSelectedSurveyUIItem");
+        cloud.sidePanelDefaultColor = cloud.choiceDefaultColor = menu.defaultButtonColor;
+        cloud.sidePanelSelectedColor = cloud.choiceSelectedColor = menu.buttonSelectedColor;
         Hide(cloud.accountPage, cloud.surveysPage, cloud.messageWindow, cloud.surveyWindow);
         PopUpNotifications popUps = UI("PopUpNotifications", canvas.transform).AddComponent<PopUpNotifications>();
         Hide(Fill(popUps).cloudPopUp);
@@ -143,6 +149,23 @@ public static partial class SceneTable
         return options;
     }
 
+    // The cloud panel's survey prefabs, each with the Text the panel writes: a list item (SurveyItem), a question, a
+    // choice holder, a choice (ChoiceObject) and a free-text answer (ChoiceObject with its "InputText").
+    static CloudManager SurveyPrefabs(CloudManager cloud)
+    {
+        using (Prefab.Build())
+        {
+            cloud.surveyItemPrefab = UI("SurveyItem", null, typeof(Image), typeof(Button), typeof(SurveyItem));
+            cloud.questionPrefab = UI("Question", null);
+            cloud.choiceHolderPrefab = UI("ChoiceHolder", null);
+            cloud.choicePrefab = UI("Choice", null, typeof(Image), typeof(Button), typeof(ChoiceObject));
+            foreach (GameObject prefab in new[] { cloud.surveyItemPrefab, cloud.questionPrefab, cloud.choicePrefab }) Text("Text", prefab.transform);
+            cloud.freeTextPrefab = UI("FreeText", null, typeof(ChoiceObject));
+            UI("InputText", cloud.freeTextPrefab.transform, typeof(Image), typeof(InputField));
+        }
+        return cloud;
+    }
+
     // The camera of a menu scene: the input controllers sit on it and idle outside the battle.
     static void MenuCamera()
     {
@@ -150,12 +173,23 @@ public static partial class SceneTable
         camera.tag = "MainCamera";
     }
 
+    // The language menu: a click on a language button sets its language (I2's SetLanguage), then the menu's highlight.
     static LanguageMenu LanguageMenuObject(Transform parent)
     {
         LanguageMenu language = UI("LanguageMenu", parent).AddComponent<LanguageMenu>();
         language.languageMenuHolder = UI("LanguageMenuHolder", language.transform);
-        foreach (string name in new[] { "english", "russian", "german", "portugese", "italian", "spanish", "french", "chinese" })
-            typeof(LanguageMenu).GetField(name + "Button").SetValue(language, Button(name + "Button", language.languageMenuHolder.transform).gameObject);
+        string[] languages = { "english:English (United States)", "russian:Russian", "german:German", "portugese:Portuguese",
+            "italian:Italian", "spanish:Spanish", "french:French", "chinese:Chinese (Simplified)" };
+        foreach (string pair in languages)
+        {
+            string[] names = pair.Split(':');
+            Button button = Button(names[0] + "Button", language.languageMenuHolder.transform);
+            I2.Loc.SetLanguage setLanguage = button.gameObject.AddComponent<I2.Loc.SetLanguage>();
+            setLanguage._Language = names[1];
+            button.onClick.AddListener(setLanguage.ApplyLanguage);
+            button.onClick.AddListener(language.OnClickLanguageButton);
+            typeof(LanguageMenu).GetField(names[0] + "Button").SetValue(language, button.gameObject);
+        }
         language.languageMenuHolder.SetActive(false);
         language.nonSelectedColor = Color.white;
         language.selectedColor = new Color32(255, 190, 0, 255);
