@@ -1,10 +1,14 @@
-// The start's moves: boot the first scene's persistent objects, call button handlers, run frames, report.
+// The start's moves: boot the first scene's persistent objects, call button handlers, move the pointer, press keys,
+// type, run frames, report.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class HostGame
 {
@@ -32,7 +36,9 @@ public static class HostGame
         PlayerLoop.Run(2f);
     }
 
-    // "Component.Method", "Component.Method(ObjectName)" on the live component, or "+Component" on a new object.
+    // "Component.Method", "Component.Method(ObjectName)" or "Component.field=VALUE" on the live component, with
+    // "@ObjectName" after the member on that object's (the engine's components too, "Toggle.OnPointerClick@Name"; a
+    // handler that takes a pointer event gets one at the pointer), or "+Component" on a new object.
     public static void Call(string call)
     {
         if (call.StartsWith("+"))
@@ -41,16 +47,28 @@ public static class HostGame
             new GameObject(added.Name).AddComponent(added);
             return;
         }
-        int dot = call.IndexOf('.');
-        int paren = call.IndexOf('(');
-        string typeName = call.Substring(0, dot);
-        string methodName = paren < 0 ? call.Substring(dot + 1) : call.Substring(dot + 1, paren - dot - 1);
-        string argument = paren < 0 ? null : call.Substring(paren + 1, call.Length - paren - 2);
+        int equals = call.IndexOf('=');
+        string value = equals < 0 ? null : call.Substring(equals + 1);
+        string member = equals < 0 ? call : call.Substring(0, equals);
+        int at = member.IndexOf('@');
+        string objectName = at < 0 ? null : member.Substring(at + 1);
+        member = at < 0 ? member : member.Substring(0, at);
+        int dot = member.IndexOf('.');
+        int paren = member.IndexOf('(');
+        string typeName = member.Substring(0, dot);
+        string methodName = paren < 0 ? member.Substring(dot + 1) : member.Substring(dot + 1, paren - dot - 1);
+        string argument = paren < 0 ? null : member.Substring(paren + 1, member.Length - paren - 2);
         Type type = FindType(typeName);
-        UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
-        if (target == null) throw new ArgumentException("No live " + typeName + " in scene " + SceneManager.GetActiveScene().name);
+        UnityEngine.Object target = objectName == null ? UnityEngine.Object.FindObjectOfType(type) : GameObject.Find(objectName)?.GetComponent(type);
+        if (target == null) throw new ArgumentException("No live " + typeName + (objectName == null ? "" : " on " + objectName) + " in scene " + SceneManager.GetActiveScene().name);
+        if (value != null)
+        {
+            FieldInfo field = type.GetField(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            field.SetValue(target, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
+            return;
+        }
         MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1));
+            .First(m => m.Name == methodName && m.GetParameters().Count(p => p.ParameterType != typeof(PointerEventData)) == (argument == null ? 0 : 1));
         object[] args = null;
         if (argument != null)
         {
@@ -61,13 +79,41 @@ public static class HostGame
             else if (parameter == typeof(GameObject)) args = new object[] { named };
             else args = new object[] { named.GetComponent(parameter) };
         }
+        else if (method.GetParameters().Length == 1) args = new object[] { new PointerEventData(EventSystem.current) { position = Input.mousePosition } };
         try { method.Invoke(target, args); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
     }
 
+    // The player's hands on the stand-in's Input: "--mouse ObjectName" or "--mouse X,Y" puts the pointer over the object
+    // or the world point (through the main camera); "--key K" presses K (a KeyCode: Mouse0, Mouse1 are the buttons) for
+    // one frame, "--hold K" / "--release K" keep it down between; "--type ObjectName TEXT" types into its InputField.
+    public static void Act(string[] act)
+    {
+        if (act[0] == "--mouse")
+        {
+            string[] xy = act[1].Split(',');
+            Vector3 world = xy.Length == 2 ? new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0f)
+                : GameObject.Find(act[1]).transform.position;
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
+        }
+        else if (act[0] == "--type")
+        {
+            InputField field = GameObject.Find(act[1]).GetComponent<InputField>();
+            field.text = act[2];
+            field.onEndEdit.Invoke(act[2]);
+        }
+        else
+        {
+            KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), act[1]);
+            if (act[0] != "--release") Input.PressKey(key);
+            if (act[0] == "--key") PlayerLoop.Step();
+            if (act[0] != "--hold") Input.ReleaseKey(key);
+        }
+    }
+
     static Type FindType(string name)
     {
-        return typeof(LevelData).Assembly.GetTypes().First(t => t.Name == name);
+        return typeof(LevelData).Assembly.GetTypes().Concat(typeof(Toggle).Assembly.GetTypes()).First(t => t.Name == name);
     }
 
     public static string Status()
@@ -82,6 +128,11 @@ public static class HostGame
             + " Wanderer=" + scanner.allWandererShipsList.Count;
         if (scanner.battlestation != null)
             status += " buildQueue=" + scanner.battlestation.transform.Find("BuildTurret").GetComponent<BuildTurretScript>().unitsToBuildList.Count;
+        InputController input = InputController.instance;
+        if (input != null) status += " selected=" + input.selectedPlayerUnitsList.Count;
+        if (input != null && input.selectedEnemyUnit != null)
+            status += " enemy=" + input.selectedEnemyUnit.name + " focusedTurrets=" + input.selectedPlayerUnitsList
+                .SelectMany(unit => unit.GetComponentsInChildren<Turret>()).Count(t => t.overrideTurretScan && t.targetShip == input.selectedEnemyUnit);
         if (CapturePointsController.instance != null)
             status += " points: " + string.Join(",", CapturePointsController.instance.capturePoints
                 .Select(p => p.name + "=" + p.GetComponent<CapturePointScript>().ownedByFaction));
