@@ -59,7 +59,7 @@ public static class HostGame
         string methodName = paren < 0 ? member.Substring(dot + 1) : member.Substring(dot + 1, paren - dot - 1);
         string argument = paren < 0 ? null : member.Substring(paren + 1, member.Length - paren - 2);
         Type type = FindType(typeName);
-        UnityEngine.Object target = objectName == null ? UnityEngine.Object.FindObjectOfType(type) : GameObject.Find(objectName)?.GetComponent(type);
+        UnityEngine.Object target = objectName == null ? UnityEngine.Object.FindObjectOfType(type) : Named(objectName)?.GetComponent(type);
         if (target == null) throw new ArgumentException("No live " + typeName + (objectName == null ? "" : " on " + objectName) + " in scene " + SceneManager.GetActiveScene().name);
         if (value != null)
         {
@@ -73,7 +73,7 @@ public static class HostGame
         if (argument != null)
         {
             Type parameter = method.GetParameters()[0].ParameterType;
-            GameObject named = GameObject.Find(argument);
+            GameObject named = Named(argument);
             if (parameter == typeof(string)) args = new object[] { argument };
             else if (parameter == typeof(int)) args = new object[] { int.Parse(argument) };
             else if (parameter == typeof(GameObject)) args = new object[] { named };
@@ -84,21 +84,37 @@ public static class HostGame
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
     }
 
+    // The live object named Name, or with "Name#N" the Nth of that name, as a player picks one of several alike.
+    static GameObject Named(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        if (hash < 0) return GameObject.Find(name);
+        return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(go => go.name == name.Substring(0, hash)).ElementAtOrDefault(int.Parse(name.Substring(hash + 1)) - 1);
+    }
+
     // The player's hands on the stand-in's Input: "--mouse ObjectName" or "--mouse X,Y" puts the pointer over the object
-    // or the world point (through the main camera); "--key K" presses K (a KeyCode: Mouse0, Mouse1 are the buttons) for
-    // one frame, "--hold K" / "--release K" keep it down between; "--type ObjectName TEXT" types into its InputField.
+    // or the world point (through the main camera; a UI object's point is on the screen already); "--key K" presses K (a
+    // KeyCode: Mouse0, Mouse1 are the buttons) for one frame, "--hold K" / "--release K" keep it down between;
+    // "--type ObjectName TEXT" types into its InputField. The player's eyes: "--show ObjectName" prints its text and colour.
     public static void Act(string[] act)
     {
         if (act[0] == "--mouse")
         {
             string[] xy = act[1].Split(',');
-            Vector3 world = xy.Length == 2 ? new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0f)
-                : GameObject.Find(act[1]).transform.position;
-            Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
+            Transform over = xy.Length == 2 ? null : Named(act[1]).transform;
+            Vector3 world = over == null ? new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0f) : over.position;
+            Input.SetMousePosition(over is RectTransform ? world : Camera.main.WorldToScreenPoint(world));
+        }
+        else if (act[0] == "--show")
+        {
+            GameObject shown = Named(act[1]);
+            Text text = shown.GetComponentInChildren<Text>(true);
+            Image image = shown.GetComponent<Image>();
+            Console.WriteLine("[Show] " + act[1] + (shown.activeInHierarchy ? "" : " (hidden)") + (text == null ? "" : " \"" + text.text + "\"") + (image == null ? "" : " color=" + image.color));
         }
         else if (act[0] == "--type")
         {
-            InputField field = GameObject.Find(act[1]).GetComponent<InputField>();
+            InputField field = Named(act[1]).GetComponent<InputField>();
             field.text = act[2];
             field.onEndEdit.Invoke(act[2]);
         }
@@ -113,7 +129,7 @@ public static class HostGame
 
     static Type FindType(string name)
     {
-        return typeof(LevelData).Assembly.GetTypes().Concat(typeof(Toggle).Assembly.GetTypes()).First(t => t.Name == name);
+        return typeof(LevelData).Assembly.GetTypes().Concat(typeof(Toggle).Assembly.GetTypes()).Concat(typeof(I2.Loc.SetLanguage).Assembly.GetTypes()).First(t => t.Name == name);
     }
 
     public static string Status()

@@ -1,7 +1,7 @@
 // The start: plays the Unity player's part for this game on the stand-in engine, and no more.
 // Usage: Host [--data DIR] [--seed N] [--seconds N] [Component.Method | Component.Method(ObjectName) |
 //   Component.Method@ObjectName | Component.field=VALUE | +Component | --mouse ObjectName | --mouse X,Y | --key K |
-//   --hold K | --release K | --type ObjectName TEXT | --wait N ...]
+//   --hold K | --release K | --type ObjectName TEXT | --show ObjectName | --wait N ...] (ObjectName#N: the Nth of that name)
 // (--wait N: N seconds of play between two calls, then the status)
 using System;
 using System.Collections.Generic;
@@ -22,7 +22,7 @@ public static class Program
             else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[++i]));
             else if (args[i] == "--seconds") seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
             else if (args[i] == "--type") calls.Add(new[] { args[i], args[++i], args[++i] });
-            else if (args[i] == "--wait" || args[i] == "--mouse" || args[i] == "--key" || args[i] == "--hold" || args[i] == "--release")
+            else if (args[i] == "--wait" || args[i] == "--mouse" || args[i] == "--key" || args[i] == "--hold" || args[i] == "--release" || args[i] == "--show")
                 calls.Add(new[] { args[i], args[++i] });
             else calls.Add(new[] { args[i] });
         }
@@ -48,7 +48,7 @@ public static class Program
             }
             catch (Exception e) { Debug.LogException(e); }
             if (call[0].StartsWith("+")) continue; // no frame yet: fields set next are there before its Start, as in a scene
-            if (call[0] == "--mouse") PlayerLoop.Step(); // one frame: a click that follows lands where the pointer went
+            if (call[0] == "--mouse" || call[0] == "--show") PlayerLoop.Step(); // one frame: a click that follows lands where the pointer went
             else HostGame.Settle();
         }
         float nextStatus = Time.time + 10f;
