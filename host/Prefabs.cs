@@ -411,11 +411,12 @@ public static class Prefabs
         blackHole.GetComponent<BlackHoleScript>().rotateZSpeed = 20f;
         environmentalEvents.AddRange(new[] { storm, field, blackHole });
 
-        // The stash opens (animator trigger) when a ship reaches it; StashEnd removes it when the opening animation ends.
+        // The stash opens (animator trigger "isTriggered") when a ship reaches it; StashEnd, on the state the trigger leads to,
+        // removes it.
         GameObject stash = Event("ResourceStash", RandomEvents.RandomEventSpecified.ResourceStash, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(Animator), typeof(ResourceStash));
         stash.GetComponent<CircleCollider2D>().isTrigger = true;
         stash.GetComponent<Rigidbody2D>().isKinematic = true;
-        stash.GetComponent<Animator>().behaviours.Add(new StashEnd());
+        stash.GetComponent<Animator>().triggeredStates["isTriggered"] = new List<StateMachineBehaviour> { new StashEnd() };
         ResourceStash resources = stash.GetComponent<ResourceStash>();
         resources.boxSprites = SceneTable.Obj("BoxSprites", stash.transform, typeof(SpriteRenderer));
         resources.surroundingSprites = SceneTable.Obj("SurroundingSprites", stash.transform, typeof(SpriteRenderer));

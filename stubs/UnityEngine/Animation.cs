@@ -16,21 +16,27 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    // No animation is played: triggers are recorded in the order they were set.
+    // No animation is played: triggers are recorded in the order they were set, and on the animator's next update each
+    // enters the state it leads to, whose behaviours get OnStateEnter (as the controller's transitions do).
     public sealed class Animator : Behaviour
     {
         public readonly List<string> triggers = new List<string>();
+        int entered;
 
-        // Stand-in API: the behaviours on the controller's states, and entering a state (as the controller would when its animation gets there).
-        public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        // Stand-in API: the behaviours of the state each trigger leads to.
+        public readonly Dictionary<string, List<StateMachineBehaviour>> triggeredStates = new Dictionary<string, List<StateMachineBehaviour>>();
 
         public void SetTrigger(string name) { triggers.Add(name); }
 
-        public void EnterState()
+        void Update()
         {
-            foreach (StateMachineBehaviour behaviour in behaviours.ToArray())
+            for (; entered < triggers.Count; entered++)
             {
-                behaviour.OnStateEnter(this, new AnimatorStateInfo(), 0);
+                if (!triggeredStates.TryGetValue(triggers[entered], out List<StateMachineBehaviour> behaviours)) continue;
+                foreach (StateMachineBehaviour behaviour in behaviours.ToArray())
+                {
+                    behaviour.OnStateEnter(this, new AnimatorStateInfo(), 0);
+                }
             }
         }
     }

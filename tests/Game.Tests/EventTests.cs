@@ -85,10 +85,7 @@ public class EventTests
         Assert.InRange(player.currentCash - cash, resources.cashValue, resources.cashValue + 20);
         Assert.InRange(player.currentUpgradePoints - upgradePoints, resources.upgradePointValue, resources.upgradePointValue + 1);
         Assert.True(AIController.instance.schillaeAIController.cash - enemyCash < resources.cashValue);
-        Assert.Equal(new[] { "isTriggered" }, stash.GetComponent<Animator>().triggers);
-        // the opening animation's end (StashEnd) removes the stash
-        stash.GetComponent<Animator>().EnterState();
-        PlayerLoop.Step();
+        // the state its trigger leads to (StashEnd) removes the stash
         Assert.True(stash == null);
         Assert.Equal(0, Fixture.Exceptions);
     }
