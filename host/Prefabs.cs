@@ -19,8 +19,10 @@ public static class Prefabs
     public static readonly List<GameObject> unitSpawns = new List<GameObject>();
     // The random events RandomEvents draws besides the reinforcements: environmental ones and resource stashes.
     public static readonly List<GameObject> environmentalEvents = new List<GameObject>(), resourceEvents = new List<GameObject>();
+    // The shop entries research reveals (RevealItem.showOnConditionMet), by item name.
+    public static readonly Dictionary<string, RevealItemScript.ShowOnConditionMet> reveals = new Dictionary<string, RevealItemScript.ShowOnConditionMet>();
 
-    static GameObject turret, pointDefense, hangar, explosion;
+    static GameObject turret, laser, missileTurret, pointDefense, hangar, explosion;
 
     public static void Register()
     {
@@ -29,6 +31,7 @@ public static class Prefabs
         resourceEvents.Clear();
         warpStations.Clear();
         unitSpawns.Clear();
+        reveals.Clear();
         using (Prefab.Build())
         {
             explosion = Effect("Explosion2", 1f);
@@ -43,14 +46,20 @@ public static class Prefabs
             Resources.Register("JumpHoles/JumpInHoleGuardian", JumpHole("JumpInHoleGuardian"));
             Resources.Register("Icons/IconGenericHangar", SceneTable.UI("IconGenericHangar", null, typeof(Image)));
             soundObject = SceneTable.Obj("SoundObject", null, typeof(AudioSource));
-            soundObject.GetComponent<AudioSource>().clip = AudioClip.Create("Sound", 4410, 1, 44100, false);
+            soundObject.GetComponent<AudioSource>().clip = AudioClip.Create("Sound", 44100, 1, 44100, false);
             soundObject.AddComponent<SoundObjectScript>();
 
             boltPoolManager = BoltPool();
             turret = TurretItem("ProjectileTurret", "TurretProjectile", 6f, 1.5f, 20f, 15f);
+            laser = TurretItem("LaserTurret", "TurretEnergy", 7f, 4f, 30f, 30f);
+            missileTurret = TurretItem("MissileTurret", "TurretMissile", 8f, 3f, 40f, 0f);
             pointDefense = TurretItem("PDTurret", "PointDefenseTurret", 4f, 0.8f, 5f, 5f);
-            // The shop's items: the same turrets under their names in the global turret upgrades (the units' own stay unnamed).
+            // The shop's items: the same turrets under their names in the global turret upgrades (the units' own stay unnamed);
+            // the missile turret shows once the homing research gets there.
             Resources.Register("Turrets/ProjectileTurret", TurretItem("ProjectileTurret", "TurretProjectile", 6f, 1.5f, 20f, 15f, UpgradableItem.TurretName.ProjectileTurret));
+            Resources.Register("Turrets/LaserTurret", TurretItem("LaserTurret", "TurretEnergy", 7f, 4f, 30f, 30f, UpgradableItem.TurretName.LaserTurret));
+            Resources.Register("Turrets/MissileTurret", TurretItem("MissileTurret", "TurretMissile", 8f, 3f, 40f, 0f, UpgradableItem.TurretName.MissileTurret));
+            reveals["MissileTurret"] = RevealItemScript.ShowOnConditionMet.MissileTurret;
             Resources.Register("Turrets/PDTurret", TurretItem("PDTurret", "PointDefenseTurret", 4f, 0.8f, 5f, 5f, UpgradableItem.TurretName.PointDefenseTurret));
             hangar = HangarItem("FighterHangar", Fighter("Fighter"));
             Resources.Register("Hangars/FighterHangar", hangar);
@@ -58,6 +67,18 @@ public static class Prefabs
             playerHangarItem.GetComponent<Hangar>().turretEnumName = UpgradableItem.TurretName.FighterHangar;
             playerHangarItem.GetComponent<Hangar>().itemIcon = (GameObject)Resources.Load("Icons/IconGenericHangar");
             Resources.Register("Hangars/PlayerFighterHangar", playerHangarItem);
+            // The boarding hangar: on command it sends one boarder with the unit's marines to board the focused enemy.
+            GameObject playerBoarder = Ship("PlayerBoarder", "Fighter", Faction.Player, UnitTier.Tier1, 1, 0);
+            playerBoarder.tag = "Boarder";
+            Hangar boarding = HangarItem("PlayerBoardingHangar", playerBoarder, typeof(playerHangar)).GetComponent<Hangar>();
+            boarding.turretEnumName = UpgradableItem.TurretName.BoardingHangar;
+            boarding.itemIcon = playerHangarItem.GetComponent<Hangar>().itemIcon;
+            boarding.hangarType = Hangar.HangarType.Boarding;
+            boarding.launchMode = Hangar.LaunchMode.LaunchOnCommand;
+            boarding.shipAttackBehavior = ShipAI.ShipAttackBehavior.BoardTarget;
+            boarding.amountSquads = boarding.amountPerSquad = 1;
+            boarding.oneBuildTime = 2f;
+            Resources.Register("Hangars/PlayerBoardingHangar", boarding.gameObject);
 
             foreach (Faction faction in AIFactions) FactionUnits(faction);
             GameObject guardianFighter = Ship("GuardianFighter", "Fighter", Faction.Guardian, UnitTier.Tier1, 1, 0);
@@ -65,39 +86,70 @@ public static class Prefabs
             GameObject guardianTrap = UnitSpawn("GuardianTrap", Faction.Guardian, guardianFighter, guardianShip);
             Resources.Register("RandomEvents/GuardianTrap", guardianTrap);
             Resources.Register("Objects/Tutorial/Guardian Lightscout", guardianShip);
-            // The player's build list, sold in the reinforcement menu (Resources "Objects/Player/"): a ship and a defence station.
+            // The player's build list, sold in the reinforcement menu (Resources "Objects/Player/"): ships (a corvette, a harvester
+            // that collects debris, shown once the scrap research gets there, a marine clone that tops up its allies' marines) and
+            // stations (a defence station, a teleport hub).
             GameObject playerShip = Ship("PlayerCorvette", "Ship", Faction.Player, UnitTier.Tier3, 2, 1);
+            GameObject harvester = Ship("PlayerHarvester", "Harvester", Faction.Player, UnitTier.Tier2, 1, 0);
+            reveals[harvester.name] = RevealItemScript.ShowOnConditionMet.Harvester;
+            GameObject marineClone = Ship("PlayerMarineClone", "Ship", Faction.Player, UnitTier.Tier3, 1, 1);
+            GameObject clone = SceneTable.Obj("MarineClone", marineClone.transform, typeof(LineRenderer), typeof(CircleRenderer), typeof(MarineClone));
+            clone.GetComponent<CircleRenderer>().objectToDrawAround = marineClone;
             GameObject playerStation = Station("PlayerDefenceStation", "Station", Faction.Player, UnitTier.Def1, 2);
+            GameObject teleportHub = WarpStation("PlayerTeleportHub", Faction.Player);
             playerShip.transform.Find("ShipSprite").GetComponent<ShipUnit>().cost = 300;
+            harvester.transform.Find("ShipSprite").GetComponent<ShipUnit>().cost = 400;
+            harvester.transform.Find("ShipSprite").GetComponent<ShipUnit>().maxShieldAmount = 0f; // a shield would take the debris (ShipUnit)
+            marineClone.transform.Find("ShipSprite").GetComponent<ShipUnit>().cost = 600;
             playerStation.transform.Find("ShipSprite").GetComponent<ShipUnit>().cost = 500;
-            playerStation.transform.Find("ShipSprite").GetComponent<ShipUnit>().designSaveList = ShipUnit.DesignSaveList.CapturePoint;
-            Resources.Register("Objects/Player/" + playerShip.name, playerShip);
-            Resources.Register("Objects/Player/" + playerStation.name, playerStation);
+            teleportHub.transform.Find("ShipSprite").GetComponent<ShipUnit>().cost = 1000;
+            foreach (GameObject station in new[] { playerStation, teleportHub })
+                station.transform.Find("ShipSprite").GetComponent<ShipUnit>().designSaveList = ShipUnit.DesignSaveList.CapturePoint;
             unitSpawns.Add(UnitSpawn("PlayerReinforcements", Faction.Player, playerShip, Ship("PlayerFrigate", "Ship", Faction.Player, UnitTier.Tier4, 3, 2)));
             unitSpawns.Add(guardianTrap);
             Events();
         }
     }
 
-    // A faction's build lists: a defence station, ships of tiers 1 to 6, a warp station, and its reinforcements.
+    // A faction's build lists: a defence station and ships of tiers 1 to 6 (the station and tier 5 with missiles, tier 4 with
+    // lasers and a hangar, a boarder beside tier 3), a warp station, and its reinforcements.
     static void FactionUnits(Faction faction)
     {
         string f = faction.ToString();
         List<GameObject>[] lists = new List<GameObject>[7];
         lists[0] = new List<GameObject> { Station(f + "DefenceStation", "Station", faction, UnitTier.Def1, 3) };
+        Arm(lists[0][0], missileTurret);
         for (int tier = 1; tier <= 6; tier++)
         {
             GameObject ship = Ship(f + "Tier" + tier, "Ship", faction, (UnitTier)(tier + 1), Math.Min(1 + tier / 2, 4), tier / 3);
             if (tier == 4)
             {
+                Arm(ship, laser);
                 Slot("Hangar1", "Hangar", ship.transform.Find("ShipSprite"), new Vector3(0, -0.5f, 0));
                 ship.transform.Find("ShipSprite").GetComponent<ShipUnit>().hangarSelection.Add(hangar);
             }
+            if (tier == 5) Arm(ship, missileTurret);
             lists[tier] = new List<GameObject> { ship };
             Resources.Register("Objects/" + f + "/" + ship.name, ship);
         }
+        lists[3].Add(Ship(f + "Boarder", "Boarder", faction, UnitTier.Tier3, 1, 0));
         tiers[faction] = lists;
-        GameObject warpStation = Station(f + "WarpStation", "TeleportHub", faction, UnitTier.Tier3, 1);
+        warpStations[faction] = WarpStation(f + "WarpStation", faction);
+        unitSpawns.Add(UnitSpawn(f + "Reinforcements", faction, lists[1][0], lists[3][0]));
+    }
+
+    // The turret a unit's turret slots are filled with.
+    static void Arm(GameObject unit, GameObject item)
+    {
+        List<GameObject> selection = unit.transform.Find("ShipSprite").GetComponent<ShipUnit>().turretSelection;
+        selection.Clear();
+        selection.Add(item);
+    }
+
+    // A station whose "TeleportHub" charges, then warps the faction's ships ordered into its radius.
+    static GameObject WarpStation(string name, Faction faction)
+    {
+        GameObject warpStation = Station(name, "TeleportHub", faction, UnitTier.Tier3, 1);
         GameObject hub = SceneTable.UI("TeleportHub", warpStation.transform, typeof(LineRenderer));
         TeleportHub teleportHub = hub.AddComponent<TeleportHub>();
         teleportHub.radius = 3f;
@@ -105,8 +157,7 @@ public static class Prefabs
         teleportHub.timerSlider = Bar("TimerSlider", hub.transform);
         teleportHub.engine = SceneTable.Obj("Engine", hub.transform);
         hub.GetComponent<CircleRenderer>().objectToDrawAround = warpStation;
-        warpStations[faction] = warpStation;
-        unitSpawns.Add(UnitSpawn(f + "Reinforcements", faction, lists[1][0], lists[3][0]));
+        return warpStation;
     }
 
     // ---- units: a root with its AI, "ShipSprite" with the ShipUnit and its slots, the health bars and selection box ----
@@ -226,30 +277,55 @@ public static class Prefabs
 
     // ---- items placed in slots ----
 
+    // A turret by its tag: projectiles (TurretProjectile, PointDefenseTurret), a laser (TurretEnergy: the beam's muzzle, end and
+    // the hit point it moves onto the target), homing missiles (TurretMissile); each with the shot's sound.
     static GameObject TurretItem(string name, string tag, float range, float recharge, float hullDamage, float shieldDamage,
         UpgradableItem.TurretName turretName = UpgradableItem.TurretName.Unnamed)
     {
+        bool isLaser = tag == "TurretEnergy", isHoming = tag == "TurretMissile";
         GameObject go = SceneTable.Obj(name, null);
         go.tag = tag;
         SceneTable.Obj("TurretSprite", go.transform, typeof(SpriteRenderer));
         GameObject gunPoint = SceneTable.Obj("GunPoint", go.transform);
         gunPoint.transform.localPosition = new Vector3(0.2f, 0, 0);
-        Turret t = go.AddComponent<Turret>();
+        if (isLaser)
+        {
+            go.AddComponent<LineRenderer>();
+            SceneTable.Obj("Muzzle", go.transform, typeof(SpriteRenderer));
+            SceneTable.Obj("LaserEnd", go.transform, typeof(SpriteRenderer));
+            GameObject hitPoint = SceneTable.Obj("HitPoint", go.transform, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(LaserHitPointScript));
+            hitPoint.tag = "LaserHitPoint";
+            hitPoint.GetComponent<CircleCollider2D>().radius = 0.1f;
+            hitPoint.GetComponent<CircleCollider2D>().isTrigger = true;
+            hitPoint.GetComponent<Rigidbody2D>().isKinematic = true;
+        }
+        Turret t = isLaser ? go.AddComponent<Laser>() : go.AddComponent<Turret>();
+        if (isLaser)
+        {
+            Laser beam = (Laser)t;
+            beam.fireLength = 1f;
+            beam.igniteLaserTime = 0.3f;
+            beam.laserLineWidth = 0.05f;
+        }
         t.turretEnumName = turretName;
-        t.projectile = boltPoolManager.GetComponent<BoltPoolManager>().projectileBolt1;
+        t.soundObject = isLaser ? SoundPoolManager.SoundObjectEnum.laserSO : isHoming ? SoundPoolManager.SoundObjectEnum.missileSO
+            : tag == "PointDefenseTurret" ? SoundPoolManager.SoundObjectEnum.pdBolterSO : SoundPoolManager.SoundObjectEnum.projectileSO;
+        BoltPoolManager pool = boltPoolManager.GetComponent<BoltPoolManager>();
+        t.projectile = isHoming ? pool.missileBolt : pool.projectileBolt1;
         t.boltPoolManager = boltPoolManager;
-        t.isPredict = true;
+        t.isHoming = isHoming;
+        t.isPredict = !isHoming;
         t.cost = 500;
         t.range = range;
         t.rechargeTime = recharge;
-        t.projectileSpeed = 8f;
+        t.projectileSpeed = isHoming ? 2f : 8f;
         t.accuracy = 80f;
         t.hullDamage = hullDamage;
         t.shieldDamage = shieldDamage;
         t.burstRate = 1;
         t.burstInterval = 0.1f;
         t.turretRotateSpeed = 6f;
-        t.turretTargetShipMode = tag == "PointDefenseTurret" ? Turret.TargetShipMode.Fighter : Turret.TargetShipMode.LargeShip;
+        t.turretTargetShipMode = tag == "PointDefenseTurret" ? Turret.TargetShipMode.Missile : Turret.TargetShipMode.LargeShip;
         t.itemIcon = SceneTable.UI(name + "Icon", go.transform, typeof(Image));
         t.rangeUpgrades = t.hullDamageUpgrades = t.shieldDamageUpgrades = t.rechargeUpgrades = t.accuracyUpgrades = t.burstUpgrades = t.speedUpgrades = 3;
         t.rangeUpgrCost = t.hullDamageUpgrCost = t.shieldDamageUpgrCost = t.rechargeUpgrCost = t.accuracyUpgrCost = t.burstUpgrCost = t.speedUpgrCost = 20;
@@ -304,9 +380,12 @@ public static class Prefabs
             if (field.FieldType != typeof(GameObject) || !field.Name.Contains("Bolt")) continue;
             string boltName = char.ToUpper(field.Name[0]) + field.Name.Substring(1);
             if (boltName == "BlackholeBolt") boltName = "BlackHoleBolt";
-            GameObject bolt = SceneTable.Obj(boltName, null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ProjectileScript));
-            bolt.tag = "Projectile";
-            bolt.GetComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
+            // Missiles (MissileScript) can be shot down: point defence targets them.
+            bool missile = boltName == "MissileBolt";
+            GameObject bolt = SceneTable.Obj(boltName, null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), missile ? typeof(MissileScript) : typeof(ProjectileScript));
+            bolt.tag = missile ? "Missile" : "Projectile";
+            if (missile) bolt.GetComponent<MissileScript>().hullAmount = 10f;
+            bolt.GetComponent<BoxCollider2D>().size = missile ? new Vector2(0.4f, 0.4f) : new Vector2(0.2f, 0.2f);
             bolt.GetComponent<BoxCollider2D>().isTrigger = true;
             bolt.GetComponent<ProjectileScript>().boltExplosion = boltExplosion;
             bolt.GetComponent<ProjectileScript>().smallBoltExplosion = boltExplosion;

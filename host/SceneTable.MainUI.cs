@@ -565,6 +565,7 @@ public static partial class SceneTable
         public static GameObject UnitEntry(Transform list, GameObject unit)
         {
             GameObject entry = UI(unit.name, list, typeof(RevealItem));
+            entry.GetComponent<RevealItem>().showOnConditionMet = Prefabs.reveals.GetValueOrDefault(unit.name);
             UnitArea(entry.transform).GetComponent<DrawSprites>().objectToDrawFrom = unit;
             Button("SubItemButton", entry.transform.Find("UnitSprite"));
             GameObject imageParts = UI("ImageParts", entry.transform, typeof(UIImageSpriteMarker));
@@ -590,6 +591,7 @@ public static partial class SceneTable
         public static void ShopItem(Transform list, GameObject item, SubMenuItem.MenuItem menuItem)
         {
             GameObject entry = UI(item.name, list, typeof(RevealItem));
+            entry.GetComponent<RevealItem>().showOnConditionMet = Prefabs.reveals.GetValueOrDefault(item.name);
             Button("ItemButton", entry.transform);
             Button("TurretBuyButton", entry.transform);
             UI("CashImage", entry.transform, typeof(Image));

@@ -24,6 +24,7 @@ public static partial class SceneTable
         menu.raceInformationShortBioText = UI("ShortBioText", canvas.transform, typeof(Text), typeof(Localize)).GetComponent<Text>();
         menu.raceInformationLongBioText = UI("LongBioText", canvas.transform, typeof(Text), typeof(Localize)).GetComponent<Text>();
         Fill(menu, "selectedSector");
+        BuildPermanence(canvas.transform);
 
         GameObject cam = Obj("Main Camera", null, typeof(Camera), typeof(MapPCInputController), typeof(MapTouchInputController));
         cam.tag = "MainCamera";
@@ -68,6 +69,30 @@ public static partial class SceneTable
             }
         }
         map.AddComponent<MapController>();
+    }
+
+    // The XP unlock window, whose "Holder" the unlockables button opens: a bonus slot with its button ("Icon", the term shown)
+    // and the PermanenceItem ("LockedIcon") that unlocks it.
+    static void BuildPermanence(Transform canvas)
+    {
+        GameObject window = UI("Permanence", canvas);
+        window.SetActive(false);
+        Permanence permanence = Fill(window.AddComponent<Permanence>(), "unitPrefab");
+        foreach (System.Reflection.FieldInfo field in typeof(Permanence).GetFields())
+            if (field.GetValue(permanence) is Slider slider) Text("SliderNumber", slider.transform);
+        permanence.costText.AddComponent<Text>();
+        permanence.infoText.gameObject.AddComponent<Localize>();
+        GameObject holder = UI("Holder", window.transform);
+        holder.SetActive(false);
+        GameObject slot = UI("CashBonus1", holder.transform);
+        Button bonus = Button("BonusButton", slot.transform);
+        bonus.gameObject.AddComponent<LocalizeTermHolder>()._Term = "unlockNewItemsHere";
+        UI("Icon", bonus.transform, typeof(Image));
+        PermanenceItem item = UI("PermanenceItem", slot.transform).AddComponent<PermanenceItem>();
+        item.unlockableItem = GameStats.UnlockableItem.CashBonus1;
+        item.xpCost = 50;
+        UI("LockedIcon", item.transform, typeof(Image));
+        window.SetActive(true);
     }
 
     static void BuildScoreScreen()

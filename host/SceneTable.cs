@@ -37,10 +37,21 @@ public static partial class SceneTable
     // The first scene: what stays loaded for the whole game.
     static void BuildBoot()
     {
-        // LevelData's inspector values the battle reads in a skirmish (AIController scales the AI's income by it; an enemy
-        // boarder carries the marines of the difficulty).
+        // LevelData's inspector values the battle reads (AIController scales the AI's income by the sector's amplifier and, in a
+        // campaign sector, limits the AI's units by the sector's difficulty, its sibling index 0-4; the player starts with the
+        // upgrade points of the difficulty; an enemy boarder carries the marines of the difficulty).
         LevelData levelData = Obj("LevelData", null, typeof(LevelData)).GetComponent<LevelData>();
         levelData.sectorDifficultyAmplifier = 1f;
+        int[] shipsMax = { 6, 8, 10, 12, 14 }, stationsMax = { 2, 3, 4, 5, 6 };
+        for (int sector = 1; sector <= 5; sector++)
+        {
+            typeof(LevelData).GetField("shipUnitsMaxMapSector" + sector).SetValue(levelData, shipsMax[sector - 1]);
+            typeof(LevelData).GetField("stationUnitsMaxMapSector" + sector).SetValue(levelData, stationsMax[sector - 1]);
+        }
+        levelData.playerStartUpgradePointsEasy = 100;
+        levelData.playerStartUpgradePointsNormal = 75;
+        levelData.playerStartUpgradePointsHard = 50;
+        levelData.playerStartUpgradePointsLegend = 25;
         levelData.enemyBoarderAmountMarinesEasy = 10;
         levelData.enemyBoarderAmountMarinesNormal = 15;
         levelData.enemyBoarderAmountMarinesHard = 20;

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -71,7 +70,7 @@ public class AbilityTests
     public void AnAIBoarderWithMoreMarinesTurnsTheTargetToItsFactionAndLosesToMore()
     {
         Skirmish();
-        GameObject boarderPrefab = Variant(AIShip(Faction.Schillae, 1), b => b.tag = "Boarder");
+        GameObject boarderPrefab = AIController.instance.SchillaeTier3.Single(unit => unit.CompareTag("Boarder"));
         Vector3 at = ClearSpot(Vector3.zero);
         // two defence stations (which stay where they are), revealed to the boarders' faction by a station of theirs
         GameObject target = Ship(AIShip(Faction.Trolgar, 0), at);
@@ -105,18 +104,8 @@ public class AbilityTests
     public void ConfirmingABoardingSendsTheUnitsMarinesWithTheHangarsBoarder()
     {
         Skirmish();
-        GameObject hangarPrefab = Variant((GameObject)Resources.Load("Hangars/PlayerFighterHangar"), h =>
-        {
-            Hangar hangar = h.GetComponent<Hangar>();
-            hangar.hangarType = Hangar.HangarType.Boarding;
-            hangar.launchMode = Hangar.LaunchMode.LaunchOnCommand;
-            hangar.shipAttackBehavior = ShipAI.ShipAttackBehavior.BoardTarget;
-            hangar.amountSquads = hangar.amountPerSquad = 1;
-            hangar.oneBuildTime = 1f;
-            hangar.hangarSelection = Variant(hangar.hangarSelection, b => b.tag = "Boarder");
-        });
         Transform station = GameObject.Find("Battlestation/ShipSprite").transform;
-        station.GetComponent<BattlestationController>().placeTurret(station.Find("Hangar1").gameObject, hangarPrefab);
+        station.GetComponent<BattlestationController>().placeTurret(station.Find("Hangar1").gameObject, (GameObject)Resources.Load("Hangars/PlayerBoardingHangar"));
         GameObject enemy = Ship(AIShip(Faction.Schillae, 1), station.position + new Vector3(4, 0, 0));
         PlayerLoop.Run(2f);
         int marines = station.GetComponent<ShipUnit>().amountMarines;
@@ -150,13 +139,6 @@ public class AbilityTests
     public void AMarineCloneTopsUpTheMarinesOfNearbyAlliesOnly()
     {
         Skirmish();
-        GameObject clonePrefab = Variant(Corvette, c =>
-        {
-            GameObject clone = new GameObject("MarineClone", typeof(LineRenderer));
-            clone.transform.SetParent(c.transform, false);
-            clone.AddComponent<CircleRenderer>().objectToDrawAround = c;
-            clone.AddComponent<MarineClone>();
-        });
         Vector3 at = ClearSpot(Vector3.zero);
         GameObject ally = Ship(Corvette, at + new Vector3(1.5f, 0, 0));
         GameObject farAlly = Ship(Corvette, at + new Vector3(6, 0, 0));
@@ -164,7 +146,7 @@ public class AbilityTests
         PlayerLoop.Step();
         foreach (GameObject ship in new[] { ally, farAlly, enemy }) Unit(ship).amountMarines = Unit(ship).amountMarinesOriginal - 3;
 
-        Ship(clonePrefab, at);
+        Ship((GameObject)Resources.Load("Objects/Player/PlayerMarineClone"), at);
         PlayerLoop.Run(0.5f);
         Assert.Equal(Unit(ally).amountMarinesOriginal - 2, Unit(ally).amountMarines);
         PlayerLoop.Run(10f);
@@ -175,24 +157,19 @@ public class AbilityTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
-    // A player's warp station (a faction's, as the player's would be) charges, then a move order into its radius warps the ship.
+    // The player's teleport hub charges, then a move order into its radius warps the ship.
     [Fact]
     public void AChargedTeleportHubWarpsAShipOrderedIntoItsRadius()
     {
         Skirmish();
-        GameObject hubPrefab = Variant(Prefabs.warpStations[Faction.Schillae], h =>
-        {
-            Unit(h).faction = Faction.Player;
-            h.transform.Find("TeleportHub").GetComponent<TeleportHub>().secondsToCharge = 3;
-        });
         Vector3 at = ClearSpot(Vector3.zero);
         Camera.main.transform.position = at - new Vector3(0, 0, 10);
-        GameObject hubStation = Ship(hubPrefab, at + new Vector3(5, 3, 0));
+        GameObject hubStation = Ship((GameObject)Resources.Load("Objects/Player/PlayerTeleportHub"), at + new Vector3(5, 3, 0));
         GameObject ship = Ship(Corvette, at + new Vector3(-5, -3, 0));
         TeleportHub hub = hubStation.transform.Find("TeleportHub").GetComponent<TeleportHub>();
-        PlayerLoop.Run(2f);
+        PlayerLoop.Run(hub.secondsToCharge - 2f);
         Assert.False(hub.isCharged);
-        PlayerLoop.Run(2f);
+        PlayerLoop.Run(4f);
         Assert.True(hub.isCharged);
         Assert.True(hub.engine.activeSelf);
 
@@ -234,16 +211,6 @@ static class Battlefield
     }
 
     public static ShipUnit Unit(GameObject ship) { return ship.transform.Find("ShipSprite").GetComponent<ShipUnit>(); }
-
-    // A prefab changed as its inspector would be: a copy kept out of the scene (under an out-of-scene holder).
-    public static GameObject Variant(GameObject prefab, Action<GameObject> change)
-    {
-        GameObject holder;
-        using (Prefab.Build()) holder = new GameObject("Prefabs");
-        GameObject variant = UnityEngine.Object.Instantiate(prefab, holder.transform);
-        change(variant);
-        return variant;
-    }
 
     public static GameObject Corvette { get { return (GameObject)Resources.Load("Objects/Player/PlayerCorvette"); } }
 

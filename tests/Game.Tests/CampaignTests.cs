@@ -1,8 +1,10 @@
+using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J6, J7, J9: pick a sector on the star map, play it, win or lose, the score screen, and the star map after it.
+// J6, J7, J9, J17: pick a sector on the star map, play it, win or lose, the score screen, and the star map after it.
 public class CampaignTests
 {
     static void StarMap()
@@ -29,8 +31,9 @@ public class CampaignTests
 
     static MapSector Sector(string sector) { return GameObject.Find(sector).GetComponent<MapSector>(); }
 
+    // The sector's battle: the enemy builds up to the sector's unit limits, the player starts with the difficulty's upgrade points.
     [Fact]
-    public void SelectingAnEnemySectorShowsItAndStartLevelLoadsItsBattle()
+    public void SelectingAnEnemySectorShowsItAndStartLevelLoadsItsBattleWhereTheEnemyBuilds()
     {
         StarMap();
         Click("TrolgarSector2");
@@ -42,6 +45,15 @@ public class CampaignTests
         Assert.Equal("LoadToMain", SceneManager.GetActiveScene().name);
         Assert.Equal("TrolgarSector2", LevelData.instance.currentSectorID);
         Assert.Equal(GameController.Faction.Trolgar, LevelData.instance.factionToPlay);
+
+        StepUntil("Main");
+        PlayerLoop.Step();
+        EnemyAIController enemy = AIController.instance.trolgarAIController;
+        Assert.Equal((LevelData.instance.shipUnitsMaxMapSector2, LevelData.instance.stationUnitsMaxMapSector2), (enemy.aiShipUnitLimit, enemy.aiStationUnitLimit));
+        Assert.True(GameController.instance.localPlayerData.currentUpgradePoints > 0);
+        Func<bool> enemyShip = () => GameUnitsScanner.instance.allTrolgarShipsList.Any(unit => unit.GetComponent<ShipAI>().unitType == ShipAI.UnitType.Ship);
+        for (int i = 0; i < 90 && !enemyShip(); i++) PlayerLoop.Run(1f);
+        Assert.True(enemyShip());
         Assert.Equal(0, Fixture.Exceptions);
     }
 

@@ -1,35 +1,22 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J10, J11, J13, J15, J16: XP unlocks, meta stats, crew selection, audio, UI scaling, credits and the game speed button. Components that
-// live in scenes of the campaign or the battle are built here from the few objects they read.
+// J10, J11, J13, J15, J16: XP unlocks, meta stats, crew selection, audio, UI scaling, credits and the game speed button, in the
+// host's star map, menus and battle.
 public class MetaTests
 {
-    // The XP unlock window with one bonus (button, "Icon", sibling "PermanenceItem" with its "LockedIcon").
-    static Permanence BuildPermanence(out Button bonus)
+    // The star map's XP unlock window, opened with its unlockables button; returns the cash bonus's button.
+    static Button OpenUnlocks()
     {
-        GameObject go = SceneTable.UI("Permanence", null);
-        go.SetActive(false);
-        Permanence permanence = SceneTable.Fill(go.AddComponent<Permanence>(), "unitPrefab");
-        foreach (Slider slider in typeof(Permanence).GetFields().Select(f => f.GetValue(permanence)).OfType<Slider>())
-            SceneTable.Text("SliderNumber", slider.transform);
-        permanence.costText.AddComponent<Text>();
-        permanence.infoText.gameObject.AddComponent<I2.Loc.Localize>();
-        SceneTable.UI("Holder", go.transform);
-        GameObject slot = SceneTable.UI("CashBonus1", go.transform);
-        bonus = SceneTable.Button("BonusButton", slot.transform);
-        bonus.gameObject.AddComponent<LocalizeTermHolder>()._Term = "unlockNewItemsHere";
-        SceneTable.UI("Icon", bonus.transform);
-        PermanenceItem item = SceneTable.UI("PermanenceItem", slot.transform).AddComponent<PermanenceItem>();
-        item.unlockableItem = GameStats.UnlockableItem.CashBonus1;
-        item.xpCost = 50;
-        SceneTable.UI("LockedIcon", item.transform);
-        go.SetActive(true);
+        SceneManager.LoadScene("StarMap");
+        HostGame.Settle();
+        MapMenuUIController.instance.OnClickUnlockablesButton();
         PlayerLoop.Step();
-        return permanence;
+        return Permanence.instance.holder.transform.Find("CashBonus1/BonusButton").GetComponent<Button>();
     }
 
     [Fact]
@@ -38,7 +25,9 @@ public class MetaTests
         string data = Fixture.NewDataDir();
         Fixture.Boot(data);
         GameStats.instance.currentXP = 30;
-        Permanence permanence = BuildPermanence(out Button bonus);
+        Button bonus = OpenUnlocks();
+        Permanence permanence = Permanence.instance;
+        Assert.True(permanence.holder.activeSelf);
         permanence.OnClickBonusButton(bonus);
         permanence.OnClickUnlockButton();
         Assert.Equal(30, GameStats.instance.currentXP);
@@ -55,7 +44,7 @@ public class MetaTests
         Fixture.Boot(data);
         Assert.Equal(50, GameStats.instance.currentXP);
         Assert.True(GameStats.instance.CheckPermanentItemUnlocked(GameStats.UnlockableItem.CashBonus1));
-        BuildPermanence(out bonus);
+        bonus = OpenUnlocks();
         Assert.True(bonus.transform.parent.GetComponentInChildren<PermanenceItem>().isUnlocked);
     }
 
@@ -106,7 +95,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void SoundsIgnoreRepeatsWithinTheirCooldownAndMusicFadesBetweenTracks()
+    public void SoundsIgnoreRepeatsWithinTheirCooldownMusicFadesBetweenTracksAndTurretShotsPlayTheirSound()
     {
         Fixture.Boot();
         SoundManager sound = SoundManager.instance;
@@ -118,15 +107,6 @@ public class MetaTests
         sound.PlaySound(SoundManager.SoundClip.ErrorSound1);
         Assert.Equal(sound.errorSound, sound.audioSource.clip);
 
-        SoundPoolManager pool = BuildSoundPool();
-        Func<int> lasers = () => SoundPoolManager.laserSOPool.Count(s => s.audioSource.isPlaying);
-        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
-        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
-        Assert.Equal(1, lasers());
-        PlayerLoop.Step(0.25f);
-        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
-        Assert.Equal(2, lasers());
-
         MusicManager music = MusicManager.instance;
         music.isBattle = true;
         music.SwitchToBattleTrack();
@@ -137,27 +117,24 @@ public class MetaTests
         PlayerLoop.Run(3f);
         Assert.Equal(0.5f, music.idleAudioSource.volume, 2);
         Assert.Equal(0f, music.battleAudioSource.volume);
-    }
 
-    // A sound pool whose prefabs are one-second clips; two of each kind are spawned into "InitialPooledObjects".
-    static SoundPoolManager BuildSoundPool()
-    {
-        GameObject go = new GameObject("SoundPoolManager");
-        go.SetActive(false);
-        SoundPoolManager pool = go.AddComponent<SoundPoolManager>();
-        new GameObject("InitialPooledObjects").transform.SetParent(go.transform);
-        pool.numInitialSOToSpawn = 3;
-        pool.numInitialExplosionSOToSpawn = 1;
-        using (Prefab.Build())
-        {
-            GameObject prefab = new GameObject("SoundObject", typeof(AudioSource));
-            prefab.GetComponent<AudioSource>().clip = AudioClip.Create("Clip", 44100, 1, 44100, false);
-            prefab.AddComponent<SoundObjectScript>();
-            foreach (var field in typeof(SoundPoolManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-                field.SetValue(pool, prefab);
-        }
-        go.SetActive(true);
-        return pool;
+        // the battle's sound pool
+        StartSkirmish();
+        SoundPoolManager pool = SoundPoolManager.instance;
+        Func<int> lasers = () => SoundPoolManager.laserSOPool.Count(s => s.audioSource.isPlaying);
+        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
+        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
+        Assert.Equal(1, lasers());
+        PlayerLoop.Step(0.25f);
+        pool.RequestPlaySound(SoundPoolManager.SoundObjectEnum.laserSO);
+        Assert.Equal(2, lasers());
+
+        // the battlestation's turret firing on screen at an enemy in its range
+        Vector3 station = GameUnitsScanner.instance.battlestation.transform.position;
+        UnityEngine.Object.Instantiate(AIController.instance.SchillaeTier3[0], station + new Vector3(4, 0, 0), Quaternion.identity);
+        for (int i = 0; i < 150 && !SoundPoolManager.projectileSOPool.Any(s => s.audioSource.isPlaying); i++) PlayerLoop.Step();
+        Assert.Contains(SoundPoolManager.projectileSOPool, s => s.audioSource.isPlaying);
+        Assert.Equal(0, Fixture.Exceptions);
     }
 
     [Fact]

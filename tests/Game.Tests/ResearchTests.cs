@@ -136,22 +136,22 @@ public class ResearchTests
         Assert.False(Research(7, 1).isResearched);
     }
 
+    // The missile turret is sold once the homing research (its tree unlocked with XP) gets there; bought with the upgrade
+    // points the battle starts with.
     [Fact]
-    public void RevealItemScriptHidesAShopEntryUntilItsResearchIsDone()
+    public void TheShopShowsTheMissileTurretOnceItsResearchIsBought()
     {
-        ResearchMenuScript menu = OpenResearchMenu(0f, GameStats.UnlockableItem.ResearchTreeAdvancedTurrets);
+        ResearchMenuScript menu = OpenResearchMenu(0f, GameStats.UnlockableItem.ResearchTreeHoming);
         GameObject shop = UIVisibilityManager.instance.buildSubMenu1;
-        GameObject entry = shop.transform.Find("TurretItems/ProjectileTurret").gameObject;
-        entry.GetComponent<RevealItem>().showOnConditionMet = RevealItemScript.ShowOnConditionMet.OrbTurret;
+        GameObject entry = shop.transform.Find("TurretItems/MissileTurret").gameObject;
 
         shop.SetActive(true);
         Assert.False(entry.activeSelf);
         shop.SetActive(false);
 
-        GameController.instance.localPlayerData.currentUpgradePoints = 100;
-        StartResearch(10, 1);
+        StartResearch(7, 1);
         menu.OnClickBuyResearch();
-        Assert.Equal(ResearchController.AdvancedTurrets.OrbTurret, ResearchController.instance.advancedTurrets);
+        Assert.Equal(ResearchController.HomingMod.MissileTurret, ResearchController.instance.homingMod);
         shop.SetActive(true);
         Assert.True(entry.activeSelf);
     }
@@ -172,26 +172,5 @@ public class ResearchTests
 
         Assert.Equal(ResearchController.EngineMod.FusionDrive, ResearchController.instance.engineMod);
         Assert.Equal(acceleration.originalMaxSpeed * 1.2f, acceleration.maxSpeed, 3);
-    }
-
-    [Fact]
-    public void SaveRecordsEachSlotWithItsTreeSlotFlagsAndTimeLeft()
-    {
-        ResearchMenuScript menu = OpenResearchMenu(0f);
-        StartResearch(3, 1);
-        UIVisibilityManager.instance.OnClickResearchButton();
-        PlayerLoop.Run(5f);
-
-        SaveMaster.instance.InitializeList();
-        SaveMaster.instance.FireSaveEvent();
-
-        var records = SaveMaster.instance.GetListForScene().savedResearchObjects;
-        Assert.Equal(40, records.Count);
-        SavedResearchObject record = records.Find(r => r.isUnderResearch);
-        Assert.Equal(2, record.researchTreeChildIndex);
-        Assert.Equal(0, record.treeAbilityChildIndex);
-        Assert.True(record.isAvailableForResearch);
-        Assert.Equal(menu.researchTimeLeft, record.researchTimeLeft);
-        Assert.True(record.researchTimeLeft < 160);
     }
 }

@@ -243,7 +243,7 @@ public class ShopTests
         float pdRange = pdSlot.GetChild(0).GetComponent<Turret>().range;
         GameObject item = ui.buildSubMenu1.transform.Find("TurretItems/ProjectileTurret").gameObject;
         Turret type = item.GetComponent<SubMenuItem>().turret.GetComponent<Turret>();
-        Player.currentUpgradePoints = 100;
+        int points = Player.currentUpgradePoints; // the battle's starting upgrade points
 
         ui.OnClickUpgradeMenuButton();
         ui.OnClickedSubItemSlot(ButtonAt(item, "ItemButton"));
@@ -251,7 +251,7 @@ public class ShopTests
         ui.OnClickedUpgradeButton(ui.upgradeButton.GetComponent<Button>());
 
         GlobalTurretSettings setting = GlobalTurretUpgrades.instance.playerGlobalTurretSettingsList.Single(s => s.turretEnumName == type.turretEnumName);
-        Assert.Equal(100 - type.rangeUpgrCost, Player.currentUpgradePoints);
+        Assert.Equal(points - type.rangeUpgrCost, Player.currentUpgradePoints);
         Assert.Equal(type.range + type.rangeUpgrIncr, setting.range);
         Assert.Equal(1, setting.timesRangeUpgraded);
         Assert.Equal(setting.range, stationTurret.range);

@@ -100,13 +100,16 @@ public class UnitTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
+    // The debris drifts to the player's harvester nearby, which collects it (within 3 s; left alone it fades for 5 s).
     [Fact]
-    public void ShipAtZeroHullExplodesLeavesScannerAndDropsDebris()
+    public void ShipAtZeroHullExplodesLeavesScannerAndDropsDebrisForAHarvester()
     {
         Fixture.StartSkirmish();
-        ShipUnit ship = Spawn(AIController.instance.SchillaeTier3[0], FreeSpot());
+        Vector3 spot = FreeSpot();
+        ShipUnit ship = Spawn(AIController.instance.SchillaeTier3[0], spot);
         GameObject unit = ship.transform.parent.gameObject;
         Assert.Contains(unit, GameUnitsScanner.instance.enemyForPlayerShips);
+        Spawn((GameObject)Resources.Load("Objects/Player/PlayerHarvester"), spot + new Vector3(2, 0, 0));
 
         Hit(ship, Faction.Player, 0f, ship.shieldAmount);
         Hit(ship, Faction.Player, ship.hullAmount, 0f);
@@ -117,6 +120,7 @@ public class UnitTests
         Assert.Equal(ship.dropScrapBits + ship.dropUpgrBits, Object.FindObjectsOfType<ResourceScript>().Length);
         PlayerLoop.Run(3f);
         Assert.True(unit == null);
+        Assert.Empty(Object.FindObjectsOfType<ResourceScript>());
         Assert.Equal(0, Fixture.Exceptions);
     }
 
@@ -236,6 +240,34 @@ public class UnitTests
         PlayerLoop.Run(3f);
         Assert.Equal(enemy.transform.parent.gameObject, turret.targetShip);
         Assert.True(enemy.shieldAmount < enemy.maxShieldAmount);
+        Assert.Equal(0, Fixture.Exceptions);
+    }
+
+    // J28: a laser placed on the battlestation hits an enemy defence station (its hit point, moved onto the target, is taken by
+    // the target's shield while the beam is on); the station's homing missiles pass the battlestation's shield to hit its hull,
+    // and the battlestation's point defence shoots at them.
+    [Fact]
+    public void LasersBurnShieldsMissilesHitHullsAndPointDefenceShootsMissiles()
+    {
+        Fixture.StartSkirmish();
+        Transform station = GameUnitsScanner.instance.battlestation.transform.Find("ShipSprite");
+        station.GetComponent<BattlestationController>().placeTurret(station.Find("TurretSlot4").gameObject, (GameObject)Resources.Load("Turrets/LaserTurret"));
+        station.GetComponent<BattlestationController>().placeTurret(station.Find("PointDefense1").gameObject, (GameObject)Resources.Load("Turrets/PDTurret"));
+        ShipUnit battlestation = station.GetComponent<ShipUnit>();
+        ShipUnit enemy = Spawn(AIController.instance.SchillaeDef1[0], station.position + new Vector3(0, station.position.y > 0 ? -6.5f : 6.5f, 0));
+        Laser laser = station.Find("TurretSlot4").GetComponentInChildren<Laser>();
+        bool beamHit = false, hullHitPastShield = false, missileShot = false;
+        for (int i = 0; i < 300; i++)
+        {
+            PlayerLoop.Step();
+            beamHit |= laser.GetComponent<LineRenderer>().enabled && !laser.laserHitPoint.activeSelf;
+            hullHitPastShield |= battlestation.shieldAmount > 0 && battlestation.hullAmount < battlestation.maxHullAmount;
+            missileShot |= BoltPoolManager.missileBoltPool.Any(missile => missile.activeSelf && missile.GetComponent<MissileScript>().hullAmount < 10f);
+        }
+
+        Assert.True(beamHit && enemy.shieldAmount < enemy.maxShieldAmount);
+        Assert.True(hullHitPastShield);
+        Assert.True(missileShot);
         Assert.Equal(0, Fixture.Exceptions);
     }
 

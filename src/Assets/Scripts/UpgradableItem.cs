@@ -4,7 +4,7 @@ using UnityEngine;
 public class UpgradableItem : MonoBehaviour {
 
     //the item type whose upgrades GlobalTurretUpgrades shares (None: no shared settings; Unnamed: units spawn it without them; Battlestation: kept its own)
-    public enum TurretName { None, Unnamed, Battlestation, ProjectileTurret, PointDefenseTurret, FighterHangar }
+    public enum TurretName { None, Unnamed, Battlestation, ProjectileTurret, PointDefenseTurret, FighterHangar, LaserTurret, MissileTurret, BoardingHangar }
 
     public TurretName turretEnumName;
     public GameObject itemIcon; //icon shown in the slot menus
