@@ -187,7 +187,8 @@ public static class Prefabs
         shipAI.maxDefensiveDistance = 4.5f;
         Transform sprite = root.transform.Find("ShipSprite");
         GameObject engine = SceneTable.Obj("Engine", sprite, typeof(EngineExhaustScript));
-        SceneTable.Obj("EngineParticles", engine.transform, typeof(ParticleSystem));
+        GameObject particles = SceneTable.Obj("EngineParticles", engine.transform, typeof(ParticleSystem));
+        SceneTable.Obj("EngineGlow", particles.transform, typeof(ParticleSystem), typeof(ExtraEngineParticleScript));
         ShipUnit shipUnit = sprite.GetComponent<ShipUnit>();
         shipUnit.maxHullAmount = fighter ? 60f : 150f * (int)tier;
         shipUnit.maxShieldAmount = fighter ? 0f : 60f * (int)tier;

@@ -74,6 +74,10 @@ public static partial class SceneTable
             backgrounds.backgroundCombinations.Add(Obj("Background" + i, background.transform, typeof(SpriteRenderer)));
             backgrounds.unitTintColors.Add(new Color(0.9f + 0.05f * i, 0.95f, 1f));
         }
+        // The stars behind the battle, over the whole map.
+        Starfield starfield = Obj("Starfield", background.transform, typeof(ParticleSystem)).AddComponent<Starfield>();
+        starfield.maxStars = 1000;
+        starfield.universeSize = 30;
         GameObject fog = Obj("OwnFogOfWarManager", null, typeof(OwnFogOfWarManager));
         fog.GetComponent<OwnFogOfWarManager>().fogOfWarSprite = Obj("FogOfWar", fog.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         // The menus the camera's input opens come with the UI; the rest are blank.
@@ -180,6 +184,11 @@ public static partial class SceneTable
                 Obj(corners[k], positions.transform).transform.localPosition = new Vector3(k % 2 == 0 ? -1.5f : 1.5f, k < 2 ? 1.5f : -1.5f, 0);
             BuildTurret(point.transform);
             Obj("TutorialArrowSprite", point.transform, typeof(SpriteRenderer));
+            // The mine's crane swings to a mine hole and back while the player sees the point.
+            CraneRotation crane = Obj("Crane", point.transform).AddComponent<CraneRotation>();
+            crane.crane1 = Obj("Crane1", crane.transform, typeof(SpriteRenderer));
+            crane.rotationSpeed = 30f;
+            crane.holdTime = 2f;
         }
         return parent;
     }

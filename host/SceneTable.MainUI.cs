@@ -433,8 +433,14 @@ public static partial class SceneTable
 
     static void BuildSituationMessages(Transform root)
     {
+        // Each message a banner whose image and text blink while it is shown.
         SituationMessages messages = UI("SituationMessages", root).AddComponent<SituationMessages>();
-        Fill(messages);
+        foreach (var field in typeof(SituationMessages).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+        {
+            GameObject message = UI(char.ToUpper(field.Name[0]) + field.Name.Substring(1), messages.transform, typeof(Image), typeof(PingPongAlpha));
+            UI("Text", message.transform, typeof(Text), typeof(PingPongTextAlpha));
+            field.SetValue(messages, message);
+        }
         foreach (GameObject message in new[] { messages.battlestationUnderAttack, messages.unitCompleted, messages.stationCompleted, messages.unitUnderAttack, messages.stationUnderAttack })
             message.SetActive(false);
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -86,44 +87,42 @@ public class VisualHelperTests
         Assert.Equal(exceptions, Fixture.Exceptions);
     }
 
+    // In a battle: the background's stars, a ship's engine and its glow, the crane of a capture point the player sees, and a
+    // situation message's blinking banner.
     [Fact]
-    public void EngineExhaustLifetimeFollowsTheShipsSpeed()
+    public void TheBattlesStarsEngineGlowCraneAndMessageBannerRun()
     {
-        GameObject unit = Obj("Unit", null, typeof(LorraNex.Acceleration));
-        GameObject engine = Obj("Engine", Obj("ShipSprite", unit.transform).transform, typeof(EngineExhaustScript));
-        GameObject particles = Obj("EngineParticles", engine.transform, typeof(ParticleSystem));
-        GameObject extra = Obj("EngineGlow", particles.transform, typeof(ParticleSystem), typeof(ExtraEngineParticleScript));
-        LorraNex.Acceleration acceleration = unit.GetComponent<LorraNex.Acceleration>();
-        unit.SetActive(true);
+        Battlefield.Skirmish();
+        Starfield starfield = UnityEngine.Object.FindObjectOfType<Starfield>();
+        ParticleSystem.Particle[] stars = new ParticleSystem.Particle[starfield.maxStars + 1];
+        Assert.Equal(starfield.maxStars, starfield.GetComponent<ParticleSystem>().GetParticles(stars));
+        Assert.All(stars.Take(starfield.maxStars), star => Assert.True(star.position.magnitude <= starfield.universeSize));
 
-        PlayerLoop.Run(0.1f);
-        Assert.Equal(0.1f, particles.GetComponent<ParticleSystem>().main.startLifetime.constant);
-        Assert.Equal(0.1f, extra.GetComponent<ParticleSystem>().main.startLifetime.constant);
+        GameObject ship = Battlefield.Ship(Battlefield.Corvette, Battlefield.ClearSpot(Vector3.zero));
+        Transform engine = ship.transform.Find("ShipSprite/Engine/EngineParticles");
+        Func<(float, float)> lifetimes = () => (engine.GetComponent<ParticleSystem>().main.startLifetime.constant,
+            engine.Find("EngineGlow").GetComponent<ParticleSystem>().main.startLifetime.constant);
+        PlayerLoop.Run(0.5f);
+        Assert.Equal((0.1f, 0.1f), lifetimes());
+        ShipAI ai = ship.GetComponent<ShipAI>();
+        ai.shipAttackBehavior = ShipAI.ShipAttackBehavior.MoveToVectorTarget;
+        ai.vectorTarget = ship.transform.position + new Vector3(6, 0, 0);
+        ai.changeTarget = true;
+        PlayerLoop.Run(1f);
+        Assert.Equal((0.3f, 0.3f), lifetimes());
 
-        acceleration.currentSpeed = 2f;
-        PlayerLoop.Run(0.1f);
-        Assert.Equal(0.3f, particles.GetComponent<ParticleSystem>().main.startLifetime.constant);
-        Assert.Equal(0.3f, extra.GetComponent<ParticleSystem>().main.startLifetime.constant);
-        Assert.Equal(exceptions, Fixture.Exceptions);
-    }
+        CraneRotation crane = UnityEngine.Object.FindObjectsOfType<CraneRotation>().First(c => c.transform.parent.GetComponent<Revealer>().isRevealedByPlayer);
+        Assert.NotEqual(0f, crane.crane1.transform.localEulerAngles.z);
 
-    [Fact]
-    public void StarfieldPlacesItsStarsInsideItsRadius()
-    {
-        GameObject stars = Obj("Starfield", null, typeof(ParticleSystem), typeof(Starfield));
-        stars.GetComponent<Starfield>().maxStars = 300;
-        stars.GetComponent<Starfield>().universeSize = 12;
-        stars.SetActive(true);
-
+        SituationMessages.instance.IndicateMessage(SituationMessages.SituationMessage.UnitUnderAttack, new Vector3(1000, 1000, 0));
+        GameObject banner = SituationMessages.instance.unitUnderAttack;
+        Func<(float, float)> alphas = () => (banner.GetComponent<Image>().color.a, banner.GetComponentInChildren<Text>().color.a);
         PlayerLoop.Step();
-
-        ParticleSystem.Particle[] points = new ParticleSystem.Particle[400];
-        int count = stars.GetComponent<ParticleSystem>().GetParticles(points);
-        Assert.Equal(300, count);
-        for (int i = 0; i < count; i++)
-        {
-            Assert.True(points[i].position.magnitude <= 12f);
-        }
-        Assert.Equal(exceptions, Fixture.Exceptions);
+        var before = alphas();
+        PlayerLoop.Run(0.3f);
+        Assert.True(banner.activeSelf);
+        Assert.NotEqual(before, alphas());
+        Assert.All(new[] { before.Item1, before.Item2, alphas().Item1, alphas().Item2 }, alpha => Assert.InRange(alpha, 0.6f, 0.8f));
+        Assert.Equal(0, Fixture.Exceptions);
     }
 }
