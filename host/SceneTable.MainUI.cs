@@ -433,8 +433,14 @@ public static partial class SceneTable
 
     static void BuildSituationMessages(Transform root)
     {
+        // Each message a banner whose image and text blink while it is shown.
         SituationMessages messages = UI("SituationMessages", root).AddComponent<SituationMessages>();
-        Fill(messages);
+        foreach (var field in typeof(SituationMessages).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+        {
+            GameObject message = UI(char.ToUpper(field.Name[0]) + field.Name.Substring(1), messages.transform, typeof(Image), typeof(PingPongAlpha));
+            UI("Text", message.transform, typeof(Text), typeof(PingPongTextAlpha));
+            field.SetValue(messages, message);
+        }
         foreach (GameObject message in new[] { messages.battlestationUnderAttack, messages.unitCompleted, messages.stationCompleted, messages.unitUnderAttack, messages.stationUnderAttack })
             message.SetActive(false);
     }
@@ -565,6 +571,7 @@ public static partial class SceneTable
         public static GameObject UnitEntry(Transform list, GameObject unit)
         {
             GameObject entry = UI(unit.name, list, typeof(RevealItem));
+            entry.GetComponent<RevealItem>().showOnConditionMet = Prefabs.reveals.GetValueOrDefault(unit.name);
             UnitArea(entry.transform).GetComponent<DrawSprites>().objectToDrawFrom = unit;
             Button("SubItemButton", entry.transform.Find("UnitSprite"));
             GameObject imageParts = UI("ImageParts", entry.transform, typeof(UIImageSpriteMarker));
@@ -590,6 +597,7 @@ public static partial class SceneTable
         public static void ShopItem(Transform list, GameObject item, SubMenuItem.MenuItem menuItem)
         {
             GameObject entry = UI(item.name, list, typeof(RevealItem));
+            entry.GetComponent<RevealItem>().showOnConditionMet = Prefabs.reveals.GetValueOrDefault(item.name);
             Button("ItemButton", entry.transform);
             Button("TurretBuyButton", entry.transform);
             UI("CashImage", entry.transform, typeof(Image));
