@@ -318,7 +318,12 @@ public static partial class SceneTable
         }
         focus.hangarFocusMenu = UI("HangarFocusMenu", menu.transform);
         focus.focusItemsHolder = UI("FocusItemsHolder", focus.hangarFocusMenu.transform);
-        for (int i = 1; i <= 18; i++) UI("FocusItem" + i, focus.focusItemsHolder.transform, typeof(Image), typeof(Toggle)).SetActive(false);
+        for (int i = 1; i <= 18; i++)
+        {
+            GameObject item = UI("FocusItem" + i, focus.focusItemsHolder.transform, typeof(Image), typeof(Toggle));
+            item.GetComponent<Toggle>().onValueChanged.AddListener(on => focus.OnClickFocusHangarButton(item));
+            item.SetActive(false);
+        }
         focus.mainCamera = MainUI.MainCamera();
         Fill(focus, "targetUnit");
         return menu;

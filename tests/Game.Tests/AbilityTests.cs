@@ -99,23 +99,24 @@ public class AbilityTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
-    // The player's boarding hangar on the battlestation: the focus menu asks to confirm, the station's marines go with the boarder.
+    // The player's boarding hangar on the battlestation: its toggle in the focus menu asks to confirm, the station's marines go
+    // with the boarder, which docks and boards.
     [Fact]
     public void ConfirmingABoardingSendsTheUnitsMarinesWithTheHangarsBoarder()
     {
         Skirmish();
         Transform station = GameObject.Find("Battlestation/ShipSprite").transform;
         station.GetComponent<BattlestationController>().placeTurret(station.Find("Hangar1").gameObject, (GameObject)Resources.Load("Hangars/PlayerBoardingHangar"));
-        GameObject enemy = Ship(AIShip(Faction.Schillae, 1), station.position + new Vector3(4, 0, 0));
+        GameObject enemy = Ship(Prefabs.warpStations[Faction.Schillae], station.position + new Vector3(6, 0, 0));
         PlayerLoop.Run(2f);
         int marines = station.GetComponent<ShipUnit>().amountMarines;
+        Unit(enemy).amountMarines = 3;
 
         FocusController focus = FocusController.instance;
         InputController.instance.selectedEnemyUnit = enemy;
         focus.OnClickFocusEnemyWithHangars();
         GameObject toggle = focus.focusItemsHolder.transform.GetChild(0).gameObject;
         toggle.GetComponent<Toggle>().isOn = true;
-        focus.OnClickFocusHangarButton(toggle);
         BoardingConfirm confirm = UIVisibilityManager.instance.boardingConfirmMenu.GetComponent<BoardingConfirm>();
         Assert.True(confirm.gameObject.activeSelf);
         Assert.Equal(0f, Time.timeScale);
@@ -132,6 +133,10 @@ public class AbilityTests
         GameObject boarder = Assert.Single(boardingHangar.hangarFighters);
         Assert.Equal(marines, Unit(boarder).amountMarines);
         Assert.Equal(enemy, boarder.GetComponent<ShipAI>().focusTarget);
+
+        // it docks with the enemy station, and the battlestation's marines win the boarding battle against its few
+        PlayerLoop.Run(8f);
+        Assert.Equal(Faction.Player, Unit(enemy).faction);
         Assert.Equal(0, Fixture.Exceptions);
     }
 
