@@ -91,6 +91,15 @@ public static partial class SceneTable
         item.unlockableItem = GameStats.UnlockableItem.CashBonus1;
         item.xpCost = 50;
         UI("LockedIcon", item.transform, typeof(Image));
+        // The homing research tree of the battle's research menu (its missile turret), unlocked here: "HomingTree" is the
+        // button, shown with the first ability's info (researchContentInfoAbility1's button).
+        GameObject homing = UI("ResearchTreeHoming", holder.transform);
+        UI("HomingTree", homing.transform, typeof(Image), typeof(Button));
+        PermanenceItem homingItem = UI("PermanenceItem", homing.transform).AddComponent<PermanenceItem>();
+        homingItem.unlockableItem = GameStats.UnlockableItem.ResearchTreeHoming;
+        homingItem.xpCost = 50;
+        UI("LockedIcon", homingItem.transform, typeof(Image));
+        permanence.researchContentInfoAbility1.AddComponent<Button>();
         window.SetActive(true);
     }
 
