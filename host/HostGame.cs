@@ -108,9 +108,9 @@ public static class HostGame
         else if (act[0] == "--show")
         {
             GameObject shown = Named(act[1]);
-            Text text = shown.GetComponentInChildren<Text>(true);
-            Image image = shown.GetComponent<Image>();
-            Console.WriteLine("[Show] " + act[1] + (shown.activeInHierarchy ? "" : " (hidden)") + (text == null ? "" : " \"" + text.text + "\"") + (image == null ? "" : " color=" + image.color));
+            Text text = shown?.GetComponentInChildren<Text>(true);
+            Image image = shown?.GetComponent<Image>();
+            Console.WriteLine("[Show] " + act[1] + (shown == null ? " (none)" : shown.activeInHierarchy ? "" : " (hidden)") + (text == null ? "" : " \"" + text.text + "\"") + (image == null ? "" : " color=" + image.color));
         }
         else if (act[0] == "--type")
         {
