@@ -95,7 +95,8 @@ public static class HostGame
     // The player's hands on the stand-in's Input: "--mouse ObjectName" or "--mouse X,Y" puts the pointer over the object
     // or the world point (through the main camera; a UI object's point is on the screen already); "--key K" presses K (a
     // KeyCode: Mouse0, Mouse1 are the buttons) for one frame, "--hold K" / "--release K" keep it down between;
-    // "--type ObjectName TEXT" types into its InputField. The player's eyes: "--show ObjectName" prints its text and colour.
+    // "--type ObjectName TEXT" types into its InputField. The player's eyes: "--show ObjectName" prints its text and colour
+    // (a world object's, its position).
     public static void Act(string[] act)
     {
         if (act[0] == "--mouse")
@@ -110,7 +111,8 @@ public static class HostGame
             GameObject shown = Named(act[1]);
             Text text = shown?.GetComponentInChildren<Text>(true);
             Image image = shown?.GetComponent<Image>();
-            Console.WriteLine("[Show] " + act[1] + (shown == null ? " (none)" : shown.activeInHierarchy ? "" : " (hidden)") + (text == null ? "" : " \"" + text.text + "\"") + (image == null ? "" : " color=" + image.color));
+            Console.WriteLine("[Show] " + act[1] + (shown == null ? " (none)" : shown.activeInHierarchy ? "" : " (hidden)") + (text == null ? "" : " \"" + text.text + "\"") + (image == null ? "" : " color=" + image.color)
+                + (shown == null || shown.transform is RectTransform ? "" : " at " + shown.transform.position));
         }
         else if (act[0] == "--type")
         {
