@@ -70,7 +70,6 @@ public static class Prefabs
             // The boarding hangar: on command it sends one boarder with the unit's marines to board the focused enemy.
             GameObject playerBoarder = Ship("PlayerBoarder", "Fighter", Faction.Player, UnitTier.Tier1, 1, 0);
             playerBoarder.tag = "Boarder";
-            playerBoarder.GetComponent<SpaceshipAI>().stoppingDistance = 0.1f;
             Hangar boarding = HangarItem("PlayerBoardingHangar", playerBoarder, typeof(playerHangar)).GetComponent<Hangar>();
             boarding.turretEnumName = UpgradableItem.TurretName.BoardingHangar;
             boarding.itemIcon = playerHangarItem.GetComponent<Hangar>().itemIcon;
@@ -180,7 +179,7 @@ public static class Prefabs
         spaceshipAI.turningEase = new AnimationCurve();
         spaceshipAI.turningEase.AddKey(0f, 0f);
         spaceshipAI.turningEase.AddKey(1f, 1f);
-        spaceshipAI.stoppingDistance = tag == "Boarder" ? 0.1f : 0.5f; // a boarder docks: it boards within 0.3 (ShipAI), 0.4 (EnemyShipAI)
+        spaceshipAI.stoppingDistance = name.EndsWith("Boarder") ? 0.1f : 0.5f; // a boarder (the player's is a fighter) docks: it boards within 0.3 (ShipAI), 0.4 (EnemyShipAI)
         spaceshipAI.orbitDistance = 3f;
         ShipAI shipAI = root.GetComponent<ShipAI>();
         shipAI.shipOrbitDistance = fighter ? 1.5f : 3f;
