@@ -22,6 +22,9 @@ public static class HostGame
         SceneManager.sceneBuilder = SceneTable.Build;
         SceneManager.scenesInBuild.Clear();
         SceneManager.scenesInBuild.AddRange(SceneTable.BuildOrder);
+        // The project's script execution order: GameController starts after AIController, so the XP bonuses its Start adds
+        // come on top of the start cash that AIController's Start sets.
+        PlayerLoop.executionOrder[typeof(GameController)] = 1;
         Prefabs.Register();
         SceneManager.LoadScene("Boot");
         PlayerLoop.Step();

@@ -21,6 +21,8 @@ public static class Prefabs
     public static readonly List<GameObject> environmentalEvents = new List<GameObject>(), resourceEvents = new List<GameObject>();
     // The shop entries research reveals (RevealItem.showOnConditionMet), by item name.
     public static readonly Dictionary<string, RevealItemScript.ShowOnConditionMet> reveals = new Dictionary<string, RevealItemScript.ShowOnConditionMet>();
+    // The shop's units locked until unlocked with XP in the star map (their entry's PermanenceItem), by unit name.
+    public static readonly Dictionary<string, GameStats.UnlockableItem> unlocks = new Dictionary<string, GameStats.UnlockableItem>();
 
     static GameObject turret, laser, missileTurret, pointDefense, hangar, explosion;
 
@@ -32,6 +34,7 @@ public static class Prefabs
         warpStations.Clear();
         unitSpawns.Clear();
         reveals.Clear();
+        unlocks.Clear();
         using (Prefab.Build())
         {
             explosion = Effect("Explosion2", 1f);
@@ -87,12 +90,13 @@ public static class Prefabs
             Resources.Register("RandomEvents/GuardianTrap", guardianTrap);
             Resources.Register("Objects/Tutorial/Guardian Lightscout", guardianShip);
             // The player's build list, sold in the reinforcement menu (Resources "Objects/Player/"): ships (a corvette, a harvester
-            // that collects debris, shown once the scrap research gets there, a marine clone that tops up its allies' marines) and
-            // stations (a defence station, a teleport hub).
+            // that collects debris, shown once the scrap research gets there, a marine clone that tops up its allies' marines, sold
+            // once unlocked with XP) and stations (a defence station, a teleport hub).
             GameObject playerShip = Ship("PlayerCorvette", "Ship", Faction.Player, UnitTier.Tier3, 2, 1);
             GameObject harvester = Ship("PlayerHarvester", "Harvester", Faction.Player, UnitTier.Tier2, 1, 0);
             reveals[harvester.name] = RevealItemScript.ShowOnConditionMet.Harvester;
             GameObject marineClone = Ship("PlayerMarineClone", "Ship", Faction.Player, UnitTier.Tier3, 1, 1);
+            unlocks[marineClone.name] = GameStats.UnlockableItem.UnitMarineClone;
             GameObject clone = SceneTable.Obj("MarineClone", marineClone.transform, typeof(LineRenderer), typeof(CircleRenderer), typeof(MarineClone));
             clone.GetComponent<CircleRenderer>().objectToDrawAround = marineClone;
             GameObject playerStation = Station("PlayerDefenceStation", "Station", Faction.Player, UnitTier.Def1, 2);
@@ -328,6 +332,7 @@ public static class Prefabs
         t.turretRotateSpeed = 6f;
         t.turretTargetShipMode = tag == "PointDefenseTurret" ? Turret.TargetShipMode.Missile : Turret.TargetShipMode.LargeShip;
         t.itemIcon = SceneTable.UI(name + "Icon", go.transform, typeof(Image));
+        go.AddComponent<LocalizeTermHolder>()._Term = name; // the name the shop and the XP unlock window show
         t.rangeUpgrades = t.hullDamageUpgrades = t.shieldDamageUpgrades = t.rechargeUpgrades = t.accuracyUpgrades = t.burstUpgrades = t.speedUpgrades = 3;
         t.rangeUpgrCost = t.hullDamageUpgrCost = t.shieldDamageUpgrCost = t.rechargeUpgrCost = t.accuracyUpgrCost = t.burstUpgrCost = t.speedUpgrCost = 20;
         t.rangeUpgrIncr = 0.5f;

@@ -208,7 +208,8 @@ public static partial class SceneTable
             Transform sprite = unit.transform.Find("ShipSprite");
             if (shipAI == null || sprite == null || sprite.GetComponent<ShipUnit>().faction != GameController.Faction.Player || unit.CompareTag("Battlestation")
                 || sprite.GetComponent<ShipUnit>().cost == 0) continue; // no price, not sold: the hangars' fighters, the reinforcements' frigate
-            MainUI.UnitEntry(shipAI.unitType == ShipAI.UnitType.Station ? shop.defensiveUnitList.transform : shop.reinforcemenetUnitList.transform, unit);
+            GameObject entry = MainUI.UnitEntry(shipAI.unitType == ShipAI.UnitType.Station ? shop.defensiveUnitList.transform : shop.reinforcemenetUnitList.transform, unit);
+            if (Prefabs.unlocks.TryGetValue(unit.name, out GameStats.UnlockableItem unlock)) MainUI.LockedByXP(entry.transform, unlock);
         }
         foreach (GameObject list in new[] { shop.reinforcemenetUnitList, shop.defensiveUnitList })
             list.AddComponent<RevealItemScript>().unitListParent = list;
@@ -262,11 +263,11 @@ public static partial class SceneTable
 
     // The research menu: its trees researchTrees/ResearchTreeN/AbilityN/<ResearchObject>/<icon>, inside ResearchItems.
     // Each tree is one ResearchController research; the last four are locked by their PermanenceItem until unlocked with XP.
+    static readonly ResearchObject.Research[] researches = { ResearchObject.Research.EngineMod, ResearchObject.Research.ShieldMod, ResearchObject.Research.HullMod,
+        ResearchObject.Research.ImprovedVision, ResearchObject.Research.ImprovedScrap, ResearchObject.Research.MarineTraining, ResearchObject.Research.HomingMod,
+        ResearchObject.Research.RapidFireMod, ResearchObject.Research.AreaOfEffectMod, ResearchObject.Research.AdvancedTurrets };
     static ResearchMenuScript BuildResearchMenu(Transform root)
     {
-        ResearchObject.Research[] researches = { ResearchObject.Research.EngineMod, ResearchObject.Research.ShieldMod, ResearchObject.Research.HullMod,
-            ResearchObject.Research.ImprovedVision, ResearchObject.Research.ImprovedScrap, ResearchObject.Research.MarineTraining, ResearchObject.Research.HomingMod,
-            ResearchObject.Research.RapidFireMod, ResearchObject.Research.AreaOfEffectMod, ResearchObject.Research.AdvancedTurrets };
         GameObject menu = UI("ResearchMenu", root);
         ResearchMenuScript research = menu.AddComponent<ResearchMenuScript>();
         research.researchItems = MainUI.Panel("ResearchItems", menu.transform, false);
@@ -274,22 +275,8 @@ public static partial class SceneTable
         for (int tree = 1; tree <= 10; tree++)
         {
             GameObject researchTree = UI("ResearchTree" + tree, research.researchTrees.transform);
-            for (int ability = 1; ability <= 4; ability++)
-            {
-                GameObject slot = Button("Ability" + ability, researchTree.transform).gameObject;
-                GameObject researchObject = UI("Research" + tree + "_" + ability, slot.transform, typeof(ResearchObject), typeof(LocalizeTermHolder));
-                researchObject.GetComponent<ResearchObject>().research = researches[tree - 1];
-                LocalizeTermHolder terms = researchObject.GetComponent<LocalizeTermHolder>();
-                terms._Title = researchObject.name;
-                terms._Term = researchObject.name;
-                UI("Icon", researchObject.transform, typeof(Image));
-            }
-            if (tree > 6)
-            {
-                GameObject permanenceItem = UI("PermanenceItem", researchTree.transform, typeof(PermanenceItem));
-                permanenceItem.GetComponent<PermanenceItem>().unlockableItem = GameStats.UnlockableItem.ResearchTreeHoming + (tree - 7);
-                UI("LockedIcon", permanenceItem.transform, typeof(Image));
-            }
+            MainUI.ResearchAbilities(researchTree.transform, tree, researches[tree - 1]);
+            if (tree > 6) MainUI.LockedByXP(researchTree.transform, GameStats.UnlockableItem.ResearchTreeHoming + (tree - 7));
         }
         foreach (var factor in typeof(ResearchMenuScript).GetFields().Where(f => f.Name.EndsWith("TimeFactor"))) factor.SetValue(research, 1f);
         research.startResearch = Button("StartResearchButton", menu.transform);
@@ -562,6 +549,33 @@ public static partial class SceneTable
             GameObject buttons = UI(holder, parent);
             foreach (string key in keys) Text("Text", Button(key, buttons.transform).transform);
             return buttons;
+        }
+
+        // A research tree's slots, <tree>/AbilityN/ResearchT_N (its ResearchObject, term and icon); the homing tree's first
+        // research makes the missile turret available (its statistics shown in the star map's XP unlock window).
+        public static void ResearchAbilities(Transform tree, int number, ResearchObject.Research research)
+        {
+            for (int ability = 1; ability <= 4; ability++)
+            {
+                GameObject slot = Button("Ability" + ability, tree).gameObject;
+                GameObject researchObject = UI("Research" + number + "_" + ability, slot.transform, typeof(ResearchObject), typeof(LocalizeTermHolder));
+                researchObject.GetComponent<ResearchObject>().research = research;
+                if (research == ResearchObject.Research.HomingMod && ability == 1)
+                    researchObject.GetComponent<ResearchObject>().researchItem = (GameObject)Resources.Load("Turrets/MissileTurret");
+                LocalizeTermHolder terms = researchObject.GetComponent<LocalizeTermHolder>();
+                terms._Title = researchObject.name;
+                terms._Term = researchObject.name;
+                UI("Icon", researchObject.transform, typeof(Image));
+            }
+        }
+
+        // The PermanenceItem beside a slot, which locks it until the item is unlocked with XP (then its "LockedIcon" goes).
+        public static void LockedByXP(Transform slot, GameStats.UnlockableItem item, int xpCost = 0)
+        {
+            PermanenceItem permanenceItem = UI("PermanenceItem", slot, typeof(PermanenceItem)).GetComponent<PermanenceItem>();
+            permanenceItem.unlockableItem = item;
+            permanenceItem.xpCost = xpCost;
+            UI("LockedIcon", permanenceItem.transform, typeof(Image));
         }
 
         // A drawing area for a unit's sprites (DrawSprites draws into itself).

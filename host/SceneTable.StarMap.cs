@@ -70,36 +70,59 @@ public static partial class SceneTable
         map.AddComponent<MapController>();
     }
 
-    // The XP unlock window, whose "Holder" the unlockables button opens: a bonus slot with its button ("Icon", the term shown)
-    // and the PermanenceItem ("LockedIcon") that unlocks it.
+    // The XP unlock window, whose "Holder" the unlockables button opens: the bonuses (a button with its "Icon" and the term
+    // shown), the research trees of the battle's research menu that XP unlocks (a tree button holding the tree's abilities)
+    // and the shop's units that XP unlocks (the unit drawn), each beside the PermanenceItem that unlocks it; each button
+    // calls its handler, as the scene wires it.
     static void BuildPermanence(Transform canvas)
     {
         GameObject window = UI("Permanence", canvas);
         window.SetActive(false);
-        Permanence permanence = Fill(window.AddComponent<Permanence>(), "unitPrefab");
+        Permanence permanence = window.AddComponent<Permanence>();
+        permanence.selectedUnitArea = MainUI.UnitArea(window.transform, "SelectedUnitArea");
+        Fill(permanence, "unitPrefab");
         foreach (System.Reflection.FieldInfo field in typeof(Permanence).GetFields())
             if (field.GetValue(permanence) is Slider slider) Text("SliderNumber", slider.transform);
         permanence.costText.AddComponent<Text>();
         permanence.infoText.gameObject.AddComponent<Localize>();
+        permanence.selectedTurretText.gameObject.AddComponent<Localize>();
+        // The statistics' scales, as the battle's unit shop and turret menu hold them.
+        permanence.globalUnitHullMax = 5000; permanence.globalUnitShieldMax = 5000; permanence.globalUnitTurretsMax = 8; permanence.globalUnitHangarsMax = 5;
+        permanence.globalUnitPointDefenseMax = 12; permanence.globalUnitMarinesMax = 200; permanence.globalVisionRangeMax = 30; permanence.globalSpeedMax = 300;
+        permanence.turretGlobalRangeMax = 1500; permanence.turretGlobalHullMax = 100; permanence.turretGlobalShieldMax = 100; permanence.turretGlobalRechargeMax = 10;
+        permanence.turretGlobalAccuracyMax = 100; permanence.turretGlobalBurstMax = 10; permanence.turretGlobalSpeedMax = 1500;
+        permanence.unlockButton.onClick.AddListener(permanence.OnClickUnlockButton);
+        foreach (GameObject info in new[] { permanence.researchContentInfoAbility1, permanence.researchContentInfoAbility2,
+            permanence.researchContentInfoAbility3, permanence.researchContentInfoAbility4 })
+            info.AddComponent<Button>().onClick.AddListener(() => permanence.OnClickResearchObject(info));
         GameObject holder = UI("Holder", window.transform);
         holder.SetActive(false);
-        GameObject slot = UI("CashBonus1", holder.transform);
-        Button bonus = Button("BonusButton", slot.transform);
-        bonus.gameObject.AddComponent<LocalizeTermHolder>()._Term = "unlockNewItemsHere";
-        UI("Icon", bonus.transform, typeof(Image));
-        PermanenceItem item = UI("PermanenceItem", slot.transform).AddComponent<PermanenceItem>();
-        item.unlockableItem = GameStats.UnlockableItem.CashBonus1;
-        item.xpCost = 50;
-        UI("LockedIcon", item.transform, typeof(Image));
-        // The homing research tree of the battle's research menu (its missile turret), unlocked here: "HomingTree" is the
-        // button, shown with the first ability's info (researchContentInfoAbility1's button).
-        GameObject homing = UI("ResearchTreeHoming", holder.transform);
-        UI("HomingTree", homing.transform, typeof(Image), typeof(Button));
-        PermanenceItem homingItem = UI("PermanenceItem", homing.transform).AddComponent<PermanenceItem>();
-        homingItem.unlockableItem = GameStats.UnlockableItem.ResearchTreeHoming;
-        homingItem.xpCost = 50;
-        UI("LockedIcon", homingItem.transform, typeof(Image));
-        permanence.researchContentInfoAbility1.AddComponent<Button>();
+        foreach (GameStats.UnlockableItem item in new[] { GameStats.UnlockableItem.CashBonus1, GameStats.UnlockableItem.UpgradeBonus1,
+            GameStats.UnlockableItem.UnitBonus1, GameStats.UnlockableItem.UnitBonus2 })
+        {
+            GameObject slot = UI(item.ToString(), holder.transform);
+            Button bonus = Button("BonusButton", slot.transform);
+            bonus.gameObject.AddComponent<LocalizeTermHolder>()._Term = item.ToString();
+            UI("Icon", bonus.transform, typeof(Image));
+            bonus.onClick.AddListener(() => permanence.OnClickBonusButton(bonus));
+            MainUI.LockedByXP(slot.transform, item, 5);
+        }
+        for (int tree = 7; tree <= 10; tree++)
+        {
+            GameStats.UnlockableItem item = GameStats.UnlockableItem.ResearchTreeHoming + (tree - 7);
+            GameObject slot = UI(item.ToString(), holder.transform);
+            Button treeButton = Button(item.ToString().Substring("ResearchTree".Length) + "Tree", slot.transform);
+            MainUI.ResearchAbilities(treeButton.transform, tree, researches[tree - 1]);
+            treeButton.onClick.AddListener(() => permanence.OnClickResearchTree(treeButton.gameObject));
+            MainUI.LockedByXP(slot.transform, item, 15);
+        }
+        foreach (System.Collections.Generic.KeyValuePair<string, GameStats.UnlockableItem> unit in Prefabs.unlocks)
+        {
+            GameObject area = MainUI.UnitArea(UI(unit.Value.ToString(), holder.transform).transform);
+            area.GetComponent<DrawSprites>().objectToDrawFrom = (GameObject)Resources.Load("Objects/Player/" + unit.Key);
+            area.AddComponent<Button>().onClick.AddListener(() => permanence.OnClickUnit(area));
+            MainUI.LockedByXP(area.transform.parent.parent, unit.Value, 15);
+        }
         window.SetActive(true);
     }
 

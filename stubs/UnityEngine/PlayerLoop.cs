@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -82,6 +83,9 @@ namespace UnityEngine
         internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static bool s_InEndOfFrame;
         public const float DefaultFrame = 1f / 30f;
+        // Stand-in API: the project's Script Execution Order (Unity's Project Settings) by script, here for the Starts of a
+        // frame: a script of a higher order starts after the others (0 for a script not named).
+        public static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
 
         public static void Run(float seconds, float dt = DefaultFrame)
         {
@@ -99,7 +103,7 @@ namespace UnityEngine
             Engine.s_Live.RemoveAll(c => c.m_Destroyed);
             Component[] live = Engine.s_Live.ToArray();
 
-            foreach (Component c in live)
+            foreach (Component c in live.Where(c => !c.m_Started).OrderBy(c => executionOrder.GetValueOrDefault(c.GetType())))
                 if (!c.m_Started && !c.m_Destroyed && IsActive(c) && Engine.FindMethod(c.GetType(), "Start") != null)
                 {
                     c.m_Started = true;

@@ -9,43 +9,60 @@ using Xunit;
 // host's star map, menus and battle.
 public class MetaTests
 {
-    // The star map's XP unlock window, opened with its unlockables button; returns the cash bonus's button.
-    static Button OpenUnlocks()
+    // The star map's XP unlock window, opened with its unlockables button.
+    static Permanence OpenUnlocks()
     {
         SceneManager.LoadScene("StarMap");
         HostGame.Settle();
         MapMenuUIController.instance.OnClickUnlockablesButton();
         PlayerLoop.Step();
-        return Permanence.instance.holder.transform.Find("CashBonus1/BonusButton").GetComponent<Button>();
+        return Permanence.instance;
     }
 
+    // A click on the window's button at this path.
+    static void Click(string path) { Permanence.instance.transform.Find(path).GetComponent<Button>().OnPointerClick(null); }
+
     [Fact]
-    public void UnlockingSpendsTheXPAndSavesTheUnlock()
+    public void UnlockingSpendsTheXPSavesTheUnlockAndTheBattleGetsIt()
     {
         string data = Fixture.NewDataDir();
         Fixture.Boot(data);
-        GameStats.instance.currentXP = 30;
-        Button bonus = OpenUnlocks();
-        Permanence permanence = Permanence.instance;
+        GameStats.instance.currentXP = 35;
+        Permanence permanence = OpenUnlocks();
         Assert.True(permanence.holder.activeSelf);
-        permanence.OnClickBonusButton(bonus);
-        permanence.OnClickUnlockButton();
-        Assert.Equal(30, GameStats.instance.currentXP);
-        Assert.False(GameStats.instance.cashBonus1Unlocked);
-
-        GameStats.instance.currentXP = 100;
-        permanence.OnClickUnlockButton();
-        Assert.Equal(50, GameStats.instance.currentXP);
-        Assert.Equal("50", permanence.xpAmountText.text);
+        // a tree shows its abilities and the statistics of the missile turret its first research makes available
+        Click("Holder/ResearchTreeHoming/HomingTree");
+        Assert.Equal(1, permanence.researchContentInfoAbility4.transform.childCount);
+        Assert.Equal("800", permanence.turretRangeSlider.transform.Find("SliderNumber").GetComponent<Text>().text);
+        Click("unlockButton");
+        Click("unlockButton");
+        Assert.Equal("20", permanence.xpAmountText.text);
         Assert.False(permanence.unlockButton.interactable);
-        Assert.False(bonus.transform.parent.Find("PermanenceItem/LockedIcon").gameObject.activeSelf);
+        Click("Holder/UnitMarineClone/UnitSprite/UnitArea");
+        Assert.Equal("PLAYERMARINECLONE", permanence.unitName.text);
+        Click("unlockButton");
+        Click("Holder/CashBonus1/BonusButton");
+        Click("unlockButton");
+        Assert.False(permanence.holder.transform.Find("CashBonus1/PermanenceItem/LockedIcon").gameObject.activeSelf);
+        // too little XP left for the next bonus
+        Click("Holder/UpgradeBonus1/BonusButton");
+        Click("unlockButton");
+        Assert.Equal(0, GameStats.instance.currentXP);
+        Assert.False(GameStats.instance.upgradeBonus1Unlocked);
         Assert.Equal(0, Fixture.Exceptions);
 
+        // the next start: the unlocks are saved, the skirmish starts with the cash bonus (once) and sells the unit
         Fixture.Boot(data);
-        Assert.Equal(50, GameStats.instance.currentXP);
-        Assert.True(GameStats.instance.CheckPermanentItemUnlocked(GameStats.UnlockableItem.CashBonus1));
-        bonus = OpenUnlocks();
-        Assert.True(bonus.transform.parent.GetComponentInChildren<PermanenceItem>().isUnlocked);
+        Assert.True(GameStats.instance.researchTreeHomingUnlocked);
+        StartSkirmish();
+        Assert.InRange(GameController.instance.localPlayerData.currentCash - AIController.instance.setStartingCash, 2000, 2100);
+        Assert.False(GameStats.instance.cashBonus1Unlocked);
+        CrewSelection.instance.OnClickStartButton();
+        UIVisibilityManager.instance.OnClickReinforcementButton();
+        PlayerLoop.Step();
+        UnitInformation.instance.OnClickUnit(UnitInformation.instance.transform.parent.Find("UnitItems/ReinforcementUnitList/PlayerMarineClone/UnitSprite/UnitArea").gameObject);
+        UnitInformation.instance.OnClickBuyUnit(null);
+        Assert.Equal(new[] { UnitInformation.instance.unitPrefab }, GameUnitsScanner.instance.battlestation.transform.Find("BuildTurret").GetComponent<BuildTurretScript>().unitsToBuildList);
     }
 
     [Fact]
