@@ -39,7 +39,9 @@ public static partial class SceneTable
     {
         // LevelData's inspector values the battle reads (AIController scales the AI's income by the sector's amplifier and, in a
         // campaign sector, limits the AI's units by the sector's difficulty, its sibling index 0-4; the player starts with the
-        // upgrade points of the difficulty; an enemy boarder carries the marines of the difficulty).
+        // upgrade points of the difficulty, on Easy with half again the cash and against enemy ships with a quarter less hull and
+        // shield; the AI's bonuses of cash and upgrade points count times the difficulty's amplifier, 0 on Easy to 3 on Legend;
+        // an enemy boarder carries the marines of the difficulty).
         LevelData levelData = Obj("LevelData", null, typeof(LevelData)).GetComponent<LevelData>();
         levelData.sectorDifficultyAmplifier = 1f;
         int[] shipsMax = { 6, 8, 10, 12, 14 }, stationsMax = { 2, 3, 4, 5, 6 };
@@ -56,6 +58,13 @@ public static partial class SceneTable
         levelData.enemyBoarderAmountMarinesNormal = 15;
         levelData.enemyBoarderAmountMarinesHard = 20;
         levelData.enemyBoarderAmountMarinesLegend = 25;
+        levelData.playerStartCashBonusEasy = 0.5f;
+        levelData.lessEnemyHullPercentageEasy = levelData.lessEnemyShieldPercentageEasy = 0.25f;
+        levelData.bonusToEAIStartingCash = 1000f;
+        levelData.bonusToEAIDefStartingCash = 500f;
+        levelData.bonusToEAICashPerSecond = 10f;
+        levelData.bonusToEAIDefCashPerSecond = 5f;
+        levelData.bonusToEAIUpgradesPerSecond = 0.1f;
         Obj("SaveMaster", null, typeof(SaveMaster));
         Obj("GameStats", null, typeof(GameStats));
         Fill(Obj("SoundManager", null, typeof(AudioSource), typeof(SoundManager)).GetComponent<SoundManager>(), "audioSource");
