@@ -333,7 +333,12 @@ public static partial class SceneTable
     {
         GameObject bar = UI("AbilityBar", root);
         AbilitiesController abilities = bar.AddComponent<AbilitiesController>();
-        for (int i = 1; i <= 4; i++) Button("AbilitySlot" + i, bar.transform).tag = "AbilityBarSlot";
+        for (int i = 1; i <= 4; i++)
+        {
+            Button slot = Button("AbilitySlot" + i, bar.transform);
+            slot.tag = "AbilityBarSlot";
+            slot.onClick.AddListener(() => abilities.OnclickAbilitySlot(slot.gameObject));
+        }
         // The first slot holds a nuke: a bolt of the bolt pool that bursts on the enemies where it lands.
         AbilityObject nuke = UI("NukeAbility", bar.transform.Find("AbilitySlot1"), typeof(Image), typeof(AbilityObject)).GetComponent<AbilityObject>();
         nuke.abilityProjectileObject = Prefabs.boltPoolManager.GetComponent<BoltPoolManager>().nukeBolt;

@@ -37,12 +37,18 @@ public class AbilityTests
         GameObject farEnemy = Ship(AIShip(Faction.Schillae, 3), target + (target - turret).normalized * 5f);
         PlayerLoop.Step();
         ManaBarScript mana = UIVisibilityManager.instance.manaBar.GetComponent<ManaBarScript>();
-        mana.currentMana = 25f;
         AbilitiesController abilities = AbilitiesController.instance;
         AbilityObject nuke = abilities.abilityBarSlots[0].transform.GetChild(0).GetComponent<AbilityObject>();
+        Button slot = abilities.abilityBarSlotsButtons[0];
 
-        // the slot slows the game while the player picks the target, the confirm button fires the turret
-        abilities.OnclickAbilitySlot(abilities.abilityBarSlots[0]);
+        // with too little mana the slot's button is off; with enough, a click slows the game while the player picks the target,
+        // the confirm button fires the turret
+        slot.OnPointerClick(new PointerEventData(EventSystem.current));
+        Assert.False(UIVisibilityManager.instance.chooseAbilityTargetPosition.activeSelf);
+        mana.currentMana = 25f;
+        PlayerLoop.Run(0.5f);
+        float manaBefore = mana.currentMana;
+        slot.OnPointerClick(new PointerEventData(EventSystem.current));
         Assert.Equal(PauseScript.instance.slowMotionTimeScale, Time.timeScale);
         Assert.True(UIVisibilityManager.instance.chooseAbilityTargetPosition.activeSelf);
         Click(KeyCode.Mouse0, target);
@@ -58,7 +64,7 @@ public class AbilityTests
         PlayerLoop.Run(1f);
 
         Assert.Equal(1f, Time.timeScale);
-        Assert.InRange(mana.currentMana, 25f - nuke.manaRequired, 25f - nuke.manaRequired + Time.time - fired + 0.1f);
+        Assert.InRange(mana.currentMana, manaBefore - nuke.manaRequired, manaBefore - nuke.manaRequired + Time.time - fired + 0.1f);
         Assert.False(abilities.abilityBarSlotsButtons[0].enabled);
         Assert.Equal(new[] { enemy }, blast.unitsWithinAOE);
         Assert.True(Unit(enemy).hullAmount <= Unit(enemy).maxHullAmount - nuke.hullDamage);
