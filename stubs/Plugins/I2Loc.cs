@@ -9,15 +9,27 @@ namespace I2.Loc
 {
     public static class LocalizationManager
     {
-        private static string currentLanguage = "English (United States)";
+        private static string currentLanguage, languageFolder;
 
-        // Setting the language localizes the live Localize components again.
+        // I2 keeps the player's language between runs: here a file "I2 Language" in the data folder, read at a start's first
+        // look (English without it). Setting the language saves it and localizes the live Localize components again.
         public static string CurrentLanguage
         {
-            get { return currentLanguage; }
+            get
+            {
+                if (languageFolder != Application.persistentDataPath)
+                {
+                    languageFolder = Application.persistentDataPath;
+                    string saved = Path.Combine(languageFolder, "I2 Language");
+                    currentLanguage = File.Exists(saved) ? File.ReadAllText(saved) : "English (United States)";
+                }
+                return currentLanguage;
+            }
             set
             {
                 currentLanguage = value;
+                languageFolder = Application.persistentDataPath;
+                File.WriteAllText(Path.Combine(languageFolder, "I2 Language"), value);
                 foreach (Localize localize in UnityEngine.Object.FindObjectsOfType<Localize>()) localize.OnLocalize();
             }
         }
@@ -45,7 +57,7 @@ namespace I2.Loc
                 }
             }
             string[] translations;
-            int column = Array.IndexOf(languages, currentLanguage);
+            int column = Array.IndexOf(languages, CurrentLanguage);
             return Term != null && column > 0 && terms.TryGetValue(Term, out translations) && column < translations.Length ? translations[column] : null;
         }
     }

@@ -189,9 +189,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void LanguageButtonSwitchesTheLanguageOfTheTextsAndItsHighlight()
+    public void LanguageButtonSwitchesTheLanguageOfTheTextsAndItsHighlightAndTheNextStartKeepsIt()
     {
-        Fixture.Boot();
+        string dataDir = Fixture.NewDataDir();
+        Fixture.Boot(dataDir);
         MainMenuUI.instance.OnClickLanguageButton();
         LanguageMenu language = LanguageMenu.instance;
         Assert.True(language.languageMenuHolder.activeSelf && MainMenuUI.instance.darkeningPanel.activeSelf);
@@ -204,7 +205,14 @@ public class MenuTests
         language.englishButton.GetComponent<Button>().onClick.Invoke();
         Assert.Equal("Empty", slot.text);
         Assert.Equal((Color)language.selectedColor, language.englishButton.GetComponent<Image>().color);
+        language.germanButton.GetComponent<Button>().onClick.Invoke();
         language.OnClickOkButton();
         Assert.False(language.languageMenuHolder.activeSelf || MainMenuUI.instance.darkeningPanel.activeSelf);
+
+        // the language is kept in the data folder: a start in a fresh one is in English, the next start in this one in German
+        Fixture.Boot();
+        Assert.Equal("Empty", MainMenuUI.instance.saveSlot1ButtonForLoading.transform.Find("ExplanationHolder/Text").GetComponent<Text>().text);
+        Fixture.Boot(dataDir);
+        Assert.Equal("Leer", MainMenuUI.instance.saveSlot1ButtonForLoading.transform.Find("ExplanationHolder/Text").GetComponent<Text>().text);
     }
 }
