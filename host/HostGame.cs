@@ -76,6 +76,7 @@ public static class HostGame
             GameObject named = Named(argument);
             if (parameter == typeof(string)) args = new object[] { argument };
             else if (parameter == typeof(int)) args = new object[] { int.Parse(argument) };
+            else if (named == null) throw new ArgumentException("No object named " + argument + " in scene " + SceneManager.GetActiveScene().name);
             else if (parameter == typeof(GameObject)) args = new object[] { named };
             else args = new object[] { named.GetComponent(parameter) };
         }
