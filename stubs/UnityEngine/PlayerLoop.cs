@@ -104,7 +104,7 @@ namespace UnityEngine
             Component[] live = Engine.s_Live.ToArray();
 
             foreach (Component c in live.Where(c => !c.m_Started).OrderBy(c => executionOrder.GetValueOrDefault(c.GetType())))
-                if (!c.m_Started && !c.m_Destroyed && IsActive(c) && Engine.FindMethod(c.GetType(), "Start") != null)
+                if (!c.m_Destroyed && IsActive(c) && Engine.FindMethod(c.GetType(), "Start") != null)
                 {
                     c.m_Started = true;
                     Engine.Call(c, "Start");
