@@ -248,7 +248,7 @@ public class AIController : MonoBehaviour {
 			}
 
 			//enemy factions
-			if (LevelData.instance.enemy1Faction != GameController.Faction.Neutral && LevelData.instance.playerAllyFaction != GameController.Faction.Guardian) {
+			if (LevelData.instance.enemy1Faction != GameController.Faction.Neutral && LevelData.instance.enemy1Faction != GameController.Faction.Guardian) {
 				if (LevelData.instance.enemy1Faction == GameController.Faction.Schillae) {
 					schillaeAIController.gameObject.SetActive (true);
 					team2Member1 = schillaeAIController.gameObject;
