@@ -134,7 +134,7 @@ public class AbilitiesController : MonoBehaviour {
                 }
                 else {
                     SetColorInActivated(abilityBarSlotsButtons[i]);
-                    abilityBarSlotsButtons[i].enabled = false;
+                    abilityBarSlotsButtons[i].enabled = replaceAbilityON;
                 }
             } else {
                 SetColorInActivated(abilityBarSlotsButtons[i]);
