@@ -180,6 +180,19 @@ public class UnitTests
         PlayerLoop.Run(8f);
         Assert.Equal(acceleration.maxSpeed, acceleration.currentSpeed);
         Assert.InRange(Vector3.Distance(ship.transform.position, enemy.transform.position), ship.shipOrbitDistance - 1f, ship.shipOrbitDistance + 1f);
+
+        // an attack order given while the ship brakes for a move order's stop drops the braking
+        ship.shipAttackBehavior = ShipAI.ShipAttackBehavior.MoveToVectorTarget;
+        ship.targetShip = null;
+        ship.vectorTarget = waypoint;
+        ship.changeTarget = true;
+        for (int i = 0; i < 600 && !acceleration.isBraking; i++) PlayerLoop.Step();
+        Assert.True(acceleration.isBraking);
+        ship.shipAttackBehavior = ShipAI.ShipAttackBehavior.AttackAndOrbit;
+        ship.targetShip = enemy;
+        ship.changeTarget = true;
+        PlayerLoop.Run(8f);
+        Assert.Equal(acceleration.maxSpeed, acceleration.currentSpeed);
         Assert.Equal(0, Fixture.Exceptions);
     }
 

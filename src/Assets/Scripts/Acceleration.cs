@@ -28,6 +28,7 @@ namespace LorraNex
         {
             targetSpeed = maxSpeed * Mathf.Clamp01(fraction);
             hasStopPosition = false;
+            isBraking = false;
         }
 
         //brake so that the unit comes to rest stopDistance short of the position
