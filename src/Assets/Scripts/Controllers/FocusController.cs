@@ -547,6 +547,8 @@ public class FocusController : MonoBehaviour {
 			if (targetUnit.transform.Find ("ShipSprite").Find ("Shield") != null) {
 				float shieldAmount = targetUnit.transform.Find ("ShipSprite").Find ("Shield").GetComponent<ShieldScript> ().shieldAmount;
 				shieldAmountText.text = ((int)shieldAmount).ToString ();
+			} else {
+				shieldAmountText.text = "0";
 			}
 		}
 	}
