@@ -141,6 +141,7 @@ public class GameController : MonoBehaviour {
             if (faction2 == GameController.Faction.Celestial) { return alliedPlayerCelestial; }
             if (faction2 == GameController.Faction.Wanderer) { return alliedPlayerWanderer; }
             if (faction2 == GameController.Faction.Unknown) { return alliedPlayerUnknown; }
+            if (faction2 == GameController.Faction.Guardian) { return alliedPlayerGuardian; }
             return false;
         }
         else if (faction1 == GameController.Faction.Schillae)
@@ -150,6 +151,7 @@ public class GameController : MonoBehaviour {
             if (faction2 == GameController.Faction.Celestial) { return alliedSchillaeCelestial; }
             if (faction2 == GameController.Faction.Wanderer) { return alliedSchillaeWanderer; }
             if (faction2 == GameController.Faction.Unknown) { return alliedSchillaeUnknown; }
+            if (faction2 == GameController.Faction.Guardian) { return alliedSchillaeGuardian; }
             return false;
         }
         else if (faction1 == GameController.Faction.Trolgar)
@@ -159,6 +161,7 @@ public class GameController : MonoBehaviour {
             if (faction2 == GameController.Faction.Celestial) { return alliedTrolgarCelestial; }
             if (faction2 == GameController.Faction.Wanderer) { return alliedTrolgarWanderer; }
             if (faction2 == GameController.Faction.Unknown) { return alliedTrolgarUnknown; }
+            if (faction2 == GameController.Faction.Guardian) { return alliedTrolgarGuardian; }
             return false;
         }
         else if (faction1 == GameController.Faction.Celestial)
@@ -168,6 +171,7 @@ public class GameController : MonoBehaviour {
             if (faction2 == GameController.Faction.Schillae) { return alliedSchillaeCelestial; }
             if (faction2 == GameController.Faction.Wanderer) { return alliedCelestialWanderer; }
             if (faction2 == GameController.Faction.Unknown) { return alliedCelestialUnknown; }
+            if (faction2 == GameController.Faction.Guardian) { return alliedCelestialGuardian; }
             return false;
         }
         else if (faction1 == GameController.Faction.Wanderer)
@@ -177,6 +181,7 @@ public class GameController : MonoBehaviour {
             if (faction2 == GameController.Faction.Celestial) { return alliedCelestialWanderer; }
             if (faction2 == GameController.Faction.Schillae) { return alliedSchillaeWanderer; }
             if (faction2 == GameController.Faction.Unknown) { return alliedWandererUnknown; }
+            if (faction2 == GameController.Faction.Guardian) { return alliedWandererGuardian; }
             return false;
         }
         else if (faction1 == GameController.Faction.Unknown)
@@ -186,6 +191,7 @@ public class GameController : MonoBehaviour {
             if (faction2 == GameController.Faction.Celestial) { return alliedCelestialUnknown; }
             if (faction2 == GameController.Faction.Wanderer) { return alliedWandererUnknown; }
             if (faction2 == GameController.Faction.Schillae) { return alliedSchillaeUnknown; }
+            if (faction2 == GameController.Faction.Guardian) { return alliedUnknownGuardian; }
             return false;
         }
         else if (faction1 == GameController.Faction.Guardian)
@@ -228,7 +234,7 @@ public class GameController : MonoBehaviour {
                     else if (LevelData.instance.playerAllyFaction == Faction.Unknown) { instance.alliedPlayerUnknown = true; }
                 }
                 //set other alliances
-                if (LevelData.instance.enemy1Faction != Faction.Neutral && LevelData.instance.playerAllyFaction != Faction.Guardian)
+                if (LevelData.instance.enemy1Faction != Faction.Neutral && LevelData.instance.enemy1Faction != Faction.Guardian)
                 {
                     if (LevelData.instance.enemy1Faction == Faction.Schillae)
                     {
