@@ -18,8 +18,8 @@ public class DrawSprites : MonoBehaviour {
 	public bool overrideSorting = false;
 
 	void Awake(){
-		unitWindowWidth = GetComponent<RectTransform> ().sizeDelta.y;
-		unitWindowHeight = GetComponent<RectTransform> ().sizeDelta.x;
+		unitWindowWidth = GetComponent<RectTransform> ().sizeDelta.x;
+		unitWindowHeight = GetComponent<RectTransform> ().sizeDelta.y;
 	}
 
 	public void DrawSpritesFromObjectToUI(){
