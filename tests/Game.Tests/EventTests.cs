@@ -62,6 +62,14 @@ public class EventTests
         PlayerLoop.Run(5f);
 
         Assert.Contains(GameUnitsScanner.instance.playerShipsList, s => Vector3.Distance(s.transform.position, at) < 5f);
+
+        // at tier 2 the two groups of tier-1 ships (4-8 and 4-6, one every two seconds) all jump in before the spawn removes itself
+        Vector3 far = ClearSpot(at + new Vector3(16, 0, 0), 5f);
+        AlliedUnitSpawn.instance.spawnTierLevel = 2;
+        AlliedUnitSpawn.instance.spawnPosition = far;
+        UIVisibilityManager.instance.OnClickSpawnUnitConfirm();
+        PlayerLoop.Run(20f);
+        Assert.InRange(GameUnitsScanner.instance.playerShipsList.Count(s => Vector3.Distance(s.transform.position, far) < 5f), 8, 14);
         Assert.Equal(0, Fixture.Exceptions);
     }
 

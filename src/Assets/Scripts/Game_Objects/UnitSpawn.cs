@@ -45,7 +45,7 @@ public class UnitSpawn : MonoBehaviour {
 			if(spawnTierLevel < 2)
             	StartCoroutine(SpawnEnemies(DrawRandomlyFromList(tier1Units), DrawAmountOfEnemies(8, 2, true), spawnBuffer, 2, 0.5f));   
 			else
-           		StartCoroutine(SpawnEnemies(DrawRandomlyFromList(tier1Units), DrawAmountOfEnemies(6, 2, false), spawnBuffer, 2, 0.5f));        
+           		StartCoroutine(SpawnEnemies(DrawRandomlyFromList(tier1Units), DrawAmountOfEnemies(6, 2, true), spawnBuffer, 2, 0.5f));        
 		}
         if(spawnTierLevel >= 2)         // T2
         {
@@ -324,11 +324,13 @@ public class UnitSpawn : MonoBehaviour {
 	GameObject DrawRandomlyFromList(List<GameObject> listToDrawFrom)
 	{
 		GameObject drawnUnit = listToDrawFrom[listToDrawFrom.Count - 1];
-		float chanceChunk = 100 / listToDrawFrom.Count;
+		float chanceChunk = 100f / listToDrawFrom.Count;
+		float roll = Random.value * 100;
 
 		for(int i = 0; i < listToDrawFrom.Count; i++){
-			if((Random.value * 100) > chanceChunk){
+			if(roll < chanceChunk * (i + 1)){
 				drawnUnit = listToDrawFrom[i];
+				break;
 			}
 		}
 
