@@ -846,11 +846,10 @@ public class EnemyWaveAIController : EnemyAIController
     private GameObject DrawRandomlyFromList(List<GameObject> listToDrawFrom)
     {
         GameObject go = listToDrawFrom[listToDrawFrom.Count - 1];
-        float available100Chance = 100 / listToDrawFrom.Count;
 
         for (int i = 0; i < listToDrawFrom.Count; i++)
         {
-            if (UnityEngine.Random.value * 100 > available100Chance)
+            if (UnityEngine.Random.value * (i + 1) <= 1f)
             {
                 go = listToDrawFrom[i];
             }
