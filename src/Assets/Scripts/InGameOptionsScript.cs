@@ -996,7 +996,7 @@ public class InGameOptionsScript : MonoBehaviour {
             newKey = keyEvent.keyCode;
             waitingForKey = false;
         }
-        else if (keyEvent.isMouse && waitingForKey)
+        else if (keyEvent.isMouse && keyEvent.type == EventType.MouseDown && waitingForKey)
         {
             RemoveDuplicateKeyAssign(keyEvent.keyCode);
 
