@@ -50,6 +50,8 @@ public class ResearchTests
         Assert.Equal("8", menu.buyResearchText.text);
         menu.OnClickStartResearch();
         Assert.True(Research(5, 1).isUnderResearch);
+        // a look at a tree not unlocked with XP meanwhile leaves nothing selected; the research goes on
+        menu.OnClickAbilityInTree(Slot(8, 1));
         UIVisibilityManager.instance.OnClickResearchButton();
         Assert.Equal(1f, Time.timeScale);
 

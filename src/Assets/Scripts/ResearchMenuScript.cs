@@ -107,7 +107,7 @@ public class ResearchMenuScript : MonoBehaviour
     void Update()
     {
 
-        if (researchingNewAbility && selectedResearchObject != null)
+        if (researchingNewAbility && objectInResearch != null)
         {
             if (Time.time > nextUIUpdate)
             {
@@ -126,7 +126,7 @@ public class ResearchMenuScript : MonoBehaviour
             }
         }
 
-        if (researchingNewAbility && researchTimeLeft <= 0 && selectedResearchObject != null)
+        if (researchingNewAbility && researchTimeLeft <= 0 && objectInResearch != null)
         {
             ResearchCompleted();
         }
