@@ -146,6 +146,17 @@ public class EventTests
         Object.Destroy(ship);
         PlayerLoop.Step();
         Assert.DoesNotContain(revealer, fog.revealers);
+
+        // a ship near a capture point that isn't the player's reveals it, and stops revealing it once destroyed
+        Revealer point = CapturePointsController.instance.capturePoints.Select(p => p.GetComponent<Revealer>())
+            .First(p => p.GetComponent<CapturePointScript>().ownedByFaction != Faction.Player);
+        int revealed = point.amountRevealedByPlayer;
+        GameObject scout = Ship(Corvette, point.transform.position - point.transform.position.normalized * 5f);
+        PlayerLoop.Run(2f);
+        Assert.Equal(revealed + 1, point.amountRevealedByPlayer);
+        Object.Destroy(scout);
+        PlayerLoop.Run(3f);
+        Assert.Equal(revealed, point.amountRevealedByPlayer);
         Assert.Equal(0, Fixture.Exceptions);
     }
 }

@@ -164,9 +164,9 @@ public class Revealer : MonoBehaviour
 
 		}else if(Time.time > nextScan && !isUnit){ // When not a unit (no ship unit), continue checking the capture point's ownership
 			CheckThisUnitRevealedSettings();
-			CheckCapturePointOwnedSettings();
 
 			ClearRevealedUnitList();
+			CheckCapturePointOwnedSettings();
 			ScanAndSetRevealedSettings();
 
 			ClearDrawGraphicallyList();
@@ -651,7 +651,9 @@ public class Revealer : MonoBehaviour
 
 	void ClearRevealedCapturePoints(){
 		for(int i = 0; i < iHaveRevealedTheseCapturePoints.Count; i++){
-			iHaveRevealedTheseCapturePoints[i].GetComponent<Revealer>().amountRevealedByPlayer -= 1;
+			if(iHaveRevealedTheseCapturePoints[i] != null){
+				iHaveRevealedTheseCapturePoints[i].GetComponent<Revealer>().amountRevealedByPlayer -= 1;
+			}
 		}
 		iHaveRevealedTheseCapturePoints.Clear();
 	}
@@ -666,6 +668,10 @@ public class Revealer : MonoBehaviour
 
 		if(drawGraphicallyTheseUnits != null){
 			ClearDrawGraphicallyList();
+		}
+
+		if(iHaveRevealedTheseCapturePoints != null){
+			ClearRevealedCapturePoints();
 		}
 
 		OwnFogOfWarManager.Instance.UnRegisterRevealer(this);
