@@ -797,17 +797,11 @@ public class ShipAI : MonoBehaviour {
 
 	IEnumerator SpeedenUpUnit(float timesFaster, float effectTime){
 		if(acceleration != null){
-			float oldAcceleration = this.acceleration.acceleration;
-			float oldMaxSpeed = this.acceleration.maxSpeed;
-			float oldBrakingSpeed = this.acceleration.brakingSpeed;
-			
 			acceleration.acceleration = acceleration.acceleration * timesFaster;
 			acceleration.maxSpeed = acceleration.maxSpeed * timesFaster;
 			acceleration.brakingSpeed = acceleration.brakingSpeed * timesFaster;
 			yield return new WaitForSeconds(effectTime);
-			acceleration.acceleration = oldAcceleration;
-			acceleration.maxSpeed = oldMaxSpeed;
-			acceleration.brakingSpeed = oldBrakingSpeed;
+			SetOriginalAccelerationSettings();
 		}
     }
 }
