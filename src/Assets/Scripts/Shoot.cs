@@ -11,6 +11,7 @@ public class Shoot : MonoBehaviour {
     void Update () {
         if(Input.GetMouseButton(0) && Time.time >= nextFire) {
             nextFire = Time.time + rechargeTime;
+            bullet = Instantiate(plasma, transform.position, transform.rotation);
             bullet.SetActive(true);
             bulletRigidBody = bullet.GetComponent<Rigidbody2D>();
             bulletRigidBody.AddForce(new Vector2(1, 1));
