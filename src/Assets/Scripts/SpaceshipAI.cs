@@ -438,7 +438,7 @@ public class SpaceshipAI : MonoBehaviour
                         if (minWaitingTime == 0)
                             PerformCurl(waypoints[currentWaypoint]);            //If there's no minimum waiting time then skip the next part and just go for it. Otherwise...
                         else
-                            StartCoroutine(DelayedMoveToWaypoint());    //Start the waiting process before performing the curl to the next waypoint in the list
+                            StartCoroutine("DelayedMoveToWaypoint");    //Start the waiting process before performing the curl to the next waypoint in the list
                     }
                 }
                 CheckAttackState();
@@ -516,7 +516,8 @@ public class SpaceshipAI : MonoBehaviour
 
             case FinishFlyingType.TurnAndKeepFiring:
 
-                movingType = MovingType.MoveToPosition;                     //We want to be turning towards the target
+                if (movingType != MovingType.FollowTarget)
+                    movingType = MovingType.MoveToPosition;                 //We want to be turning towards the target
 
                 if (resetTargetPosition)                                    //If we need to turn back to our start position (this is part of the mechanism to turning at an angle towards the target while in formation)
                 {
@@ -726,6 +727,7 @@ public class SpaceshipAI : MonoBehaviour
         if (makeNewCurve)                                               //If are about to start zigzagging, start a new curve
         {
             swoopingCurve = new Curve3D();
+            totalSwoopTime = 0;                             //A new curve starts with no swoop time
             swoopingCurve.AddPoint(transform.position, 0);  //Set the start point to the 0th time
         }
 
