@@ -59,6 +59,7 @@ public class Turret : UpgradableItem{
     public GameObject targetShip;
     public GameObject lastTarget;
     private Vector3 lastPosition;
+    private float lastPositionTime;
     private Vector3 targetFlyDirection;
     private float targetSpeed;
     private Vector3 localDirection;
@@ -585,10 +586,15 @@ public class Turret : UpgradableItem{
 
         targetFlyDirection = targetShip.transform.position - lastPosition;
         // distance/time = speed
-        targetSpeed = (targetShip.transform.position - lastPosition).magnitude / targetDirectionScanTime;
+        float elapsedSinceLastPosition = Time.time - lastPositionTime;
+        if (elapsedSinceLastPosition > 0f)
+        {
+            targetSpeed = (targetShip.transform.position - lastPosition).magnitude / elapsedSinceLastPosition;
+        }
 
         lastTarget = targetShip;
         lastPosition = targetShip.transform.position;
+        lastPositionTime = Time.time;
         
     }
 
