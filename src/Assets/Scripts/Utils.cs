@@ -75,6 +75,8 @@ namespace LanriTo{
 			if (encryptionKey != null) {
 				try {
 					dataString = Decrypt (dataString, encryptionKey);
+				} catch(FormatException){
+					return null;
 				} catch(System.Security.Cryptography.CryptographicException){
 					return null;	
 				}
