@@ -1022,9 +1022,10 @@ public class ShipUnit : MonoBehaviour
         {
             hullAmount -= hullDamage / 20f;
 
-            if (hullAmount <= 0f)
+            if (hullAmount <= 0f && !isExploding)
             {
                 ExplodeShip();
+                isExploding = true;
             }
 
             hullBar.value = hullAmount * hullBarRatio;
