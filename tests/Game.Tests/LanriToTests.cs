@@ -167,6 +167,12 @@ namespace Game.Tests
             Assert.True(RunUntil(() => panel.messageText.text == "Saves downloaded"));
             Assert.Equal("sector 3", File.ReadAllText(fresh + "/Saves/slot1/save.binary"));
 
+            // Stored bytes that no longer match the server's md5: the panel says the download failed.
+            foreach (BackendServer.Slot slot in server["APP_ID_PLACEHOLDER_3"].Accounts["player@mail.example"].Slots.Values)
+                slot.Data = Encoding.UTF8.GetBytes("damaged");
+            panel.OnClickDownloadSaves();
+            Assert.True(RunUntil(() => panel.messageText.text == "Download failed"), "a damaged download is reported");
+
             Fixture.Boot(fresh);
             MainMenuUI.instance.OnClickCloudSaveButton();
             panel = CloudManager.instance;

@@ -505,6 +505,10 @@ namespace LanriTo
                 fs.Close();
                 callback.onDownloadReceived(true, slot);
             }
+            else
+            {
+                callback.onDownloadReceived(false, slot);
+            }
             req = null;
         }
         public void downloadFile(int slot, string saveToPath)
