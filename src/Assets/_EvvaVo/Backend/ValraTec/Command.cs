@@ -78,7 +78,7 @@ namespace LanriTo
 
                 r--;
 
-                if (r > readBuffer.Length)
+                if (r > bytesRead - sizeof(int) - headerSize)
                 {
                     return c;
                 }
