@@ -187,7 +187,7 @@ public class Formation
 
 	private Vector3 CalculateCurvedVFormationOffset(int myIndexWithinFormation)
     {
-		Vector3 startPoint = Vector3.up * formationDepth * -1;
+		Vector3 startPoint = (leader.useXZAxis ? Vector3.forward : Vector3.up) * formationDepth * -1;
 		float angle = formationFlyingDistance * GetVisualFormationIndex(myIndexWithinFormation) - (Mathf.PI * 1.5f);
 		if(leader.useXZAxis)
 		{
