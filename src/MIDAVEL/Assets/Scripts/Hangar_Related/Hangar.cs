@@ -38,6 +38,7 @@ public class Hangar : UpgradableItem
     public float nextCompletedFighter;
 
     private bool waitUntilCoroutineCompleted;
+    private bool launchAllRunning;
 
     //fighter behavior settings
     public bool isBuiltByPlayer;
@@ -177,8 +178,13 @@ public class Hangar : UpgradableItem
 
     public virtual void LaunchFightersWhenBuilt()
     {
+        if (launchAllRunning)
+        {
+            return;
+        }
         if (fighterCount >= 2)
         {
+            launchAllRunning = true;
             StartCoroutine(LaunchAllFighters());
         }
         else if (fighterCount > 0)
@@ -254,6 +260,7 @@ public class Hangar : UpgradableItem
 
             yield return new WaitForSeconds(launchBufferTime);
         }
+        launchAllRunning = false;
     }
 
     public virtual IEnumerator LaunchAllCurrentFighters()
@@ -263,7 +270,7 @@ public class Hangar : UpgradableItem
         {
             if (fighterCount <= 0)
             {
-                yield return true;
+                break;
             }
 
             GameObject go = Instantiate(hangarSelection, new Vector3(launchPosition.position.x, launchPosition.position.y, 0.0f), Quaternion.Euler(0, 0, 90.0f));
