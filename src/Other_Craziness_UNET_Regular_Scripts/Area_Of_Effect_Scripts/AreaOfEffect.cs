@@ -705,10 +705,13 @@ public class AreaOfEffect : MonoBehaviour {
             unitSprites.Clear();
             unitsWithinAOE.Clear();
             AddUnitsToAOEAccordingToBooleans();
+            List<GameObject> allUnitsWithinAOE = new List<GameObject>(unitsWithinAOE);
             ReorganizeUnitsWithinAOEListToRandom(1);
             AddAllUnitsSpritesInWithinAOEListToList();
             StartCoroutine(DecreaseOpacityForARound(roundDamageInterval));
             DisableUnitColliders();
+            unitsWithinAOE.Clear();
+            unitsWithinAOE.AddRange(allUnitsWithinAOE);
             StartCoroutine(DisableCloak(roundDamageInterval));
 
             yield return new WaitForSeconds(roundDamageInterval);
@@ -730,24 +733,7 @@ public class AreaOfEffect : MonoBehaviour {
                     {
                         Vector3 directionVector = (unitsWithinAOE[i].transform.position - transform.position).normalized;
 
-                        if (directionVector.x < 0 && directionVector.y < 0)
-                        {
-                            unitsWithinAOE[i].transform.Translate(directionVector * Time.deltaTime * pushSpeed);
-                        }
-                        else if (directionVector.x > 0 && directionVector.y > 0)
-                        {
-                            unitsWithinAOE[i].transform.Translate(-directionVector * Time.deltaTime * pushSpeed);
-                        }
-                        else if (directionVector.x < 0 && directionVector.y > 0)
-                        {
-                            Vector3 invertedVector = new Vector3(directionVector.x, -directionVector.y, 0);
-                            unitsWithinAOE[i].transform.Translate(invertedVector * Time.deltaTime * pushSpeed);
-                        }
-                        else if (directionVector.x > 0 && directionVector.y < 0)
-                        {
-                            Vector3 invertedVector = new Vector3(-directionVector.x, directionVector.y, 0); ;
-                            unitsWithinAOE[i].transform.Translate(invertedVector * Time.deltaTime * pushSpeed);
-                        }
+                        unitsWithinAOE[i].transform.Translate(directionVector * Time.deltaTime * pushSpeed, Space.World);
                     }
                 }
                 yield return new WaitForSeconds(Time.deltaTime);
