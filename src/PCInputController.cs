@@ -246,7 +246,7 @@ public class PCInputController : MonoBehaviour
             ClampCameraXAndY();
         }
 
-        else if (Input.GetKeyDown(InGameOptionsScript.instance.stopSelectedUnits))
+        if (Input.GetKeyDown(InGameOptionsScript.instance.stopSelectedUnits))
         {
             StopSelectedUnits();
         }
@@ -952,6 +952,11 @@ public class PCInputController : MonoBehaviour
         {
             UIVisibilityManager.instance.selectAllUnitsButtonIsToggled = false;
             UIVisibilityManager.instance.SetSelectAllUnitsButtonColorTheme(true);
+
+            for (int i = 0; i < InputController.instance.selectedPlayerUnitsList.Count; i++)
+            {
+                InputController.instance.selectedPlayerUnitsList[i].transform.Find("UnitSelected").gameObject.SetActive(false);
+            }
 
             InputController.instance.selectedPlayerUnitsList.Clear();
         }

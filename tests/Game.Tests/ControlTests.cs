@@ -109,6 +109,15 @@ public class ControlTests
 
         Assert.Equal(ShipAI.ShipAttackBehavior.Stopped, first.GetComponent<ShipAI>().shipAttackBehavior);
         Assert.Equal(ShipAI.ShipAttackBehavior.Stopped, second.GetComponent<ShipAI>().shipAttackBehavior);
+
+        // moving again, J stops them while D pans the camera
+        Click(KeyCode.Mouse1, point);
+        Assert.Equal(ShipAI.ShipAttackBehavior.MoveToVectorTarget, first.GetComponent<ShipAI>().shipAttackBehavior);
+        Input.PressKey(KeyCode.D);
+        Press(KeyCode.J);
+        Input.ReleaseKey(KeyCode.D);
+        Assert.Equal(ShipAI.ShipAttackBehavior.Stopped, first.GetComponent<ShipAI>().shipAttackBehavior);
+        Assert.Equal(ShipAI.ShipAttackBehavior.Stopped, second.GetComponent<ShipAI>().shipAttackBehavior);
         Assert.Equal(0, Fixture.Exceptions);
     }
 
