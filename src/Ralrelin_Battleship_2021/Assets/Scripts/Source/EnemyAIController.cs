@@ -1068,9 +1068,9 @@ public class EnemyAIController : MonoBehaviour {
 	public void AttackAFactionBaseFromNearbyCapturePoints()
 	{
 
-		int incomingThreatForce = 0;
-		List<GameObject> unitsToAttackWith = new List<GameObject>();
 		for (int i = 0; i < factionBaseInfoObjects.Count; i++) {
+			int incomingThreatForce = 0;
+			List<GameObject> unitsToAttackWith = new List<GameObject>();
 			
 			if (factionBaseInfoObjects [i].ownedByFaction != faction) {
 				if(GameController.instance.AlliancesCheck(faction, factionBaseInfoObjects [i].ownedByFaction)) {
