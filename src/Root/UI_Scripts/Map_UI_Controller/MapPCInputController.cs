@@ -66,7 +66,7 @@ public class MapPCInputController : MonoBehaviour {
             drag = false;
         }
 
-        if (Input.GetMouseButton(0)) {
+        if (Input.GetMouseButtonDown(0)) {
             Select();
         }
 
