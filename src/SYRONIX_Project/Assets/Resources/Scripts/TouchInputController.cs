@@ -96,7 +96,7 @@ public class TouchInputController : MonoBehaviour
 		}
 
 		if (Input.touchCount == 1) {
-			if (Input.GetTouch (0).tapCount == 2) {
+			if (Input.GetTouch (0).tapCount == 2 && Input.GetTouch (0).phase == TouchPhase.Began) {
 				Vector2 tempVector2 = (Vector2)Camera.main.ScreenToWorldPoint ((Vector3)Input.GetTouch (0).position);
 				Vector3 temp = new Vector3 (tempVector2.x, tempVector2.y, 0);
 				MoveUnit (temp);
