@@ -349,6 +349,8 @@ public class BoardingUnitsScript : MonoBehaviour
 
     private void AddAllUnitTurretsAndHangarsToLists()
     {
+        unitBeingBoardedTurrets.Clear();
+        unitBeingBoardedHangars.Clear();
         for (int i = 0; i < unitBeingBoarded.GetComponent<ShipAI>().turretSlots.Count; i++) {
             if (unitBeingBoarded.GetComponent<ShipAI>().turretSlots[i].transform.childCount > 0) {
                 unitBeingBoardedTurrets.Add(unitBeingBoarded.GetComponent<ShipAI>().turretSlots[i].transform.GetChild(0).GetComponent<Turret>());
