@@ -346,6 +346,13 @@ public class UnitTests
         Assert.Equal(new[] { unit }, hangar.hangarFighters);
         Assert.Equal(Faction.Celestial, fighter.faction);
         Assert.Contains(unit, GameUnitsScanner.instance.celestialFightersList);
+
+        // two lethal hits in one frame destroy it once: one count, one drop of debris
+        int destroyed = LevelData.instance.fightersDestroyed, debris = Object.FindObjectsOfType<ResourceScript>().Length;
+        fighter.TakeDamage(fighter.maxHullAmount);
+        fighter.TakeDamage(fighter.maxHullAmount);
+        Assert.Equal(destroyed + 1, LevelData.instance.fightersDestroyed);
+        Assert.Equal(debris + fighter.dropScrapBits + fighter.dropUpgrBits, Object.FindObjectsOfType<ResourceScript>().Length);
         Assert.Equal(0, Fixture.Exceptions);
     }
 }

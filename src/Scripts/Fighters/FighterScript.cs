@@ -123,6 +123,10 @@ public class FighterScript : ShipUnit {
 	}
 
 	public override void ExplodeShip () {
+		if (isExploding) {
+			return;
+		}
+		isExploding = true;
 		//Remove ship from the current and room units lists along with the revealer
 		gameUnitsScanner.RemoveUnit(transform.parent.gameObject);
 		//Remove ship from the fighter list of the hangar, to make new launches
