@@ -94,14 +94,23 @@ namespace LanriTo
             }
             else
             {
-                if (tcp == null && lobbies.isDone)
+                if (tcp == null && lobbies.isDone && callback != null)
                 {
                     List<AppInstance> lobbies = this.lobbies.get;
                     if (lobbies.Count > 0)
                     {
                         AppInstance s = lobbies[0];
                         lobbyServer = s;
-                        tcp = new TcpClient(lobbyServer.ip, lobbyServer.port);
+                        try
+                        {
+                            tcp = new TcpClient(lobbyServer.ip, lobbyServer.port);
+                        }
+                        catch (SocketException)
+                        {
+                            callback.onFailed();
+                            Destroy(this);
+                            return;
+                        }
                         commands = new CommandQueue(tcp);
                         open(publicKey, sandbox);
                     }
