@@ -171,9 +171,13 @@ namespace LanriTo {
 						this.question = questions[1];
 						this.type = (QuestionType)Enum.Parse(typeof(QuestionType), questions[2]);
 					} else if (arg.StartsWith("c:")) {
-						Choice c = new Choice();
-						c.parse(arg);
-						this.choices.Add(c);
+						string[] parts = arg.Split(new string[] { ";c:" }, StringSplitOptions.None);
+						for (int i = 0; i < parts.Length; i++) {
+							string part = (i > 0 ? "c:" : "") + parts[i] + (i < parts.Length - 1 ? ";" : "");
+							Choice c = new Choice();
+							c.parse(part);
+							this.choices.Add(c);
+						}
 					}
 				}
 			}
