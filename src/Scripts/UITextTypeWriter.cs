@@ -29,8 +29,9 @@ public class UITextTypeWriter : MonoBehaviour
 
     public void PlayObjectText()
     {
+        string current = text.text;
         StopTextWriter();
-        fullText = text.text;
+        fullText = (fullText != null && fullText.StartsWith(current, System.StringComparison.Ordinal)) ? text.text : current;
         writer = StartCoroutine(PlayText());
     }
 
