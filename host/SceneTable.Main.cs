@@ -38,7 +38,7 @@ public static partial class SceneTable
         SoundPoolManager soundPool = sounds.AddComponent<SoundPoolManager>();
         foreach (var field in typeof(SoundPoolManager).GetFields())
             if (field.FieldType == typeof(GameObject)) field.SetValue(soundPool, Prefabs.soundObject);
-        soundPool.numInitialSOToSpawn = 4; // three sounds of each kind at a time (its Awake spawns one fewer)
+        soundPool.numInitialSOToSpawn = 3; // three sounds of each kind at a time
         soundPool.numInitialExplosionSOToSpawn = 1;
 
         Battlestation();

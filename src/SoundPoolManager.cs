@@ -38,7 +38,7 @@ public class SoundPoolManager : MonoBehaviour {
         explosionSOPool = new List<SoundObjectScript>();
         universalSOCooldown = 0.2f;
         pooledObjectFolder = transform.Find("InitialPooledObjects").gameObject;
-        for (int i = 1; i < numInitialSOToSpawn; i++) {
+        for (int i = 0; i < numInitialSOToSpawn; i++) {
             SpawnAndAddToList(missileSO, missileSOPool);
             SpawnAndAddToList(projectileSO, projectileSOPool);
             SpawnAndAddToList(bolterSO, bolterSOPool);
