@@ -27,6 +27,9 @@ public class Starfield : MonoBehaviour
 
             //gives the star the color white
             points[i].startColor = new Color(1f, 1f, 1f, 1f);
+
+            //keeps the star alive so the particle system does not remove it
+            points[i].remainingLifetime = Mathf.Infinity;
         }
 
         //instantiate the particle system object
