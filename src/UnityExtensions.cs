@@ -72,7 +72,12 @@ public static class UnityExtensions
                     catch (EndOfStreamException) { return true; }
                     progress?.Invoke(relativePath);
                     byte[] bytes = reader.ReadBytes(reader.ReadInt32());
-                    string path = Path.Combine(outDirectory, relativePath);
+                    string path = Path.GetFullPath(Path.Combine(outDirectory, relativePath));
+                    string root = Path.GetFullPath(outDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                    if (!path.StartsWith(root, StringComparison.Ordinal))
+                    {
+                        return false;
+                    }
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
                     File.WriteAllBytes(path, bytes);
                 }
