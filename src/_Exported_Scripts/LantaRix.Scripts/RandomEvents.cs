@@ -92,6 +92,7 @@ public class RandomEvents : MonoBehaviour
             return;
         }
 
+        randomEventToSpawn = null;
         float randomEventClassToSpawn = Random.Range(0.0f, 1.0f);
 
         if (randomEventClassToSpawn <= percentageFloatEnvironmental)
@@ -219,6 +220,7 @@ public class RandomEvents : MonoBehaviour
             return;
         }
 
+        randomEventToSpawn = null;
         for (int i = 0; i < raceUnitSpawns.Count; i++)
         {
             if (raceUnitSpawns[i].GetComponent<UnitSpawn>().faction == factionToSpawn)
@@ -259,12 +261,18 @@ public class RandomEvents : MonoBehaviour
 
     public void SpawnRandomEventSpecified(RandomEventSpecified randomEventType, Vector3 positionToSpawnAt)
     {
+        randomEventToSpawn = null;
         for (int i = 0; i < environmentalEvents.Count; i++)
         {
             if (environmentalEvents[i].GetComponent<RandomEvent>().randomEventSpecified == randomEventType)
             {
                 randomEventToSpawn = environmentalEvents[i].gameObject;
             }
+        }
+
+        if (randomEventToSpawn == null)
+        {
+            return;
         }
 
         GameObject randomEvent;
