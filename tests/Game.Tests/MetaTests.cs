@@ -38,6 +38,9 @@ public class MetaTests
         Click("unlockButton");
         Assert.Equal("20", permanence.xpAmountText.text);
         Assert.False(permanence.unlockButton.interactable);
+        // another tree in the same frame (the homing abilities are destroyed only at the frame's end): its first ability shows
+        Click("Holder/ResearchTreeRapidFire/RapidFireTree");
+        Assert.Equal("Research8_1", permanence.infoText.GetComponent<I2.Loc.Localize>().Term);
         Click("Holder/UnitMarineClone/UnitSprite/UnitArea");
         Assert.Equal("PLAYERMARINECLONE", permanence.unitName.text);
         Click("unlockButton");

@@ -257,6 +257,7 @@ public class Permanence : MonoBehaviour
     {
         GameObject go = Instantiate(researchObject) as GameObject;
         go.transform.SetParent(parentObject.transform,false);
+        go.transform.SetAsFirstSibling();
     }
 
     private void ClearResearchObjectsFromInfo()
@@ -390,7 +391,7 @@ public class Permanence : MonoBehaviour
         selectedTurretText.GetComponent<I2.Loc.Localize>().Term = go.GetComponent<LocalizeTermHolder>()._Term;
         // set sliders and numbers
         turretRangeSlider.value = ((go.GetComponent<UpgradableItem>().range * 100) / turretGlobalRangeMax);
-        turretRangeSliderNumber.GetComponent<Text>().text = (((int)go.GetComponent<UpgradableItem>().range) * 100).ToString();
+        turretRangeSliderNumber.GetComponent<Text>().text = ((int)(go.GetComponent<UpgradableItem>().range * 100)).ToString();
 
         turretHullDamageSlider.value = (go.GetComponent<UpgradableItem>().hullDamage / turretGlobalHullMax);
         turretHullSliderNumber.GetComponent<Text>().text = ((int)go.GetComponent<UpgradableItem>().hullDamage).ToString();
@@ -408,6 +409,6 @@ public class Permanence : MonoBehaviour
         turretBurstSliderNumber.GetComponent<Text>().text = ((int)go.GetComponent<UpgradableItem>().burstRate).ToString();
 
         turretSpeedSlider.value = ((go.GetComponent<UpgradableItem>().projectileSpeed * 100) / turretGlobalSpeedMax);
-        turretSpeedSliderNumber.GetComponent<Text>().text = (((int)go.GetComponent<UpgradableItem>().projectileSpeed) * 100).ToString();
+        turretSpeedSliderNumber.GetComponent<Text>().text = ((int)(go.GetComponent<UpgradableItem>().projectileSpeed * 100)).ToString();
     }
 }
