@@ -21,7 +21,11 @@ public class PointerListener : MonoBehaviour, IPointerDownHandler, IPointerUpHan
             SoundManager.instance.PlaySound(SoundManager.SoundClip.GeneralButtonClick);
         }
 
-            gameObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            UnityEngine.UI.Button button = gameObject.GetComponent<UnityEngine.UI.Button>();
+            if (!button.IsActive() || !button.IsInteractable())
+            {
+                button.onClick.Invoke();
+            }
             _pressed = true;
 
     }
