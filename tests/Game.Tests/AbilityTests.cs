@@ -7,7 +7,7 @@ using Xunit;
 using Faction = GameController.Faction;
 using static Battlefield;
 
-// J32 abilities, J33 boarding and marines, J34 teleport, in the host's battle scene.
+// Abilities, boarding and marines, the teleport hub, in the host's battle scene.
 public class AbilityTests
 {
     public AbilityTests()

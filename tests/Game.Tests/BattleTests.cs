@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Faction = GameController.Faction;
 
-// J17 level setup, J18 economy, J19 capture points: a skirmish launched from the menus, as the host plays it.
+// Level setup, economy and capture points: a skirmish launched from the menus, as the host plays it.
 public class BattleTests
 {
     static CapturePointScript Point(int index) { return CapturePointsController.instance.capturePoints[index].GetComponent<CapturePointScript>(); }
@@ -37,7 +37,7 @@ public class BattleTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
-    // J17: factions, alliances, costs and map as the skirmish menu set them.
+    // Factions, alliances, costs and map as the skirmish menu set them.
     [Fact]
     public void LevelSetup_FollowsTheSkirmishSettings()
     {
@@ -74,7 +74,7 @@ public class BattleTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
-    // J18: each second GameController pays cashPerSecond and the research bonus on it, and shows the cash.
+    // Each second GameController pays cashPerSecond and the research bonus on it, and shows the cash.
     [Fact]
     public void Economy_PaysCashPerSecondWithTheResearchBonus()
     {
@@ -86,7 +86,7 @@ public class BattleTests
         Assert.Equal(GameController.instance.localPlayerData.currentCash.ToString(), GameController.instance.cashText.text);
     }
 
-    // J19: a point with a player unit alone in range turns to the player after captureTime and pays it each scan;
+    // A point with a player unit alone in range turns to the player after captureTime and pays it each scan;
     // a point the player contests with a Schillae unit stays as it was; the point's popup shows income and owner.
     [Fact]
     public void CapturePoints_TakenByAUniqueMajorityThenPayTheirOwner()

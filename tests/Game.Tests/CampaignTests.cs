@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J6, J7, J9, J17: pick a sector on the star map, play it, win or lose, the score screen, and the star map after it.
+// Pick a sector on the star map, play it, win or lose, the score screen, and the star map after it.
 public class CampaignTests
 {
     static void StarMap()

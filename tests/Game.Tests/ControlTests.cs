@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J20, J37, J38, J39: selection and orders, focus fire, the minimap, pause and speed, with input set on the stand-in's Input.
+// Selection and orders, focus fire, the minimap, pause and speed, with input set on the stand-in's Input.
 public class ControlTests
 {
     public ControlTests()

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using UnitTier = EnemyAIController.UnitTier;
 
-// Issue 14: the enemy base AI (J30) and wave defence (J31) in skirmishes started from the menus.
+// The enemy base AI and wave defence in skirmishes started from the menus.
 public class EnemyAITests
 {
     static EnemyAIController StartBaseSkirmish()

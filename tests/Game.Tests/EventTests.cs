@@ -6,7 +6,7 @@ using Xunit;
 using Faction = GameController.Faction;
 using static Battlefield;
 
-// J35 random events, J36 fog of war, in the host's battle scene.
+// Random events and fog of war, in the host's battle scene.
 public class EventTests
 {
     public EventTests()

@@ -1,4 +1,4 @@
-// The LanriTo SDK (jobs J43, J44, J46, J48, J49; J45 and J47 in LanriToSandboxTests) against the backend stand-in
+// The LanriTo SDK (its sandbox components in LanriToSandboxTests) against the backend stand-in
 // (stubs/BackendServer), through the game's own classes and the host's main menu.
 using System;
 using System.Collections.Generic;
@@ -87,7 +87,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J43_TwoLobbyClientsGetOneRoomAndReliableObjectsArrive()
+        public void TwoLobbyClientsGetOneRoomAndReliableObjectsArrive()
         {
             server.AddApp("j43-app", "j43-secret");
             Player a = new Player(), b = new Player();
@@ -119,7 +119,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J44_SurveyListedAfterRegisteringTakenInTheCloudPanelAndAnswered()
+        public void SurveyListedAfterRegisteringTakenInTheCloudPanelAndAnswered()
         {
             CloudManager panel = CloudPanel(Fixture.NewDataDir(), "ann@mail.example", "pw");
             panel.OnClickRegister();
@@ -146,7 +146,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J46_CloudPanelLogsInKeepsTheSavesAndLogsInWithTheSavedTokenNextRun()
+        public void CloudPanelLogsInKeepsTheSavesAndLogsInWithTheSavedTokenNextRun()
         {
             CloudManager panel = CloudPanel(Fixture.NewDataDir(), "player@mail.example", "wrong");
             panel.OnClickLogin();
@@ -182,7 +182,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J48_TokensAreCheckedByHmacAndRenewedNearExpiry()
+        public void TokensAreCheckedByHmacAndRenewedNearExpiry()
         {
             server.AddApp("j48-app", "j48-secret");
             Tokens.TokenRequest wrong = Tokens.getNewToken("j48-app", "not-the-secret");
@@ -208,7 +208,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J49_CopyEncoderBlockDecodesWithDeflateStream()
+        public void CopyEncoderBlockDecodesWithDeflateStream()
         {
             byte[] data = Encoding.UTF8.GetBytes("stored block, not compressed: " + new string('x', 500));
             var input = new DeflateInput { Buffer = data, StartIndex = 0, Count = data.Length };

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J2-J5, J8, J12, J14 and the Escape/back key: the menu scenes as the host builds them, driven by their handlers.
+// The menus, options, language and the Escape/back key: the menu scenes as the host builds them, driven by their handlers.
 public class MenuTests
 {
     // Runs the click, then two seconds of frames, and returns the scenes that became active meanwhile.

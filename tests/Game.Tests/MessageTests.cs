@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J40: the battle's messages and the tutorial, in the host's battle scene.
+// The battle's messages and the tutorial, in the host's battle scene.
 public class MessageTests
 {
     readonly int exceptions = Fixture.Exceptions;

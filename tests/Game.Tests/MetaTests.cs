@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J10, J11, J13, J15, J16: XP unlocks, meta stats, crew selection, audio, UI scaling, credits and the game speed button, in the
+// XP unlocks, meta stats, crew selection, audio, UI scaling, credits and the game speed button, in the
 // host's star map, menus and battle.
 public class MetaTests
 {

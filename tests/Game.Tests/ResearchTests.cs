@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J25: the research tree of the battle's research menu, ResearchObject's research through ResearchController, shop reveals.
+// The research tree of the battle's research menu, ResearchObject's research through ResearchController, shop reveals.
 public class ResearchTests
 {
     // The battle as a skirmish launch starts it (with the research trees unlocked with XP), then the research menu opened

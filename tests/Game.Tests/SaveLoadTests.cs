@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J41, J12: a battle saved from the options menu and loaded back from the main menu; options kept for the next start.
-// (J3, the save-slot browser, is MenuTests.SaveSlotsShowWhetherTheyAreInUseAndTheSavedDifficulty.)
+// A battle saved from the options menu and loaded back from the main menu; options kept for the next start.
+// (The save-slot browser is MenuTests.SaveSlotsShowWhetherTheyAreInUseAndTheSavedDifficulty.)
 public class SaveLoadTests
 {
     static void Skirmish(string data)

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using BuildPhase = BuildTurretScript.BuildPhase;
 
-// J21-J24: the unit shop and construction, the battlestation's slots, refits and designs, global turret upgrades.
+// The unit shop and construction, the battlestation's slots, refits and designs, global turret upgrades.
 public class ShopTests
 {
     // A skirmish after the crew screen's start (which sets the ship, hangar and station capacity), its menus closed.

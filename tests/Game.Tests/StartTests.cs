@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// J1: the host boots the persistent objects, applies saved options, and the main menu runs.
+// The host boots the persistent objects, applies saved options, and the main menu runs.
 public class StartTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using LorraNex;
 using Xunit;
 using Faction = GameController.Faction;
 
-// Issue 13: ships (J26), their AI and flight (J27), turret combat (J28), fighters and hangars (J29) in a skirmish.
+// Ships, their AI and flight, turret combat, fighters and hangars in a skirmish.
 public class UnitTests
 {
     // A unit from the battle's build lists, placed; its Start has run.
@@ -57,7 +57,7 @@ public class UnitTests
         PlayerLoop.Run(0.2f);
     }
 
-    // J26: two ships of enemy factions shoot each other until one explodes and drops its debris.
+    // Two ships of enemy factions shoot each other until one explodes and drops its debris.
     [Fact]
     public void ShipsOfTwoFactionsFightUntilOneExplodes()
     {
@@ -148,7 +148,7 @@ public class UnitTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
-    // J27: ShipAI turns a move order into SpaceshipAI waypoint flight; Acceleration brakes to exactly 0 at the stop, and
+    // ShipAI turns a move order into SpaceshipAI waypoint flight; Acceleration brakes to exactly 0 at the stop, and
     // the next order (an attack: orbit the target) gets the ship going again.
     [Fact]
     public void ShipOrderedToWaypointArrivesAndStops()
@@ -227,7 +227,7 @@ public class UnitTests
         return BoltPoolManager.projectileBolt1Pool.Any(bolt => bolt.activeSelf && bolt.GetComponent<ProjectileScript>().faction == faction);
     }
 
-    // J28: a turret picks the nearest revealed enemy the scanner lists for its faction and fires only within range.
+    // A turret picks the nearest revealed enemy the scanner lists for its faction and fires only within range.
     [Fact]
     public void TurretFiresAtARevealedEnemyInRangeOnly()
     {
@@ -256,7 +256,7 @@ public class UnitTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
-    // J28: a laser placed on the battlestation hits an enemy defence station (its hit point, moved onto the target, is taken by
+    // A laser placed on the battlestation hits an enemy defence station (its hit point, moved onto the target, is taken by
     // the target's shield while the beam is on); the station's homing missiles pass the battlestation's shield to hit its hull,
     // and the battlestation's point defence shoots at them.
     [Fact]
@@ -331,7 +331,7 @@ public class UnitTests
         Assert.Equal(0, Fixture.Exceptions);
     }
 
-    // J29: a hangar builds a fighter in oneBuildTime and launches it as a fighter of its faction, home the hangar.
+    // A hangar builds a fighter in oneBuildTime and launches it as a fighter of its faction, home the hangar.
     [Fact]
     public void HangarLaunchesFightersWhoseHomeIsTheHangar()
     {

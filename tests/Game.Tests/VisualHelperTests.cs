@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J42: the helpers that draw or move things, each on the few objects it sits on in the game.
+// The helpers that draw or move things, each on the few objects it sits on in the game.
 public class VisualHelperTests
 {
     readonly int exceptions = Fixture.Exceptions;
