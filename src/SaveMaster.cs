@@ -98,7 +98,7 @@ public class SaveMaster : MonoBehaviour {
     public void LoadData()
     {
         string tempSavesFolderLocation = ReturnRightSaveFolder();
-        BinaryFormatter binaryFormatter = new BinaryFormatter();
+        BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new LanriTo.AllowedTypesBinder(typeof(SaveMaster)) };
         FileStream file = File.Open(tempSavesFolderLocation + "/save.binary", FileMode.Open);
         FileStream file2 = File.Open(tempSavesFolderLocation + "/savedObjects.binary", FileMode.Open);
 
@@ -138,7 +138,7 @@ public class SaveMaster : MonoBehaviour {
             return;
         }
 
-        BinaryFormatter binaryFormatter = new BinaryFormatter();
+        BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new LanriTo.AllowedTypesBinder(typeof(SaveMaster)) };
         FileStream file3 = File.Open(tempSavesFolderLocation + "/savedMapObjects.binary", FileMode.Open);
         FileStream file4 = File.Open(tempSavesFolderLocation + "/savedLevelData.binary", FileMode.Open);
 
@@ -166,7 +166,7 @@ public class SaveMaster : MonoBehaviour {
 
     public bool LoadOptionsData()
     {
-        BinaryFormatter binaryFormatter = new BinaryFormatter();
+        BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new LanriTo.AllowedTypesBinder(typeof(SaveMaster)) };
         //check if file exists
         if (File.Exists(Application.persistentDataPath + "/settings/savedSettings.binary"))
         {
@@ -210,7 +210,7 @@ public class SaveMaster : MonoBehaviour {
     public void LoadGameStats()
     {
         //check if the file already exists
-        BinaryFormatter binaryFormatter = new BinaryFormatter();
+        BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new LanriTo.AllowedTypesBinder(typeof(SaveMaster)) };
         if (File.Exists(Application.persistentDataPath + "/Saves/stats/gameStats.binary"))
         {
             FileStream file = File.Open(Application.persistentDataPath + "/Saves/stats/gameStats.binary", FileMode.Open);
@@ -255,7 +255,7 @@ public class SaveMaster : MonoBehaviour {
 
         if (File.Exists(tempSavesFolderLocation2 + "/savedLevelData.binary"))
         {
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
+            BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new LanriTo.AllowedTypesBinder(typeof(SaveMaster)) };
             FileStream file4 = File.Open(tempSavesFolderLocation2 + "/savedLevelData.binary", FileMode.Open);
             SavedLevelDataSettings tempSavedLevelDataSettings = (SavedLevelDataSettings)binaryFormatter.Deserialize(file4);
             returnString = tempSavedLevelDataSettings.mainDifficulty;

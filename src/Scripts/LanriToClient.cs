@@ -210,6 +210,7 @@ namespace LanriTo {
 
 		public T getObject<T>(byte[] data) {
 			var ms = new MemoryStream(data);
+			bin.Binder = new AllowedTypesBinder(typeof(T));
 			return (T)bin.Deserialize(ms);
 		}
 
