@@ -228,7 +228,7 @@ namespace LanriTo
             }
             reqType = ReqType.RefreshToken;
             req = new BackendRequest();
-            Request r = req.begin("service/refreshCloudAccount", "email=" + email + "&nt=" + nextToken, pkey, secret);
+            Request r = req.begin("service/refreshCloudAccount", "email=" + Uri.EscapeDataString(email) + "&nt=" + nextToken, pkey, secret);
             StartCoroutine(r.execute()); 
         }
         private bool isOldToken()
@@ -248,7 +248,7 @@ namespace LanriTo
             }
             reqType = ReqType.Register;
             req = new BackendRequest();
-            Request r = req.begin("service/registerCloudAccount", "email=" + email+"&p="+password+"&v=2", pkey, secret);
+            Request r = req.begin("service/registerCloudAccount", "email=" + Uri.EscapeDataString(email)+"&p="+Uri.EscapeDataString(password)+"&v=2", pkey, secret);
             StartCoroutine(r.execute());
         }
         public void login(string email, string password)
@@ -264,7 +264,7 @@ namespace LanriTo
             this.email = email;
             reqType = ReqType.Login;
             req = new BackendRequest();
-            Request r = req.begin("service/loginV2CloudAccount", "email=" + email+"&p="+password, pkey, secret);
+            Request r = req.begin("service/loginV2CloudAccount", "email=" + Uri.EscapeDataString(email)+"&p="+Uri.EscapeDataString(password), pkey, secret);
             StartCoroutine(r.execute());
         }
         public void loginToken(string email, string token)
@@ -280,7 +280,7 @@ namespace LanriTo
             this.email = email;
             reqType = ReqType.LoginToken;
             req = new BackendRequest();
-            Request r = req.begin("service/loginTokenCloudAccount", "email=" + email+"&lt="+token, pkey, secret);
+            Request r = req.begin("service/loginTokenCloudAccount", "email=" + Uri.EscapeDataString(email)+"&lt="+token, pkey, secret);
             StartCoroutine(r.execute());
         }
         IEnumerator startAllowSpamCo(bool allow)
@@ -295,7 +295,7 @@ namespace LanriTo
             }
             reqType = ReqType.SetSpam;
             req = new BackendRequest();
-            Request r = req.begin("service/setCloudAccount", "email=" + email + "&nt=" + nextToken + "&spam=" +allow, pkey, secret);
+            Request r = req.begin("service/setCloudAccount", "email=" + Uri.EscapeDataString(email) + "&nt=" + nextToken + "&spam=" +allow, pkey, secret);
             StartCoroutine(r.execute());
         }
         public void setAllowSpam(bool allow)
@@ -311,7 +311,7 @@ namespace LanriTo
             }
             reqType = ReqType.ForgotPassword;
             req = new BackendRequest();
-            Request r = req.begin("service/forgotCloudAccount", "email=" + email, pkey, secret);
+            Request r = req.begin("service/forgotCloudAccount", "email=" + Uri.EscapeDataString(email), pkey, secret);
             StartCoroutine(r.execute());
         }
         IEnumerator startGetCreditsCo()
@@ -326,7 +326,7 @@ namespace LanriTo
             }
             reqType = ReqType.GetCredits;
             req = new BackendRequest();
-            Request r = req.begin("service/getCloudCredits", "email=" + email + "&nt=" + nextToken, pkey, secret);
+            Request r = req.begin("service/getCloudCredits", "email=" + Uri.EscapeDataString(email) + "&nt=" + nextToken, pkey, secret);
             StartCoroutine(r.execute());
         }
         public void getCredits()
@@ -345,7 +345,7 @@ namespace LanriTo
             }
             reqType = ReqType.ListSlots;
             req = new BackendRequest();
-            Request r = req.begin("service/listCloudAccount", "email=" + email + "&nt=" + nextToken, pkey, secret);
+            Request r = req.begin("service/listCloudAccount", "email=" + Uri.EscapeDataString(email) + "&nt=" + nextToken, pkey, secret);
             StartCoroutine(r.execute());
         }
         public void listSlots()
@@ -364,7 +364,7 @@ namespace LanriTo
             }
             reqType = ReqType.Upload;
             req = new BackendRequest();
-            Request r = req.begin("service/uploadCloudAccount", "email=" + email + "&nt=" + nextToken, pkey, secret);
+            Request r = req.begin("service/uploadCloudAccount", "email=" + Uri.EscapeDataString(email) + "&nt=" + nextToken, pkey, secret);
             StartCoroutine(r.execute());
 
             string uploadToken = null;
@@ -448,7 +448,7 @@ namespace LanriTo
             }
             reqType = ReqType.Download;
             req = new BackendRequest();
-            Request r1 = req.begin("service/getDTokenCloudAccount", "email=" + email + "&nt=" + nextToken+"&sl="+slot, pkey, secret);
+            Request r1 = req.begin("service/getDTokenCloudAccount", "email=" + Uri.EscapeDataString(email) + "&nt=" + nextToken+"&sl="+slot, pkey, secret);
             StartCoroutine(r1.execute());
             string downloadToken = null;
             string md5 = null;
@@ -481,7 +481,7 @@ namespace LanriTo
             }
             reqType = ReqType.Download;
             req = new BackendRequest();
-            r1 = req.begin("service/getCloudAccount", "email=" + email + "&nt=" + downloadToken + "&slot=slot"+slot, pkey, secret);
+            r1 = req.begin("service/getCloudAccount", "email=" + Uri.EscapeDataString(email) + "&nt=" + downloadToken + "&slot=slot"+slot, pkey, secret);
             StartCoroutine(r1.execute());
             while (req != null)
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Sockets;
 using System;
 
@@ -9,6 +10,7 @@ namespace LanriTo
         private readonly Queue<Command> queue;
         private readonly TcpClient tcp;
         private readonly byte[] readBuffer;
+        private readonly MemoryStream received = new MemoryStream();
 
         public CommandQueue(TcpClient tcp)
         {
@@ -59,7 +61,14 @@ namespace LanriTo
         private void doRead(IAsyncResult r)
         {
             int readBytes; try { readBytes = tcp.GetStream().EndRead(r); } catch (Exception) { return; } // the connection was closed
-            Command c = Command.fromBytes(readBuffer, readBytes);
+            received.Write(readBuffer, 0, readBytes);
+            Command c = Command.fromBytes(received.ToArray(), (int)received.Length);
+            if (c == null && readBytes > 0)
+            {
+                readData(); // the rest of the command is still on its way
+                return;
+            }
+            received.SetLength(0);
             if (c != null)
             {
                 lock (queue)

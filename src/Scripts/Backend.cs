@@ -53,7 +53,7 @@ namespace LanriTo {
 					foreach (string p in parameters.Split('&')) {
 						int i = p.IndexOf('=');
 						if (i > 0)
-							form.AddField(p.Substring(0, i), p.Substring(i + 1));
+							form.AddField(p.Substring(0, i), Uri.UnescapeDataString(p.Substring(i + 1)));
 					}
 					form.AddField("key", publicKey);
 					form.AddField("token", t.getToken.token);

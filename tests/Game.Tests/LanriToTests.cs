@@ -105,6 +105,23 @@ namespace Game.Tests
             Assert.Equal("attack", got.order);
             toB.close();
             atB.close();
+
+            // A lobby reply that comes in two parts is read whole.
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var commands = new CommandQueue(new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port));
+            using (System.Net.Sockets.TcpClient lobby = listener.AcceptTcpClient())
+            {
+                commands.send("room:2:50:5", true);
+                byte[] reply = Command.toBytes("127.0.0.1:4000:ticket");
+                lobby.GetStream().Write(reply, 0, 8);
+                Thread.Sleep(50);
+                lobby.GetStream().Write(reply, 8, reply.Length - 8);
+                Command c = null;
+                Assert.True(RunUntil(() => (c = commands.get()) != null, 5), "the reply arrives");
+                Assert.Equal("127.0.0.1:4000:ticket", c.getString());
+            }
+            listener.Stop();
         }
 
         // The main menu's cloud panel as the host builds it, opened from its button, with an email and password typed.
@@ -121,7 +138,7 @@ namespace Game.Tests
         [Fact]
         public void SurveyListedAfterRegisteringTakenInTheCloudPanelAndAnswered()
         {
-            CloudManager panel = CloudPanel(Fixture.NewDataDir(), "ann@mail.example", "pw");
+            CloudManager panel = CloudPanel(Fixture.NewDataDir(), "ann@mail.example", "p&w=1");
             panel.OnClickRegister();
             Assert.True(RunUntil(() => panel.surveyListHolder.childCount == 1), "the open survey is listed");
 
@@ -139,6 +156,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => panel.creditsText.text == "100"), "answering earns the survey's credits");
             Assert.Equal(0, panel.surveyListHolder.childCount);
             BackendServer.App app = server["APP_ID_PLACEHOLDER_3"];
+            Assert.Equal("p&w=1", app.Accounts["ann@mail.example"].Password);
             var answers = app.Answers.Where(x => x.AnsweredBy == "ann@mail.example").OrderBy(x => x.QuestionId).ToList();
             Assert.Equal("Guardian", app.Surveys[0].Questions[0].Choices.Single(c => c.Id == answers[0].ChoiceId).Text);
             Assert.Equal("more ships", answers[1].Text);
