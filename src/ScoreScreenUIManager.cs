@@ -367,7 +367,7 @@ public class ScoreScreenUIManager : MonoBehaviour
                 dataPathToUse += "/../";
             }
 
-            if (File.Exists(dataPathToUse + "/steam_api64.dll"))
+            if (File.Exists(dataPathToUse + (Application.platform == RuntimePlatform.LinuxPlayer ? "/libsteam_api.so" : Application.platform == RuntimePlatform.OSXPlayer ? "/libsteam_api.dylib" : "/steam_api64.dll")))
             {
                 Config.ForUnity(Application.platform.ToString());
                 Client SteamClient = new Client(STEAM_APP_ID);

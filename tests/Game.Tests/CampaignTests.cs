@@ -121,14 +121,23 @@ public class CampaignTests
             AIController.instance.factionBases.Add(battlestation);
         }
 
-        LevelData.instance.CheckSectorWinCondition();
-        StepUntil("LoadToScoreScreen");
-        StepUntil("ScoreScreen");
-        PlayerLoop.Step();
+        LevelData.instance.unitsBuilt = 20;
+        // a Steam build of the Linux player: the Steam library beside the game's folder
+        string steamLibrary = Application.dataPath + "/../libsteam_api.so";
+        System.IO.File.WriteAllText(steamLibrary, "");
+        try
+        {
+            LevelData.instance.CheckSectorWinCondition();
+            StepUntil("LoadToScoreScreen");
+            StepUntil("ScoreScreen");
+            PlayerLoop.Step();
+        }
+        finally { System.IO.File.Delete(steamLibrary); }
 
         // (3 captured points * 4 + 50 for the win) * 1.25 for Hard
         Assert.Equal("77", ScoreScreenUIManager.instance.totalTextEdit.text);
         Assert.Equal(xp + 77, GameStats.instance.currentXP);
+        Assert.True(new Facepunch.Steamworks.Client(0).Achievements.Find("build_20_units_mission").State, "Steam gets the achievement");
         Assert.Equal(0, Fixture.Exceptions);
     }
 }
